@@ -1,0 +1,234 @@
+using Resources;
+using Renderer.Controls;
+using Renderer.Controls.Base;
+using Renderer.Controls.Classes;
+using Renderer.OGL1Engine;
+using SharedState;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using WindowsMobile.Led;
+
+namespace Reminders
+{
+	internal partial class EventEditorWindow : Window
+	{
+		private const int TextColumnWidth = 140;
+		private global::Renderer.Controls.ListView listView;
+		private MainMenuToolbar menuToolbar;
+		private TouchLabelValue captionLabel;
+		private ScrollInputDialog inputDialog;
+		private global::Renderer.Controls.ImageValue imageValue;
+		private TouchLabelValue nameValue;
+		private TouchLabelValue descriptionValue;
+		private TouchLabelValue dateValue;
+		private global::Renderer.Controls.ImageValue iconValue;
+		private TouchCheckBox showCounterCheckBox;
+		private TouchCheckBox showZodiacCheckBox;
+		private EventData eventData;
+		private DateTime selectedDate;
+		public global::Renderer.Controls.Classes.DialogResult Result = global::Renderer.Controls.Classes.DialogResult.Cancel;
+		public bool IsModified;
+		public UnlinkedEvent EditedEvent;
+		public EventEditorWindow()
+		{
+			Cursor.Current = Cursors.WaitCursor;
+			try
+			{
+				TouchLabelValueSkin touchLabelValueSkin = (TouchLabelValueSkin)AppState.Skins.Skin("windowcaption");
+				this.captionLabel = new TouchLabelValue();
+				this.captionLabel.SetSkinInfo(AppState.Skins, "windowcaption");
+				this.captionLabel.ValueAligment = Alignment.MiddleCenter;
+				this.captionLabel.Value = SharedRenderState.Context.gu("Editor.SpecialUnlinkedEditor", new object[0]);
+				if (touchLabelValueSkin.Border != null)
+				{
+					TextureDecorator textureDecorator = new TextureDecorator(touchLabelValueSkin.Border);
+					textureDecorator.Bounds = new Rectangle(0, 0, base.Screen.Width, this.captionLabel.Height);
+					textureDecorator.Color = touchLabelValueSkin.BackgroundColor;
+					this.captionLabel.Margin = new Margin(touchLabelValueSkin.InBorderMargin);
+					textureDecorator.Control = this.captionLabel;
+					base.Controls.Add(textureDecorator);
+				}
+				else
+				{
+					this.captionLabel.Bounds = new Rectangle(0, 0, base.Screen.Width, this.captionLabel.Height);
+					base.Controls.Add(this.captionLabel);
+				}
+				ToolbarBaseSkin toolbarBaseSkin = (ToolbarBaseSkin)AppState.Skins.Skin("mainmenutoolbar");
+				this.menuToolbar = new MainMenuToolbar((Vibration)null)
+				{
+					Color = Color.Black
+				};
+				this.menuToolbar.Vibrator = AppState.Vibrator;
+				base.Toolbar = this.menuToolbar;
+				this.menuToolbar.SetSkinInfo(AppState.Skins, "mainmenutoolbar");
+				this.menuToolbar.LeftButton.Text = SharedRenderState.Context.gu("Common.Ok", new object[0]);
+				this.menuToolbar.RightButton.Text = SharedRenderState.Context.gu("Common.Cancel", new object[0]);
+				this.menuToolbar.RightButton.Click += new EventHandler(this.jq);
+				this.menuToolbar.LeftButton.Click += new EventHandler(this.jp);
+				ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
+				this.listView = new global::Renderer.Controls.ListView
+				{
+					Color = listItemSkin.BackgroundColor
+				};
+				if (listItemSkin.rl() != null)
+				{
+					global::Renderer.Controls.TextureDecorator textureDecorator = new global::Renderer.Controls.TextureDecorator(listItemSkin.rl());
+					textureDecorator.Bounds = new Rectangle(0, this.captionLabel.Height, base.Screen.Width, base.Screen.Height - this.menuToolbar.Height - this.captionLabel.Height);
+					textureDecorator.Color = listItemSkin.BackgroundColor;
+
+					this.listView.Margin = new Margin(listItemSkin.ListMargin);
+					textureDecorator.Control = this.listView;
+					base.Controls.Add(textureDecorator);
+				}
+				else
+				{
+					this.listView.Bounds = new Rectangle(0, this.captionLabel.Height, base.Screen.Width, base.Screen.Height - this.menuToolbar.Height - this.captionLabel.Height);
+					base.Controls.Add(this.listView);
+				}
+				UniversalSkin universalSkin = (UniversalSkin)AppState.Skins.Skin("containeritem");
+				TouchLabelValueSkin touchLabelValueSkin2 = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
+				int num = 100;
+				if (touchLabelValueSkin2.Height > 0)
+				{
+					num = touchLabelValueSkin2.Height;
+				}
+				this.nameValue = new TouchLabelValue();
+				this.nameValue.Text = SharedRenderState.Context.gu("Editor.Name", new object[0]);
+				this.nameValue.HorizontalMargin = 15;
+				this.nameValue.TextWidth = 140;
+				this.nameValue.Skin = touchLabelValueSkin2;
+				global::Renderer.Controls.Button touchButton = new global::Renderer.Controls.Button
+				{
+					Vibrator = AppState.Vibrator,
+					IconAligment = Alignment.MiddleCenter,
+					NotifyLongMouseDown = false
+				};
+				touchButton.Skin = (ButtonBaseSkin)AppState.Skins.Skin("KeyboardBtn");
+				this.nameValue.AddButton("keyboard", touchButton);
+				this.nameValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jo);
+				this.listView.Items.Add(new ListViewContainerItem(this.nameValue)
+				{
+					Height = num,
+					HighlightedColor = Color.Transparent
+				});
+				this.descriptionValue = new TouchLabelValue();
+				this.descriptionValue.Text = SharedRenderState.Context.gu("Editor.Description", new object[0]);
+				this.descriptionValue.HorizontalMargin = 15;
+				this.descriptionValue.TextWidth = 140;
+				this.descriptionValue.Skin = touchLabelValueSkin2;
+				global::Renderer.Controls.Button touchButton2 = new global::Renderer.Controls.Button
+				{
+					Vibrator = AppState.Vibrator,
+					IconAligment = Alignment.MiddleCenter,
+					NotifyLongMouseDown = false
+				};
+				touchButton2.Skin = (ButtonBaseSkin)AppState.Skins.Skin("KeyboardBtn");
+				this.descriptionValue.AddButton("keyboard", touchButton2);
+				this.descriptionValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jp);
+				this.listView.Items.Add(new ListViewContainerItem(this.descriptionValue)
+				{
+					Height = num,
+					HighlightedColor = Color.Transparent
+				});
+				this.dateValue = new TouchLabelValue();
+				this.dateValue.Text = SharedRenderState.Context.gu("Editor.Date", new object[0]);
+				this.dateValue.HorizontalMargin = 15;
+				this.dateValue.TextWidth = 140;
+				this.dateValue.Skin = touchLabelValueSkin2;
+				global::Renderer.Controls.Button touchButton3 = new global::Renderer.Controls.Button
+				{
+					Vibrator = AppState.Vibrator,
+					IconAligment = Alignment.MiddleCenter,
+					NotifyLongMouseDown = false
+				};
+				touchButton3.Skin = (ButtonBaseSkin)AppState.Skins.Skin("DateEditBtn");
+				this.dateValue.AddButton("keyboard", touchButton3);
+				this.dateValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jn);
+				this.listView.Items.Add(new ListViewContainerItem(this.dateValue)
+				{
+					Height = num,
+					HighlightedColor = Color.Transparent
+				});
+				this.imageValue = new global::Renderer.Controls.ImageValue();
+				this.imageValue.Text = SharedRenderState.Context.gu("Editor.Image", new object[0]);
+				this.imageValue.TextAligment = Alignment.MiddleLeft;
+				this.imageValue.HorizontalMargin = 15;
+				this.imageValue.TextWidth = 140;
+				ImageValueSkin imageValueSkin = new ImageValueSkin();
+				touchLabelValueSkin2.CopyTo(imageValueSkin);
+				imageValueSkin.IconHeight = Convert.ToInt32((double)num * 0.9);
+				imageValueSkin.IconWidth = Convert.ToInt32((double)num * 0.9);
+				this.imageValue.Skin = imageValueSkin;
+				global::Renderer.Controls.Button touchButton4 = new global::Renderer.Controls.Button
+				{
+					Vibrator = AppState.Vibrator,
+					IconAligment = Alignment.MiddleCenter,
+					NotifyLongMouseDown = false
+				};
+				touchButton4.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
+				this.imageValue.AddButton("keyboard", touchButton4);
+				this.imageValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jl);
+				this.imageValue.ValueChanged += new EventHandler(this.jn);
+				this.listView.Items.Add(new ListViewContainerItem(this.imageValue)
+				{
+					Height = num,
+					HighlightedColor = Color.Transparent
+				});
+				this.iconValue = new global::Renderer.Controls.ImageValue();
+				this.iconValue.Text = SharedRenderState.Context.gu("Editor.Icon", new object[0]);
+				this.iconValue.HorizontalMargin = 15;
+				this.iconValue.TextWidth = 140;
+				ImageValueSkin imageValueSkin2 = new ImageValueSkin();
+				touchLabelValueSkin2.CopyTo(imageValueSkin2);
+				imageValueSkin2.IconHeight = 32;
+				imageValueSkin2.IconWidth = 32;
+				this.iconValue.Skin = imageValueSkin2;
+				global::Renderer.Controls.Button touchButton5 = new global::Renderer.Controls.Button
+				{
+					Vibrator = AppState.Vibrator,
+					IconAligment = Alignment.MiddleCenter,
+					NotifyLongMouseDown = false
+				};
+				touchButton5.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
+				this.iconValue.AddButton("keyboard", touchButton5);
+				this.iconValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jm);
+				this.iconValue.ValueChanged += new EventHandler(this.jm);
+				this.listView.Items.Add(new ListViewContainerItem(this.iconValue)
+				{
+					Height = num,
+					HighlightedColor = Color.Transparent
+				});
+				this.showCounterCheckBox = new TouchCheckBox();
+				this.showCounterCheckBox.Vibrator = AppState.Vibrator;
+				this.showCounterCheckBox.Text = SharedRenderState.Context.gu("Editor.ShowCounter", new object[0]);
+				this.showCounterCheckBox.HorizontalMargin = 15;
+				this.showCounterCheckBox.Spacing = 10;
+				this.showCounterCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
+				this.listView.Items.Add(new ListViewContainerItem(this.showCounterCheckBox)
+				{
+					Height = num,
+					HighlightedColor = Color.Transparent
+				});
+				this.showZodiacCheckBox = new TouchCheckBox();
+				this.showZodiacCheckBox.Vibrator = AppState.Vibrator;
+				this.showZodiacCheckBox.Text = SharedRenderState.Context.gu("Editor.ShowZodiac", new object[0]);
+				this.showZodiacCheckBox.HorizontalMargin = 15;
+				this.showZodiacCheckBox.Spacing = 10;
+				this.showZodiacCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
+				this.listView.Items.Add(new ListViewContainerItem(this.showZodiacCheckBox)
+				{
+					Height = num,
+					HighlightedColor = Color.Transparent
+				});
+				base.Color = ((UniversalSkin)this.menuToolbar.Skin).BackgroundColor;
+				base.Shown += new EventHandler(this.jl);
+			}
+			finally
+			{
+				Cursor.Current = Cursors.Default;
+			}
+		}
+	}
+}

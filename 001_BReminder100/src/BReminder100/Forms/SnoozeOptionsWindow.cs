@@ -1,0 +1,49 @@
+using Resources;
+using Renderer.BaseObjects.Controls.Forms;
+using Renderer.Controls;
+using Renderer.Controls.Base;
+using Renderer.Controls.Classes;
+using SharedState;
+using System;
+using System.Drawing;
+
+namespace Reminders
+{
+	internal partial class SnoozeOptionsWindow : BigWindow
+	{
+		private ListView listView;
+		private Menu menu;
+		private ScrollInputDialog inputDialog;
+		private bool changed = false;
+		private AppState.StreamReadHandler streamReadHandler;
+
+		public SnoozeOptionsWindow(FormBaseSkin skin)
+			: base(skin, SharedRenderState.Context.gu("Editor.SnoozeOptions", new object[0]))
+		{
+			this.toolbar.LeftButton.Text = SharedRenderState.Context.gu("Menu.Save", new object[0]);
+			this.toolbar.RightButton.Text = SharedRenderState.Context.gu("Menu.Menu", new object[0]);
+			this.toolbar.LeftButton.Click += new EventHandler(this.nt);
+			this.toolbar.Vibrator = AppState.Vibrator;
+			ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
+			this.listView = new ListView
+			{
+				Color = listItemSkin.BackgroundColor
+			};
+			if (listItemSkin.rl() != null)
+			{
+				TextureDecorator textureDecorator = new TextureDecorator(listItemSkin.rl());
+				textureDecorator.Bounds = new Rectangle(0, this.Caption.Height, base.Screen.Width, base.Screen.Height - this.toolbar.Height - this.Caption.Height);
+				textureDecorator.Color = listItemSkin.BackgroundColor;
+				this.listView.Margin = new Margin(listItemSkin.ListMargin);
+				textureDecorator.Control = this.listView;
+				base.Controls.Add(textureDecorator);
+			}
+			else
+			{
+				this.listView.Bounds = new Rectangle(0, this.Caption.Height, base.Screen.Width, base.Screen.Height - this.toolbar.Height - this.Caption.Height);
+				base.Controls.Add(this.listView);
+			}
+			this.nr();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Refreshing
+{
+    public interface IRefreshable
+    {
+        void Refresh();
+    }
+}

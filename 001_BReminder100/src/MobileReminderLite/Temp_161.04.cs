@@ -1,0 +1,9 @@
+namespace SharedState
+{
+    using ControlHooks;
+
+    public static class SharedRenderState
+    {
+        public static ControlHooks.RenderContext Context;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Renderer.Controls.Base
+{
+    public enum ToolTipPosition
+    {
+        Above = 0,
+        Below = 1
+    }
+}

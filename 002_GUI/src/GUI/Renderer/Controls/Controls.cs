@@ -1,0 +1,14 @@
+using Renderer.Visuals;
+using Renderer.Events;
+using Renderer.Controls.Base;
+using Renderer.Animations;
+using Renderer.Controls.Interfaces;
+using Renderer.Controls.Classes;
+
+namespace Renderer.Controls
+{
+    #region Enums
+    enum VerticalAlignment
+    { Top, Middle, Bottom }
+    #endregion
+}

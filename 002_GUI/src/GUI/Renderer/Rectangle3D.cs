@@ -1,0 +1,8 @@
+namespace Renderer.Visuals
+{
+    public enum RenderStyle
+    {
+        Plastic,
+        Chrome
+    }
+}

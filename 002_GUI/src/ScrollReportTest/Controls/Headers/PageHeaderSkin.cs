@@ -1,0 +1,7 @@
+namespace Renderer.Controls
+{
+    public class PageHeaderSkin : UniversalSkin, IXMLLoadedSkin
+    {
+        public PageHeaderSkin() { }
+    }
+}
