@@ -47,6 +47,61 @@ namespace BReminder.Tests
             return (T)form.Invoke(func);
         }
 
+        /// <summary>A tap at the form's client point: down, (wait), up, as the touch screen sends them.</summary>
+        public static void Click(int x, int y)
+        {
+            Press(x, y);
+            Release(x, y);
+        }
+
+        public static void Press(int x, int y)
+        {
+            Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        }
+
+        public static void Move(int x, int y)
+        {
+            Raise("OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, x, y, 0));
+        }
+
+        public static void Release(int x, int y)
+        {
+            Raise("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+        }
+
+        /// <summary>A drag from one point to another in the given number of steps.</summary>
+        public static void Drag(int x1, int y1, int x2, int y2, int steps)
+        {
+            Press(x1, y1);
+            for (int i = 1; i <= steps; i++)
+            {
+                Wait(15);
+                Move(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
+            }
+            Wait(15);
+            Release(x2, y2);
+        }
+
+        /// <summary>A key pressed and released on the form, as the device's keys send it.</summary>
+        public static void Key(Keys key)
+        {
+            Raise("OnKeyDown", new KeyEventArgs(key));
+            Raise("OnKeyUp", new KeyEventArgs(key));
+        }
+
+        public static void Type(string text)
+        {
+            foreach (char c in text)
+                Raise("OnKeyPress", new KeyPressEventArgs(c));
+        }
+
+        private static void Raise(string method, EventArgs e)
+        {
+            Do(() => typeof(System.Windows.Forms.Control)
+                .GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(form, new object[] { e }));
+        }
+
         /// <summary>Lets the UI thread run (timers, ticks, rendering) for the given time.</summary>
         public static void Wait(int milliseconds)
         {
