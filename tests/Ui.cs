@@ -102,6 +102,16 @@ namespace BReminder.Tests
                 .Invoke(form, new object[] { e }));
         }
 
+        /// <summary>What the screen shows in the form's client area (what the user sees).</summary>
+        public static Bitmap Screenshot()
+        {
+            Point origin = Do(() => form.PointToScreen(Point.Empty));
+            Bitmap bitmap = new Bitmap(form.ClientSize.Width, form.ClientSize.Height);
+            using (Graphics g = Graphics.FromImage(bitmap))
+                g.CopyFromScreen(origin, Point.Empty, bitmap.Size);
+            return bitmap;
+        }
+
         /// <summary>Lets the UI thread run (timers, ticks, rendering) for the given time.</summary>
         public static void Wait(int milliseconds)
         {

@@ -4,13 +4,10 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 
 using Renderer.Core;
-using Renderer.Gestures;
 using Renderer.Animations;
 using Renderer.Controls;
 using Renderer.Controls.Classes;
 using Renderer.Controls.Interfaces;
-using Renderer.Layout;
-using Renderer.Managed;
 using Renderer.OGL1Engine;
 using Renderer.Visuals;
 #region NestedTypes
@@ -18,7 +15,7 @@ using Renderer.Visuals;
 namespace Renderer.Controls
 {
 #line 27 "..\..\..\Source\Renderer\Controls\Control.cs"
-    public abstract class Control : IDisposable, IVisualControl, IControlAnimation
+    public abstract partial class Control : IDisposable, IVisualControl, IControlAnimation
     {
         private ControlFlags flags;
         private List<Transformation> animTransforms;
@@ -223,11 +220,27 @@ namespace Renderer.Controls
         public int Left
         {
             get { return this.location.X; }
+            set
+            {
+                if (this.location.X != value)
+                {
+                    this.location.X = value;
+                    OnLocationChanged();
+                }
+            }
         }
 
         public int Top
         {
             get { return this.location.Y; }
+            set
+            {
+                if (this.location.Y != value)
+                {
+                    this.location.Y = value;
+                    OnLocationChanged();
+                }
+            }
         }
 
         public int Right

@@ -9,7 +9,6 @@ namespace Renderer.Controls
     using Renderer.Controls.Base;
     using Renderer.OGL1Engine;
     using Renderer.Controls.Interfaces;
-    using Renderer.Controls.Events;
     
     public class ImageValue : NotifyEventControl
     {

@@ -7,7 +7,6 @@ namespace Renderer.Controls
     using Renderer.Controls.Base;
     using System.Drawing;
     using Renderer.OGL1Engine;
-    using Renderer.Controls.Events;
     using System.Windows.Forms;
     public class TouchCheckBox : NotifyEventControl, IInputEventBehavior
     {

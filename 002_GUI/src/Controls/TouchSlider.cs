@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Renderer.Controls;
 using Renderer.Controls.Base;
 using Renderer.Core;
-using Renderer.Messaging;
 using Renderer.OGL1Engine;
 using Renderer.Utils;
 using Renderer.Visuals;

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Drawing;
 using System.ComponentModel;
 
-using Renderer.Classes;
 using Renderer.OGL1Engine;
 using Renderer.Images;
 using Renderer.Controls;

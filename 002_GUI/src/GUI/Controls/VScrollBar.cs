@@ -5,7 +5,6 @@ using System.Drawing;
 using Renderer.Images;
 using Renderer.Visuals;
 using Renderer.Utils;
-using Renderer.Classes;
 
 #endregion
 

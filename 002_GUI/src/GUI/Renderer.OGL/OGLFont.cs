@@ -46,7 +46,7 @@ namespace Renderer.OGL1Engine
 		private int elipsisWidth;
 		public static string DefaultCharacters;
 		public static string NumericCharacters = "1234567890-.,*%#=+\\/;:";
-		private static readonly Bitmap fontBitmap = new Bitmap(1, 1, PixelFormat.Format16bppRgb565);
+		private static readonly Bitmap fontBitmap = new Bitmap(1, 1, PixelFormat.Format32bppRgb);
 		private static readonly Graphics fontGraphics = Graphics.FromImage(fontBitmap);
 
 		private OGLImage texture;

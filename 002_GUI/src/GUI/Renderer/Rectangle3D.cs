@@ -3,6 +3,7 @@ namespace Renderer.Visuals
     public enum RenderStyle
     {
         Plastic,
-        Chrome
+        Chrome,
+        Default = Plastic
     }
 }

@@ -5,7 +5,7 @@ namespace Renderer.Utils
 {
 	internal static class RectangleUtil	
 	{
-		public static Rectangle Cut(Rectangle inner, Rectangle outer)
+		public static Rectangle Cut(this Rectangle inner, Rectangle outer)
 		{
 			int left=inner.Left, right=inner.Right;
 			int top=inner.Top,bottom=inner.Bottom;

@@ -8,15 +8,10 @@ using Renderer.Controls.Classes;
 using Renderer.Animations;
 using Renderer.Core;
 using Renderer.Utils;
-using Renderer.Algebra;
-using Renderer.Controls.Base.Properties;
-using Renderer.Controls.Events;
 using Renderer.Controls.Utils;
-using Renderer.Threading;
 using System.Collections;
 using Renderer.Controls.Interfaces;
 using Renderer;
-using Renderer.Skins;
 
 namespace Renderer.Controls
 {

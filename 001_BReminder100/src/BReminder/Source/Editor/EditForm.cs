@@ -9,7 +9,6 @@ using Renderer.BaseObjects;
 using Renderer.BaseObjects.Controls;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
-using Renderer.Controls.DropDownControls;
 using SharedState;
 
 

@@ -110,6 +110,10 @@ namespace Renderer.Controls
 
         LayoutAppearance = Appearance | Layout,
 
+        Clipping = Padding,
+        Initialized = Uninitialized,
+        LayoutInvalidated = Size | Layout,
+
         All = 0xFFFF & (~(Custom | Text | Texture))
     }
 

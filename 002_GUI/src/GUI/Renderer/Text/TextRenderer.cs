@@ -6,7 +6,10 @@ namespace Renderer.OGL1Engine
     {
         Near = 0,
         Far = 1,
-        Center = 2
+        Center = 2,
+        Left = Near,
+        MiddleLeft = Near,
+        MiddleCenter = Center
     }
 
     [Flags]

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-using Renderer.Drawing;
 
-using AlphaImageLibrary;
 
 namespace Renderer.Controls
 {

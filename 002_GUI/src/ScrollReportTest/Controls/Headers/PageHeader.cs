@@ -10,7 +10,6 @@ using Renderer.Controls.Interfaces;
 using Renderer.Controls.Classes;
 using Renderer.Animations;
 using Renderer.Images;
-using Renderer.Core.Interfaces;
 
 namespace Renderer.Controls
 {

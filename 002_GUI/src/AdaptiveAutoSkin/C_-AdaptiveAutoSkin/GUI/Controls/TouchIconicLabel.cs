@@ -6,7 +6,6 @@ using System.Xml;
 using Renderer.OGL1Engine;
 using Renderer.Utils;
 using Renderer.Visuals;
-using Renderer.T9;
 
 namespace Renderer.Controls
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
-using WindowsMobile.WindowsMobileUtilities;
-using AlphaImageLibrary;
 using Renderer.Core;
 using Renderer.Animations;
 using System.Windows.Forms;

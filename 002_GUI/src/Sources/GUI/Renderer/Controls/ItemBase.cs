@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Renderer.Controls.Components;
 using Renderer.Controls.Interfaces;
 using Renderer.Controls.Base;
 

@@ -1,6 +1,5 @@
 using System;
 using Renderer.Controls.Base;
-using Renderer.Skins;
 using Renderer.Visuals;
 
 namespace Renderer.Controls.Base

@@ -65,7 +65,7 @@ namespace Renderer.Utils
             };
         }
 
-        public static Color AlphaColor(Color c, int alpha)
+        public static Color AlphaColor(this Color c, int alpha)
         {
             UInt32 a = (UInt32)alpha;
             a <<= 24;
@@ -75,7 +75,7 @@ namespace Renderer.Utils
             return Color.FromArgb(newcolor);
         }
 
-        public static Color AlphaSwapBRColor(Color c, int alpha)
+        public static Color AlphaSwapBRColor(this Color c, int alpha)
         {
             UInt32 a = (UInt32)alpha;
             a <<= 24;

@@ -6,7 +6,6 @@ using Renderer.Utils;
 using Renderer.OGL1Engine;
 using Renderer.Controls.Base;
 using Renderer.Animations;
-using Renderer.Parsers;
 
 namespace Renderer.Controls.Base
 {

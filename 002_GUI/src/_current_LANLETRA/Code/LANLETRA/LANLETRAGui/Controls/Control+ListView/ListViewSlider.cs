@@ -6,7 +6,6 @@ using Renderer.OGL1Engine;
 using Renderer.Utils;
 using Renderer.Images;
 using Renderer.Animations;
-using Renderer.Service;
 using Renderer.Controls;
 
 namespace Renderer.Controls

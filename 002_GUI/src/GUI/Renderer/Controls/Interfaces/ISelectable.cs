@@ -1,0 +1,9 @@
+namespace Renderer.Controls.Interfaces
+{
+    /// <summary>
+    /// Marks an item that a list can select.
+    /// </summary>
+    public interface ISelectable
+    {
+    }
+}
