@@ -19,16 +19,22 @@ namespace BReminder.Tests
         static Ui()
         {
             ManualResetEvent ready = new ManualResetEvent(false);
+            // The UI thread must not touch Ui's statics while this constructor runs (it would wait for it).
+            Form created = null;
             Thread thread = new Thread(() =>
             {
-                form = new Form { ClientSize = new Size(480, 640), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0) };
-                form.Load += (s, e) => ready.Set();
-                Application.Run(form);
+                // No border: under Xvfb there is no window manager, and Mono then sizes a bordered form's client
+                // window like the whole form, so the GL surface would not be the 480x640 client area.
+                created = new Form { ClientSize = new Size(480, 640), StartPosition = FormStartPosition.Manual, Location = new Point(0, 0), FormBorderStyle = FormBorderStyle.None };
+                // Shown, not Load: right after Load, Mono's Invoke still runs on the calling thread.
+                created.Shown += (s, e) => ready.Set();
+                Application.Run(created);
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             ready.WaitOne();
+            form = created;
         }
 
         /// <summary>The test program's window (480x640, the device's VGA screen).</summary>

@@ -55,13 +55,14 @@ namespace Renderer.Controls
 
         protected override void OnLayout()
         {
-            if (CheckFlag(InvalidationFlag.Color))
+            if (CheckFlag(InvalidationFlag.Color | InvalidationFlag.Size))
             {
                 if (this.color != Color.Empty)
                 {
                     if (this.background == null)
                         this.background = new RectangleVisual();
                     background.Color = color;
+                    background.Size = Scale(this.Size);
                     this.Visuals = new Visual[] { background };
                 }
                 else

@@ -21,6 +21,7 @@ namespace Renderer.Core
             this.timer = new Timer();
             this.timer.Interval = Interval;
             this.timer.Tick += OnTimerTick;
+            this.viewArea.Window.Paint += OnWindowPaint;
         }
 
         /// <summary>
@@ -61,6 +62,7 @@ namespace Renderer.Core
                 this.timer.Enabled = false;
                 this.timer.Tick -= OnTimerTick;
                 this.timer.Dispose();
+                this.viewArea.Window.Paint -= OnWindowPaint;
             }
             this.timer = null;
         }
@@ -69,6 +71,14 @@ namespace Renderer.Core
         {
             RaiseTick();
             this.viewArea.Render();
+        }
+
+        /// <summary>
+        /// The window painted over the frame (shown, uncovered): the next tick renders it again.
+        /// </summary>
+        private void OnWindowPaint(object sender, PaintEventArgs e)
+        {
+            this.viewArea.Invalidate();
         }
 
         private void RaiseTick()

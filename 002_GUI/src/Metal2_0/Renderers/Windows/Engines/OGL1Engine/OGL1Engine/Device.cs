@@ -55,6 +55,7 @@ namespace Renderer.OGL1Engine
         private static IntPtr context;
 
         private IntPtr surface;
+        private Form window;
         private ShadeModel shadeModel;
         private Comparison depthFunction;
 
@@ -89,6 +90,17 @@ namespace Renderer.OGL1Engine
 
             Capabilities = new Capabilities();
             ClientState = new ClientState();
+
+            // the window may not have its final size yet when the surface is made
+            this.window = window;
+            OnWindowResize(window, EventArgs.Empty);
+            window.Resize += OnWindowResize;
+        }
+
+        private void OnWindowResize(object sender, EventArgs e)
+        {
+            Size size = this.window.ClientSize;
+            gl.Viewport(0, 0, size.Width, size.Height);
         }
 
         public Capabilities Capabilities { get; private set; }
@@ -172,6 +184,7 @@ namespace Renderer.OGL1Engine
         {
             if (surface != IntPtr.Zero)
             {
+                window.Resize -= OnWindowResize;
                 eglMakeCurrent(display, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
                 eglDestroySurface(display, surface);
                 surface = IntPtr.Zero;

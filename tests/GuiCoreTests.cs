@@ -1,0 +1,139 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Reflection;
+using Renderer.Controls;
+using Renderer.Core;
+using Renderer.OGL1Engine;
+using Xunit;
+using Control = Renderer.Controls.Control;
+
+namespace BReminder.Tests
+{
+    public class GuiCoreTests
+    {
+        private static readonly Color Blue = Color.FromArgb(0, 0, 200);
+
+        /// <summary>Puts a control on the screen as a window does (ViewArea.Attach) and lets it render.</summary>
+        private static void Show(Control control)
+        {
+            Ui.Do(() =>
+            {
+                if (ViewArea.Current == null)
+                    ViewArea.Initialize(Ui.Form);
+                typeof(ViewArea).GetMethod("Attach", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ViewArea.Current, new object[] { control });
+                ViewArea.Current.Invalidate();
+            });
+            Ui.Wait(300);
+        }
+
+        private static void Hide(Control control)
+        {
+            Ui.Do(() => typeof(ViewArea).GetMethod("Detach", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ViewArea.Current, new object[] { control }));
+        }
+
+        private static bool Near(Color a, Color b)
+        {
+            return Math.Abs(a.R - b.R) < 8 && Math.Abs(a.G - b.G) < 8 && Math.Abs(a.B - b.B) < 8;
+        }
+
+        [Fact]
+        public void FrameShowsPanelColorAndLabelText()
+        {
+            Panel panel = null;
+            Ui.Do(() =>
+            {
+                panel = new Panel { Bounds = new Rectangle(0, 0, 480, 640), Color = Blue };
+                panel.Controls.Add(new Label { Text = "Hello World", Bounds = new Rectangle(20, 20, 300, 40), TextColor = Color.White });
+            });
+            Show(panel);
+            try
+            {
+                using (Bitmap shot = Ui.Screenshot())
+                {
+                    Assert.True(Near(Blue, shot.GetPixel(400, 600)), "panel colour: " + shot.GetPixel(400, 600));
+                    int text = 0, outside = 0;
+                    // from x = 10: ViewArea's hidden input TextBox (0x0 on the device) is one pixel wide at 0,0 under Mono
+                    for (int y = 0; y < 100; y++)
+                        for (int x = 10; x < 480; x++)
+                        {
+                            bool light = shot.GetPixel(x, y).GetBrightness() > 0.6f;
+                            if (light && x >= 20 && x < 320 && y >= 20 && y < 60)
+                                text++;
+                            else if (light)
+                                outside++;
+                        }
+                    Assert.True(text > 50, "text pixels in the label: " + text);
+                    Assert.True(outside == 0, "light pixels outside the label: " + outside);
+                }
+            }
+            finally
+            {
+                Hide(panel);
+            }
+        }
+
+        [Fact]
+        public void ClickOnTheFormReachesTheButton()
+        {
+            Button button = null;
+            int clicks = 0;
+            Ui.Do(() =>
+            {
+                button = new Button { Text = "OK", Bounds = new Rectangle(100, 300, 200, 80) };
+                button.Click += (s, e) => clicks++;
+            });
+            Show(button);
+            try
+            {
+                Ui.Click(20, 20);
+                Ui.Wait(400);
+                Assert.Equal(0, clicks);
+                Ui.Click(150, 340);
+                Ui.Wait(400);
+                Assert.Equal(1, clicks);
+            }
+            finally
+            {
+                Hide(button);
+            }
+        }
+
+        [Fact]
+        public void TextureFromPngHasTheImageSizeAndDrawsItsColour()
+        {
+            MemoryStream png = new MemoryStream();
+            using (Bitmap image = new Bitmap(40, 24))
+            {
+                using (Graphics g = Graphics.FromImage(image))
+                    g.Clear(Color.Red);
+                image.Save(png, ImageFormat.Png);
+            }
+            png.Position = 0;
+            PictureBox picture = null;
+            Ui.Do(() =>
+            {
+                if (ViewArea.Current == null)
+                    ViewArea.Initialize(Ui.Form);
+                OGLImage texture = new OGLImage();
+                texture.LoadFromStream(png);
+                Assert.Equal(new Size(40, 24), texture.Size);
+                picture = new PictureBox { Image = texture, Bounds = new Rectangle(200, 400, 40, 24) };
+            });
+            Show(picture);
+            try
+            {
+                using (Bitmap shot = Ui.Screenshot())
+                {
+                    Assert.True(Near(Color.Red, shot.GetPixel(220, 412)), "picture: " + shot.GetPixel(220, 412));
+                    Assert.False(Near(Color.Red, shot.GetPixel(260, 412)), "beside the picture: " + shot.GetPixel(260, 412));
+                }
+            }
+            finally
+            {
+                Hide(picture);
+            }
+        }
+    }
+}
