@@ -3,7 +3,6 @@ namespace Renderer.Controls
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using Renderer.Events;
     using Renderer.Utils;
     using Renderer.Visuals;
     using Renderer.Controls.Base;
@@ -118,7 +117,7 @@ namespace Renderer.Controls
                 if (spacing != value)
                 {
                     spacing = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(InvalidationFlag.Layout);
                 }
             }
         }
@@ -135,7 +134,7 @@ namespace Renderer.Controls
                 if (hmargin != value)
                 {
                     hmargin = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(InvalidationFlag.Layout);
                 }
             }
         }

@@ -1,6 +1,5 @@
 namespace Renderer.Controls
 {
-    using Renderer.Events;
     using Renderer.Controls.Base;
     using Renderer.Visuals;
     using WindowsMobile.Led;

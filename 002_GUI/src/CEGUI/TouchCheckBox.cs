@@ -2,7 +2,6 @@ namespace Renderer.Controls
 {
     using System;
 
-    using Renderer.Events;
     using Renderer.Visuals;
     using Renderer.Controls.Base;
     using System.Drawing;
@@ -139,7 +138,7 @@ namespace Renderer.Controls
                 if (spacing != value)
                 {
                     spacing = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(InvalidationFlag.Layout);
                 }
             }
         }
@@ -156,7 +155,7 @@ namespace Renderer.Controls
                 if (hmargin != value)
                 {
                     hmargin = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(InvalidationFlag.Layout);
                 }
             }
         }

@@ -439,7 +439,7 @@ namespace Renderer.Controls
 		{
             background = new BackgroundVisual
 			{ 
-				Colors = Utils.ColorUtil.SingleColor(Utils.ColorUtil.AlphaColor(Color.White, 128))
+				Colors = Renderer.Utils.ColorUtil.SingleColor(Renderer.Utils.ColorUtil.AlphaColor(Color.White, 128))
 			};
 		}
 

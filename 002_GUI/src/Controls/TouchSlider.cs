@@ -54,12 +54,12 @@ namespace Renderer.Controls
             slidebkg = new BackgroundVisual
             {
                 Size = new Size(1, 23),
-                Colors = Utils.ColorUtil.SingleColor(Color.White)
+                Colors = Renderer.Utils.ColorUtil.SingleColor(Color.White)
             };
             slideval = new SlideValueVisual
             {
                 Size = new Size(1, 21),
-                Colors = Utils.ColorUtil.SingleColor(Color.White)
+                Colors = Renderer.Utils.ColorUtil.SingleColor(Color.White)
             };
             caption = new Renderer.Visuals.StringVisual();
             leftstring = new Renderer.Visuals.StringVisual();
@@ -785,22 +785,22 @@ namespace Renderer.Controls
             slidebkg.Texture = Skin.PieceBackground;
             if (slidebkg.Texture != null)
             {
-                slidebkg.Colors = Utils.ColorUtil.SingleColor(Color.White);
+                slidebkg.Colors = Renderer.Utils.ColorUtil.SingleColor(Color.White);
                 slidebkg.Size = new Size(slidebkg.Width, slidebkg.Texture.SourceImageInfo.Height);
             }
             else
             {
-                slidebkg.Colors = Utils.ColorUtil.SingleColor(Skin.BackgroundColor);
+                slidebkg.Colors = Renderer.Utils.ColorUtil.SingleColor(Skin.BackgroundColor);
             }
 
             if (slideval.Texture != null)
             {
-                slideval.Colors = Utils.ColorUtil.SingleColor(Color.White);
+                slideval.Colors = Renderer.Utils.ColorUtil.SingleColor(Color.White);
                 slideval.Size = new Size(slideval.Width, slideval.Texture.SourceImageInfo.Height);
             }
             else
             {
-                slideval.Colors = Utils.ColorUtil.SingleColor(Skin.TextColor);
+                slideval.Colors = Renderer.Utils.ColorUtil.SingleColor(Skin.TextColor);
             }
         }
 

@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using Renderer.Animations;
 using Renderer.Visuals;
 using Renderer.Controls.Base;
+using Renderer.Controls.Classes;
 using WindowsMobile.Led;
 using Animation = Renderer.Animations.Animation;
 using System.Xml;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using Renderer.Utils;
 using System.Windows.Forms;
-using Renderer.Resources;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
 using Renderer.Controls.Interfaces;

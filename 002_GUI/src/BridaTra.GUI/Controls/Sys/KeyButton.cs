@@ -10,7 +10,7 @@ namespace Renderer.Controls.Sys
     /// <summary>
     /// Represents a key button to be used in the soft keyboard.
     /// </summary>
-    internal class KeyButton : Control, ISkinned<ImageSchema>
+    public class KeyButton : Control, ISkinned<ImageSchema>
     {
         static readonly Color[] selectedButton = Renderer.Utils.ColorUtil.CreatePlasticColors(Color.FromArgb(20, 172, 255));
         static readonly Color[] normalButtonColors = Renderer.Utils.ColorUtil.CreatePlasticColors(Color.Black);

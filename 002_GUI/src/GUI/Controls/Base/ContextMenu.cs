@@ -4,7 +4,6 @@ using System;
 using System.Windows.Forms;
 
 using Renderer.Animations;
-using Renderer.Classes;
 using Renderer.Controls.Interfaces;
 
 #endregion

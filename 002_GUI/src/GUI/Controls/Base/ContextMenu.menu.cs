@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Drawing;
 
-using Renderer.Classes;
 using Renderer.Controls.Classes;
 using Renderer.Controls.Interfaces;
 using Renderer.Core;
-using Renderer.EventArguments;
 using Renderer.Animations;
 using Renderer.Controls.Utils;
 

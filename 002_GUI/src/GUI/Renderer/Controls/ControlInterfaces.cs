@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Renderer.Visuals;
-using Renderer.Events;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
 using Renderer.Animations;
@@ -12,12 +11,12 @@ using Renderer.Controls.Interfaces;
 namespace Renderer.Controls
 {
     public delegate void TouchPanelButtonClickEventHandler(TouchKeyPanel sender, string ButtonKey);
-    public delegate void TouchKeyboardKeyPressHandler(TouchKeyboard sender, TouchKeyboard.KeyButton ButtonPressed, string Value);
+    public delegate void TouchKeyboardKeyPressHandler(KeyboardPanel sender, Sys.KeyButton ButtonPressed, string Value);
     public delegate void DialogResultEventHandler(object sender, DialogEventArgs e);
 
-    public enum MouseUpReason { ButtonUp = 1, BeginScroll = 2 }
+    public enum MouseUpReason { ButtonUp = 1, BeginScroll = 2, MouseUpAsClick = ButtonUp, MouseUpAsDrag = BeginScroll }
 
-    public enum MouseClickType { SingleClick = 0, DoubleClick = 1 }
+    public enum MouseClickType { SingleClick = 0, DoubleClick = 1, DelayedDoubleClick = DoubleClick }
 
     public enum PageTransitionState { Begin = 0, Progress = 1, End = 2 }
 

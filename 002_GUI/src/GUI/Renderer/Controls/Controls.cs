@@ -1,5 +1,4 @@
 using Renderer.Visuals;
-using Renderer.Events;
 using Renderer.Controls.Base;
 using Renderer.Animations;
 using Renderer.Controls.Interfaces;

@@ -1,7 +1,6 @@
 using System;
 using Renderer.Visuals;
 using Renderer.Controls;
-using Renderer.Events;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
 using Renderer.Controls.Interfaces;
@@ -23,6 +22,10 @@ namespace Renderer.Animations
         SwipeToRight = 0x00000008,
         SwipeUp = 0x00000010,
         SwipeDown = 0x00000020,
+
+        //      Swipe axes
+        Horizontal = SwipeToLeft | SwipeToRight,
+        Vertical = SwipeUp | SwipeDown,
 
         //      Fade in/out
         Fade = 0x00000040,

@@ -4,7 +4,6 @@ using Renderer.Visuals;
 using Renderer.Utils;
 using System.Drawing;
 using Renderer.OGL1Engine;
-using Renderer.Resources;
 using Renderer.Core;
 using Renderer.Controls.Interfaces;
 using Renderer.Controls.Classes;

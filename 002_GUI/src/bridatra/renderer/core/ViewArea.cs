@@ -199,6 +199,16 @@ namespace Renderer.Core
             this.MessageServer.HideToolTip();
         }
 
+        private Viewport currentViewport = new Viewport();
+        /// <summary>
+        /// Gets the viewport that menus and dialogs are shown in.
+        /// </summary>
+        /// <value>The viewport.</value>
+        public Viewport CurrentViewport
+        {
+            get { return this.currentViewport; }
+        }
+
 
         public static ViewArea Current
         {

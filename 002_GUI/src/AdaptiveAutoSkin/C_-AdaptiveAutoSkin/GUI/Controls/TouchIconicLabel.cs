@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Renderer.OGL1Engine;
+using OGLEngine = Renderer.OGL1Engine;
 using Renderer.Utils;
 using Renderer.Visuals;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Security.Principal;
 using Renderer.Animations;
-using Renderer.AppManagement;
 using Renderer.Controls.Interfaces;
-using Renderer.Delegates;
 using Renderer.Images;
 using Renderer.OGL1Engine;
-using Renderer.SkinManagment;
 using Renderer.Utils;
 using Renderer.Visuals;
 using System.Windows.Forms;
