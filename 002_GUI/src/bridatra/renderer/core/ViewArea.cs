@@ -63,7 +63,7 @@ namespace Renderer.Core
             Renderer = new OGLRenderer(this.Device, window.ClientRectangle);
             this.internalControls = new List<Controls.Control>();
 
-            TextBox tb = new TextBox();
+            System.Windows.Forms.TextBox tb = new System.Windows.Forms.TextBox();
             tb.Size = new Size(0, 0);
             window.Controls.Add(tb);
             tb.Focus();
