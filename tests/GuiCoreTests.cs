@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
+using Renderer.Animations;
 using Renderer.Controls;
 using Renderer.Core;
 using Renderer.OGL1Engine;
@@ -98,6 +99,60 @@ namespace BReminder.Tests
             {
                 Hide(button);
             }
+        }
+
+        [Fact]
+        public void DragOnTheFormScrollsTheScrollPanel()
+        {
+            ScrollPanel scroll = null;
+            Ui.Do(() =>
+            {
+                scroll = new ScrollPanel { Bounds = new Rectangle(0, 0, 480, 640) };
+                for (int i = 0; i < 20; i++)
+                    scroll.Controls.Add(new Panel { Bounds = new Rectangle(0, i * 100, 480, 100), Color = i % 2 == 0 ? Blue : Color.Red });
+            });
+            Show(scroll);
+            try
+            {
+                Assert.Equal(2000, Ui.Do(() => scroll.TotalHeight));
+                Ui.Drag(240, 500, 240, 200, 10);
+                Ui.Wait(800);
+                int top = Ui.Do(() => scroll.TopOffset);
+                Assert.True(top >= 200 && top <= 2000 - 640, "top offset " + top);
+                using (Bitmap shot = Ui.Screenshot())
+                {
+                    // the row that starts at 100 * n is blue for even n
+                    int row = (top / 100 + 1) * 100;
+                    Color expected = row / 100 % 2 == 0 ? Blue : Color.Red;
+                    Assert.True(Near(expected, shot.GetPixel(240, row - top + 50)), "row " + row + ": " + shot.GetPixel(240, row - top + 50));
+                }
+            }
+            finally
+            {
+                Hide(scroll);
+            }
+        }
+
+        [Fact]
+        public void ClockRunsAnAnimationToItsEnd()
+        {
+            Animation animation = null;
+            int steps = 0, completed = 0;
+            Ui.Do(() =>
+            {
+                if (ViewArea.Current == null)
+                    ViewArea.Initialize(Ui.Form);
+                animation = new Animation(200, 0, 100, 0);
+                animation.Progress += (s, e) => steps++;
+                animation.Complete += (s, e) => completed++;
+                animation.InvokeAsync();
+            });
+            Ui.Wait(150);
+            Assert.Equal(0, completed);
+            Ui.Wait(400);
+            Assert.Equal(1, completed);
+            Assert.Equal(100, animation.Value);
+            Assert.True(steps > 2, "steps " + steps);
         }
 
         [Fact]
