@@ -118,7 +118,7 @@ namespace Renderer.Controls
                 if (spacing != value)
                 {
                     spacing = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(Renderer.Controls.InvalidationFlag.Layout);
                 }
             }
         }
@@ -135,7 +135,7 @@ namespace Renderer.Controls
                 if (hmargin != value)
                 {
                     hmargin = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(Renderer.Controls.InvalidationFlag.Layout);
                 }
             }
         }

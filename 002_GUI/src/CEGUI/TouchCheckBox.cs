@@ -139,7 +139,7 @@ namespace Renderer.Controls
                 if (spacing != value)
                 {
                     spacing = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(Renderer.Controls.InvalidationFlag.Layout);
                 }
             }
         }
@@ -156,7 +156,7 @@ namespace Renderer.Controls
                 if (hmargin != value)
                 {
                     hmargin = value;
-                    Invalidate(Renderer.Controls.Base.InvalidationFlag.Layout);
+                    Invalidate(Renderer.Controls.InvalidationFlag.Layout);
                 }
             }
         }

@@ -60,7 +60,7 @@ namespace Renderer.Controls
 				int x = 0;
 				int w = buttonSize;
 				int h = buttonSize;
-				int y = Position == Position.Above? 8 : 24;
+				int y = Position == ToolTipPosition.Above? 8 : 24;
 
 				foreach (ImageButton b in buttons)
 				{

@@ -181,7 +181,7 @@ namespace Renderer.Controls
             newTab.Tag = Tag;
             newTab.Caption = new Label
             {
-                Flags = ControlFlags.DisableHitTest,
+                Flags = Classes.ControlFlags.DisableHitTest,
                 TextColor = textColor,
                 Text = newTab.Text,
                 Alignment = Engine.Alignment.Center,

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 
 using Renderer.Core;
-using Renderer.Resources;
 using Renderer.Utils;
 using Renderer.Animations;
 using Renderer.Visuals;

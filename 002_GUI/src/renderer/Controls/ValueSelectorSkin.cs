@@ -1,7 +1,6 @@
 using System.Drawing;
 
 using Renderer.Visuals;
-using Renderer.Resources;
 using Renderer.OGL1Engine;
 using Renderer.Utils;
 

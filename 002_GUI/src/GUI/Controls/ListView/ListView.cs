@@ -2,7 +2,6 @@
 
 using System.Drawing;
 
-using Renderer.Classes;
 using Renderer.Visuals;
 using Renderer.Utils;
 using Renderer.Controls.Base;

@@ -2,7 +2,7 @@ using Renderer.Controls;
 
 namespace Renderer.Controls.Base
 {
-    public class ListViewBaseSkin : UniversalSkin, IXMLLoadedSkin
+    public partial class ListViewBaseSkin : UniversalSkin, IXMLLoadedSkin
     {
         public ListViewBaseSkin() { }
         public void LoadFromXML(XMLSkinLoader Loader)

@@ -194,7 +194,7 @@ namespace Renderer.Controls
 			header.Bounds = new Rectangle(0, 0, Width, header.Height);
 			if (CheckFlag(InvalidationFlag.Color))
 			{
-				background.Colors = Utils.ColorUtil.CreatePlasticColors(color);
+				background.Colors = Renderer.Utils.ColorUtil.CreatePlasticColors(color);
 			}
 			base.OnLayout();
 		}

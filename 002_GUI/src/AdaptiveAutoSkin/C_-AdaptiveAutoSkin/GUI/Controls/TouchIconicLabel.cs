@@ -9,6 +9,7 @@ using Renderer.Visuals;
 
 namespace Renderer.Controls
 {
+    using OGLEngine = Renderer.OGL1Engine;
 	/// <summary>
 	/// Control containing text preceded by icon
 	/// </summary>

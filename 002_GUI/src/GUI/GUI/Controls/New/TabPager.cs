@@ -5,7 +5,6 @@ using Renderer.Controls.Interfaces;
 using System.Drawing;
 using Renderer.Animations;
 using Renderer.Controls.Base;
-using Renderer.Controls.Skinning;
 using WindowsMobile.Led;
 
 namespace Renderer.Controls

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Renderer.Controls.Skinning;
 using Renderer.Controls.Base;
 using System.Xml;
 

@@ -5,7 +5,7 @@ using System.Xml;
 
 namespace Renderer.Controls.Base
 {
-    public class ListViewBaseSkin : UniversalSkin, IXMLLoadedSkin
+    public partial class ListViewBaseSkin : UniversalSkin, IXMLLoadedSkin
     {
         public Color HighlightedTextColor = Color.White;
         public Color HighlightedColor = Color.Tomato;
