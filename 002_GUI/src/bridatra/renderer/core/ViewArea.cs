@@ -63,7 +63,7 @@ namespace Renderer.Core
             Renderer = new OGLRenderer(this.Device, window.ClientRectangle);
             this.internalControls = new List<Controls.Control>();
 
-            TextBox tb = new TextBox();
+            System.Windows.Forms.TextBox tb = new System.Windows.Forms.TextBox();
             tb.Size = new Size(0, 0);
             window.Controls.Add(tb);
             tb.Focus();
@@ -197,6 +197,16 @@ namespace Renderer.Core
         public void HideToolTip()
         {
             this.MessageServer.HideToolTip();
+        }
+
+        private Viewport currentViewport = new Viewport();
+        /// <summary>
+        /// Gets the viewport that menus and dialogs are shown in.
+        /// </summary>
+        /// <value>The viewport.</value>
+        public Viewport CurrentViewport
+        {
+            get { return this.currentViewport; }
         }
 
 
