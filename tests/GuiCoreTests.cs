@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using Renderer.Animations;
 using Renderer.Controls;
 using Renderer.Core;
@@ -16,22 +15,26 @@ namespace BReminder.Tests
     {
         private static readonly Color Blue = Color.FromArgb(0, 0, 200);
 
-        /// <summary>Puts a control on the screen as a window does (ViewArea.Attach) and lets it render.</summary>
-        private static void Show(Control control)
+        /// <summary>Shows a control in a window on the form, as the program does, and lets it render.</summary>
+        private static Window Show(Control control)
         {
-            Ui.Do(() =>
+            Window window = Ui.Do(() =>
             {
                 if (ViewArea.Current == null)
                     ViewArea.Initialize(Ui.Form);
-                typeof(ViewArea).GetMethod("Attach", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ViewArea.Current, new object[] { control });
-                ViewArea.Current.Invalidate();
+                Window w = new Window();
+                w.Controls.Add(control);
+                w.Show(TransitionMode.Show);
+                return w;
             });
             Ui.Wait(300);
+            return window;
         }
 
-        private static void Hide(Control control)
+        private static void Hide(Window window)
         {
-            Ui.Do(() => typeof(ViewArea).GetMethod("Detach", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ViewArea.Current, new object[] { control }));
+            Ui.Do(() => window.Hide(TransitionMode.Hide));
+            Ui.Wait(500);
         }
 
         private static bool Near(Color a, Color b)
@@ -48,7 +51,7 @@ namespace BReminder.Tests
                 panel = new Panel { Bounds = new Rectangle(0, 0, 480, 640), Color = Blue };
                 panel.Controls.Add(new Label { Text = "Hello World", Bounds = new Rectangle(20, 20, 300, 40), TextColor = Color.White });
             });
-            Show(panel);
+            Window window = Show(panel);
             try
             {
                 using (Bitmap shot = Ui.Screenshot())
@@ -71,7 +74,7 @@ namespace BReminder.Tests
             }
             finally
             {
-                Hide(panel);
+                Hide(window);
             }
         }
 
@@ -85,7 +88,7 @@ namespace BReminder.Tests
                 button = new Button { Text = "OK", Bounds = new Rectangle(100, 300, 200, 80) };
                 button.Click += (s, e) => clicks++;
             });
-            Show(button);
+            Window window = Show(button);
             try
             {
                 Ui.Click(20, 20);
@@ -97,7 +100,7 @@ namespace BReminder.Tests
             }
             finally
             {
-                Hide(button);
+                Hide(window);
             }
         }
 
@@ -111,7 +114,7 @@ namespace BReminder.Tests
                 for (int i = 0; i < 20; i++)
                     scroll.Controls.Add(new Panel { Bounds = new Rectangle(0, i * 100, 480, 100), Color = i % 2 == 0 ? Blue : Color.Red });
             });
-            Show(scroll);
+            Window window = Show(scroll);
             try
             {
                 Assert.Equal(2000, Ui.Do(() => scroll.TotalHeight));
@@ -129,7 +132,7 @@ namespace BReminder.Tests
             }
             finally
             {
-                Hide(scroll);
+                Hide(window);
             }
         }
 
@@ -176,7 +179,7 @@ namespace BReminder.Tests
                 Assert.Equal(new Size(40, 24), texture.Size);
                 picture = new PictureBox { Image = texture, Bounds = new Rectangle(200, 400, 40, 24) };
             });
-            Show(picture);
+            Window window = Show(picture);
             try
             {
                 using (Bitmap shot = Ui.Screenshot())
@@ -187,7 +190,7 @@ namespace BReminder.Tests
             }
             finally
             {
-                Hide(picture);
+                Hide(window);
             }
         }
     }
