@@ -30,6 +30,53 @@ namespace Reminders
 		[DllImport("BREngine", EntryPoint = "BRInit")]
 		public static extern bool BRInit(byte[] key, byte[] data);
 
+		internal static void PowerOn()
+		{
+			SetSystemPowerState(IntPtr.Zero, PowerStateOn, PowerForce);
+		}
+
+		internal static bool RunAppAtTime(string application, DateTime time)
+		{
+			SystemTime systemTime = new SystemTime(time);
+			return CeRunAppAtTime(application, ref systemTime);
+		}
+
+		/// <summary>Clears every notification whose trigger starts the application.</summary>
+		internal static void ClearNotifications(string application)
+		{
+			int count;
+			CeGetUserNotificationHandles(null, 0, out count);
+			IntPtr[] handles = new IntPtr[count];
+			if (count == 0 || !CeGetUserNotificationHandles(handles, count, out count))
+			{
+				return;
+			}
+			foreach (IntPtr handle in handles)
+			{
+				int size;
+				CeGetUserNotification(handle, 0, out size, null);
+				byte[] buffer = new byte[size];
+				GCHandle pinned = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+				try
+				{
+					if (CeGetUserNotification(handle, size, out size, buffer))
+					{
+						// CE_NOTIFICATION_INFO_HEADER: hNotification, dwStatus, pcent, pceun; pointers into the buffer
+						IntPtr trigger = Marshal.ReadIntPtr(pinned.AddrOfPinnedObject(), 2 * IntPtr.Size);
+						IntPtr triggerApplication = Marshal.ReadIntPtr(trigger, Marshal.OffsetOf(typeof(UserNotification), "application").ToInt32());
+						if (Marshal.PtrToStringUni(triggerApplication) == application)
+						{
+							CeClearUserNotification(handle.ToInt32());
+						}
+					}
+				}
+				finally
+				{
+					pinned.Free();
+				}
+			}
+		}
+
 		[Flags]
 		public enum NotificationFlags
 		{
@@ -76,6 +123,18 @@ namespace Reminders
 			public short Minute;
 			public short Second;
 			public short Milliseconds;
+
+			public SystemTime(DateTime time)
+			{
+				this.Year = (short)time.Year;
+				this.Month = (short)time.Month;
+				this.DayOfWeek = (short)time.DayOfWeek;
+				this.Day = (short)time.Day;
+				this.Hour = (short)time.Hour;
+				this.Minute = (short)time.Minute;
+				this.Second = (short)time.Second;
+				this.Milliseconds = (short)time.Millisecond;
+			}
 		}
 		[StructLayout(LayoutKind.Sequential)]
 		public class UserNotification
@@ -89,6 +148,15 @@ namespace Reminders
 			private string arguments;
 			internal SystemTime ActivationTime;
 			internal SystemTime ExpiryTime;
+
+			public UserNotification(DateTime time, string application, string arguments)
+			{
+				this.triggerType = (int)NotificationTriggerType.Time;
+				this.application = application;
+				this.arguments = arguments;
+				this.ActivationTime = new SystemTime(time);
+				this.ExpiryTime = this.ActivationTime;
+			}
 		}
 		[StructLayout(LayoutKind.Sequential)]
 		public class NotificationDialog
@@ -102,6 +170,13 @@ namespace Reminders
 			private string sound;
 			private int maxSound;
 			private int reserved;
+
+			public NotificationDialog(NotificationFlags flags, string title, string text)
+			{
+				this.actionFlags = (int)flags;
+				this.dialogTitle = title;
+				this.dialogText = text;
+			}
 		}
 	}
 }
