@@ -280,6 +280,17 @@ namespace Reminders
             }
             return true;
         }
+
+        /// <summary>The list's border texture (ListBorder), or null when the skin names none.</summary>
+        public Renderer.OGL1Engine.OGLImage GetBorder()
+        {
+            return base.Container.GetTexture(this.ListBorder);
+        }
+
+        public Renderer.OGL1Engine.OGLImage rl()
+        {
+            return this.GetBorder();
+        }
     }
     public class ZodiacSkin : UniversalSkin, IXMLLoadedSkin
     {
@@ -364,6 +375,27 @@ namespace Reminders
                 }
             }
             return true;
+        }
+
+        /// <summary>The texture of the zodiac sign a date falls in (tropical signs, Ram from 21 March).</summary>
+        public Renderer.OGL1Engine.OGLImage GetImage(DateTime date)
+        {
+            int day = date.Month * 100 + date.Day;
+            string path;
+            if (day >= 1222) path = this.Seagoat;
+            else if (day >= 1122) path = this.Archer;
+            else if (day >= 1023) path = this.Scorpion;
+            else if (day >= 923) path = this.Scale;
+            else if (day >= 823) path = this.Virgin;
+            else if (day >= 723) path = this.Lion;
+            else if (day >= 621) path = this.Crab;
+            else if (day >= 521) path = this.Twins;
+            else if (day >= 420) path = this.Bull;
+            else if (day >= 321) path = this.Ram;
+            else if (day >= 219) path = this.Fish;
+            else if (day >= 120) path = this.Watercarrier;
+            else path = this.Seagoat;
+            return base.Container.GetTexture(path);
         }
     }
 }

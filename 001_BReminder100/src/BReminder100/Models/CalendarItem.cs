@@ -1,4 +1,8 @@
+using ControlHooks;
 using Microsoft.WindowsMobile.PocketOutlook;
+using Renderer.Controls;
+using Renderer.OGL1Engine;
+using SharedState;
 using System;
 
 namespace Reminders
@@ -102,13 +106,145 @@ namespace Reminders
 			return 0;
 		}
 
+		/// <summary>
+		/// From ItemDate: SortDate is the next occurrence on or after today (yearly kinds) or the due date (tasks),
+		/// Occurrence the year count at SortDate (age, n-th anniversary), Sequence the days left until SortDate.
+		/// </summary>
+		private void tr()
+		{
+			DateTime today = DateTime.Today;
+			this.Occurrence = 0;
+			if (EventRepository.lk(this.ItemDate))
+			{
+				this.SortDate = this.ItemDate;
+				this.Sequence = 0;
+				return;
+			}
+			if (this.Kind == CalendarItemKind.Task || this.ItemDate.Date >= today)
+			{
+				this.SortDate = this.ItemDate.Date;
+			}
+			else
+			{
+				this.Occurrence = today.Year - this.ItemDate.Year;
+				this.SortDate = this.ItemDate.Date.AddYears(this.Occurrence);
+				if (this.SortDate < today)
+				{
+					this.Occurrence++;
+					this.SortDate = this.ItemDate.Date.AddYears(this.Occurrence);
+				}
+			}
+			this.Sequence = (this.SortDate - today).Days;
+		}
+
+		/// <summary>The item's date changed: read it again, compute the next date and tell the listeners.</summary>
+		internal void kk(object sender, EventArgs e)
+		{
+			switch (this.Kind)
+			{
+				case CalendarItemKind.Anniversary:
+					this.ItemDate = this.Owner.sourceContact.Anniversary;
+					break;
+				case CalendarItemKind.Birthday:
+					this.ItemDate = this.Owner.sourceContact.Birthday;
+					break;
+				case CalendarItemKind.SpecialLinked:
+					this.ItemDate = this.Special.Date;
+					break;
+				case CalendarItemKind.Unlinked:
+					this.ItemDate = this.Unlinked2.Date;
+					break;
+				case CalendarItemKind.Task:
+					this.ItemDate = this.LinkedTask.DueDate;
+					break;
+			}
+			this.tr();
+			if (this.dateChanged != null)
+			{
+				this.dateChanged(this, EventArgs.Empty);
+			}
+		}
+
+		public void AddChangedHandler(EventHandler handler)
+		{
+			this.dateChanged += handler;
+		}
+
+		public string GetName()
+		{
+			switch (this.Kind)
+			{
+				case CalendarItemKind.Unlinked:
+					return this.Unlinked2.Title;
+				case CalendarItemKind.Task:
+					return this.LinkedTask.Subject;
+				default:
+					return this.Owner.DisplayName;
+			}
+		}
+
+		public string GetDetail()
+		{
+			RenderContext context = SharedRenderState.Context;
+			switch (this.Kind)
+			{
+				case CalendarItemKind.Birthday:
+					return context.GetString("Item.Birthday");
+				case CalendarItemKind.Anniversary:
+					return context.GetString("Item.Anniversary");
+				case CalendarItemKind.SpecialLinked:
+					return this.Special.Title;
+				case CalendarItemKind.Unlinked:
+					return this.Unlinked2.Detail;
+				default:
+					return context.GetString("Item.Task");
+			}
+		}
+
+		/// <summary>The next date; with the year count for birthdays, anniversaries and events that show their counter.</summary>
+		public string GetDateText()
+		{
+			RenderContext context = SharedRenderState.Context;
+			if (EventRepository.lk(this.SortDate))
+			{
+				return context.GetString("Item.NoDate");
+			}
+			bool counter = this.Kind == CalendarItemKind.Birthday || this.Kind == CalendarItemKind.Anniversary
+				|| (this.Kind == CalendarItemKind.SpecialLinked && this.Special.ShowCounter)
+				|| (this.Kind == CalendarItemKind.Unlinked && this.Unlinked2.ShowCounter);
+			if (counter)
+			{
+				return context.GetString("Item.DateCounter", this.SortDate, this.Occurrence);
+			}
+			return context.GetString("Item.Date", this.SortDate);
+		}
+
+		/// <summary>The contact's photo, the free-standing event's image (its Source file), none for tasks.</summary>
+		public OGLImage GetPicture()
+		{
+			switch (this.Kind)
+			{
+				case CalendarItemKind.Task:
+					return null;
+				case CalendarItemKind.Unlinked:
+					if (string.IsNullOrEmpty(this.Unlinked2.Source))
+					{
+						return null;
+					}
+					return UniversalSkinContainer.MainContainer.GetTexture(this.Unlinked2.Source);
+				default:
+					return this.Owner.GetPicture();
+			}
+		}
+
 		public enum CalendarItemKind
 		{
 			Birthday = 0,
 			Anniversary = 1,
 			SpecialLinked = 2,
 			Unlinked = 3,
-			Task = 4
+			Task = 4,
+			None = Birthday
 		}
 	}
 }

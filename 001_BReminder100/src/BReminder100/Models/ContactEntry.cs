@@ -17,6 +17,32 @@ namespace Reminders
 			this.sourceContact = contact;
 		}
 
+		/// <summary>Adds a special event's item to the contact's events.</summary>
+		public void jy(CalendarItem item)
+		{
+			this.Events.Add(item);
+		}
+
+		public OGLImage GetPicture()
+		{
+			return this.PhotoImage;
+		}
+
+		/// <summary>Keeps the contact's photo and tells the contact's rows.</summary>
+		public void SetPicture(OGLImage image)
+		{
+			this.PhotoImage = image;
+			if (this.contactChanged != null)
+			{
+				this.contactChanged(this);
+			}
+		}
+
+		public void AddChangedHandler(ContactChangedHandler handler)
+		{
+			this.contactChanged += handler;
+		}
+
 		public delegate void ContactChangedHandler(ContactEntry entry);
 	}
 }

@@ -12,6 +12,9 @@ namespace Reminders
 		public string Notes;
 		public bool IsRecurring;
 		public bool IsHidden;
+		public bool IsBirthday;
+		public bool ShowCounter;
+		public string IconPath = string.Empty;
 
 		public SpecialEvent()
 		{
@@ -24,6 +27,32 @@ namespace Reminders
 		public SpecialEvent(XmlReader reader)
 		{
 			this.kt(reader);
+		}
+
+		/// <summary>Reads the fields from the attributes of an "event" element (the contact it belongs to is read by the repository).</summary>
+		private void kt(XmlReader reader)
+		{
+			this.Date = EventRepository.ReadDate(reader.GetAttribute("date"));
+			this.Title = reader.GetAttribute("title") ?? string.Empty;
+			this.Notes = reader.GetAttribute("notes") ?? string.Empty;
+			this.IsRecurring = reader.GetAttribute("recurring") == "true";
+			this.IsHidden = reader.GetAttribute("hidden") == "true";
+			this.IsBirthday = reader.GetAttribute("birthday") == "true";
+			this.ShowCounter = reader.GetAttribute("counter") == "true";
+			this.IconPath = reader.GetAttribute("icon") ?? string.Empty;
+		}
+
+		/// <summary>Writes the fields as attributes of the open "event" element.</summary>
+		public void WriteXml(XmlWriter writer)
+		{
+			writer.WriteAttributeString("date", EventRepository.WriteDate(this.Date));
+			writer.WriteAttributeString("title", this.Title);
+			writer.WriteAttributeString("notes", this.Notes);
+			writer.WriteAttributeString("recurring", this.IsRecurring ? "true" : "false");
+			writer.WriteAttributeString("hidden", this.IsHidden ? "true" : "false");
+			writer.WriteAttributeString("birthday", this.IsBirthday ? "true" : "false");
+			writer.WriteAttributeString("counter", this.ShowCounter ? "true" : "false");
+			writer.WriteAttributeString("icon", this.IconPath);
 		}
 	}
 }

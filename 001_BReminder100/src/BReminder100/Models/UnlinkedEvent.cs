@@ -16,6 +16,9 @@ namespace Reminders
 		public bool IsEnabled;
 		public bool IsNotified;
 		public OGLImage Icon;
+		public bool IsBirthday;
+		public bool ShowCounter;
+		public string IconPath = string.Empty;
 
 		public UnlinkedEvent()
 		{
@@ -30,6 +33,36 @@ namespace Reminders
 		public UnlinkedEvent(XmlReader reader)
 		{
 			this.ld(reader);
+		}
+
+		/// <summary>Reads the fields from the attributes of an "unlevent" element.</summary>
+		private void ld(XmlReader reader)
+		{
+			this.Date = EventRepository.ReadDate(reader.GetAttribute("date"));
+			this.Title = reader.GetAttribute("title") ?? string.Empty;
+			this.Detail = reader.GetAttribute("detail") ?? string.Empty;
+			this.Remarks = reader.GetAttribute("remarks") ?? string.Empty;
+			this.Source = reader.GetAttribute("source") ?? string.Empty;
+			this.IsEnabled = reader.GetAttribute("enabled") == "true";
+			this.IsNotified = reader.GetAttribute("notified") == "true";
+			this.IsBirthday = reader.GetAttribute("birthday") == "true";
+			this.ShowCounter = reader.GetAttribute("counter") == "true";
+			this.IconPath = reader.GetAttribute("icon") ?? string.Empty;
+		}
+
+		/// <summary>Writes the fields as attributes of the open "unlevent" element.</summary>
+		public void WriteXml(XmlWriter writer)
+		{
+			writer.WriteAttributeString("date", EventRepository.WriteDate(this.Date));
+			writer.WriteAttributeString("title", this.Title);
+			writer.WriteAttributeString("detail", this.Detail);
+			writer.WriteAttributeString("remarks", this.Remarks);
+			writer.WriteAttributeString("source", this.Source);
+			writer.WriteAttributeString("enabled", this.IsEnabled ? "true" : "false");
+			writer.WriteAttributeString("notified", this.IsNotified ? "true" : "false");
+			writer.WriteAttributeString("birthday", this.IsBirthday ? "true" : "false");
+			writer.WriteAttributeString("counter", this.ShowCounter ? "true" : "false");
+			writer.WriteAttributeString("icon", this.IconPath);
 		}
 	}
 }
