@@ -51,5 +51,10 @@ namespace Reminders
 				new XmlSerializer(typeof(AppConfig)).Serialize(stream, this);
 			}
 		}
+
+		/// <summary>Reminders through the device's notifications: on or off, how many days before the date, at which hour.</summary>
+		public bool Reminders = true;
+		public int ReminderDays = 0;
+		public int ReminderHour = 9;
 	}
 }
