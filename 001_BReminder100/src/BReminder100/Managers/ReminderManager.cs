@@ -172,6 +172,10 @@ namespace Reminders
 				}
 				writer.WriteEndElement();
 			}
+			if (AppState.Scheduler != null)
+			{
+				AppState.Scheduler.Schedule();
+			}
 		}
 
 		internal static DateTime ReadDate(string value)
