@@ -52,9 +52,18 @@ namespace Reminders
 			}
 		}
 
-		/// <summary>Reminders through the device's notifications: on or off, how many days before the date, at which hour.</summary>
-		public bool Reminders = true;
-		public int ReminderDays = 0;
-		public int ReminderHour = 9;
+		/// <summary>Reminders through the device's notifications: of which items, how many days before the date,
+		/// at which time of the day (minutes after midnight); a reminder comes again SnoozeRepeat times, SnoozeMinutes apart.</summary>
+		public bool RemindContacts = true;
+		public bool RemindEvents = true;
+		public bool RemindTasks = true;
+		public int RemindDaysBefore = 0;
+		public int TaskRemindDaysBefore = 0;
+		public int RemindTime = 9 * 60;
+		public int SnoozeMinutes = 10;
+		public int SnoozeRepeat = 2;
+
+		/// <summary>The serial typed into the Register page.</summary>
+		public string Serial = string.Empty;
 	}
 }

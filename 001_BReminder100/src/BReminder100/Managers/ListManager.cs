@@ -35,6 +35,11 @@ namespace Reminders
 		public static bool IsReady = false;
 
 
+		/// <summary>The program's key for the maker's engine: CheckSerial and BRInit check a serial against it.</summary>
+		public static byte[] SerialKey = System.Text.Encoding.Unicode.GetBytes("BReminder");
+		/// <summary>The engine's answer at start (NativeMethods.BRInit with the saved serial).</summary>
+		public static bool IsRegistered = false;
+
 		[DllImport("BREngine", EntryPoint = "CheckSerial")]
 		public static extern bool CheckSerial(byte[] key, byte[] serial);
 

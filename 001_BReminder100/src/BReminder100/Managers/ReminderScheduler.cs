@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 
 namespace Reminders
 {
@@ -7,7 +8,7 @@ namespace Reminders
 	/// Reminds through the device's notifications: one notification per upcoming item that the settings and the
 	/// item's flags say to remind of (title and text from the item, time from its next date). Each notification
 	/// starts the program again with <see cref="RunArgument"/> at its time, and the device starts it again at the
-	/// next day, so that the next dates are scheduled anew.
+	/// next day, so that the next dates (and a reminder's snooze repeats) are scheduled anew.
 	/// </summary>
 	public class ReminderScheduler
 	{
@@ -23,6 +24,8 @@ namespace Reminders
 			{
 				NativeMethods.PowerOn();
 			}
+			// the maker's engine sets the notifications: it starts with the program's key and the saved serial
+			AppState.IsRegistered = NativeMethods.BRInit(AppState.SerialKey, Encoding.Unicode.GetBytes(AppState.Config.Serial ?? string.Empty));
 			this.Schedule();
 		}
 
@@ -39,11 +42,17 @@ namespace Reminders
 					this.watchedItems.Add(item);
 					item.AddChangedHandler(new EventHandler(this.OnItemChanged));
 				}
-				if (!config.Reminders || !ReminderScheduler.IsReminded(item))
+				if (!ReminderScheduler.IsReminded(item, config))
 				{
 					continue;
 				}
-				DateTime time = item.SortDate.Date.AddDays(-config.ReminderDays).AddHours(config.ReminderHour);
+				int daysBefore = item.Kind == CalendarItem.CalendarItemKind.Task ? config.TaskRemindDaysBefore : config.RemindDaysBefore;
+				DateTime time = item.SortDate.Date.AddDays(-daysBefore).AddMinutes(config.RemindTime);
+				// a reminder that has come comes again, SnoozeMinutes apart, SnoozeRepeat times
+				for (int repeat = 0; time <= now && repeat < config.SnoozeRepeat && config.SnoozeMinutes > 0; repeat++)
+				{
+					time = time.AddMinutes(config.SnoozeMinutes);
+				}
 				if (time > now)
 				{
 					NativeMethods.CeSetUserNotificationEx(0,
@@ -54,8 +63,8 @@ namespace Reminders
 			NativeMethods.RunAppAtTime(this.application, DateTime.Today.AddDays(1));
 		}
 
-		/// <summary>The item's own flags: a dated item, not hidden, enabled, or a task with its reminder set.</summary>
-		private static bool IsReminded(CalendarItem item)
+		/// <summary>What the settings and the item's own flags say: a dated item, not hidden, enabled, or a task with its reminder set.</summary>
+		private static bool IsReminded(CalendarItem item, AppConfig config)
 		{
 			if (EventRepository.lk(item.SortDate))
 			{
@@ -64,13 +73,13 @@ namespace Reminders
 			switch (item.Kind)
 			{
 				case CalendarItem.CalendarItemKind.SpecialLinked:
-					return !item.Special.IsHidden;
+					return config.RemindEvents && !item.Special.IsHidden;
 				case CalendarItem.CalendarItemKind.Unlinked:
-					return item.Unlinked2.IsEnabled;
+					return config.RemindEvents && item.Unlinked2.IsEnabled;
 				case CalendarItem.CalendarItemKind.Task:
-					return item.LinkedTask.ReminderSet;
+					return config.RemindTasks && item.LinkedTask.ReminderSet;
 				default:
-					return true;
+					return config.RemindContacts;
 			}
 		}
 
