@@ -84,7 +84,7 @@ namespace Reminders
                 }
             }
 
-            if (this.Data.Kind != CalendarItem.CalendarItemKind.Unlinked && this.Data.GetPicture() == null)
+            if (this.Data.Owner != null && this.Data.GetPicture() == null)
             {
                 if (loadPicture && this.Data.Owner.sourceContact.Picture != null)
                 {
@@ -190,31 +190,31 @@ namespace Reminders
 
                     if (this.SendSmsButton != null)
                     {
-                        left -= this.SendSmsButton.Width + GetItemSkin().RemoveTaskSkin.InBorderMargin;
+                        left -= this.SendSmsButton.Width + GetItemSkin().SendSmsSkin.InBorderMargin;
                         this.SendSmsButton.Location = new Point(left, num);
                     }
 
                     if (this.RemoveTaskButton != null)
                     {
-                        left -= this.RemoveTaskButton.Width + GetItemSkin().EditTaskSkin.InBorderMargin;
+                        left -= this.RemoveTaskButton.Width + GetItemSkin().RemoveTaskSkin.InBorderMargin;
                         this.RemoveTaskButton.Location = new Point(left, num);
                     }
 
                     if (this.CallButton != null)
                     {
-                        left -= this.CallButton.Width + GetItemSkin().CompleteTaskSkin.InBorderMargin;
+                        left -= this.CallButton.Width + GetItemSkin().CallSkin.InBorderMargin;
                         this.CallButton.Location = new Point(left, num);
                     }
 
                     if (this.CompleteTaskButton != null)
                     {
-                        left -= this.CompleteTaskButton.Width + GetItemSkin().SendSmsSkin.InBorderMargin;
+                        left -= this.CompleteTaskButton.Width + GetItemSkin().CompleteTaskSkin.InBorderMargin;
                         this.CompleteTaskButton.Location = new Point(left, num);
                     }
 
                     if (this.EditTaskButton != null)
                     {
-                        left -= this.EditTaskButton.Width + GetItemSkin().CallSkin.InBorderMargin;
+                        left -= this.EditTaskButton.Width + GetItemSkin().EditTaskSkin.InBorderMargin;
                         this.EditTaskButton.Location = new Point(left, num);
                     }
                 }
@@ -332,18 +332,18 @@ namespace Reminders
                     break;
             }
 
-            if (this.RemoveUnlinkedButton != null) this.RemoveUnlinkedButton.Skin = GetItemSkin().EditUserSkin;
-            if (this.AddSpecialButton != null) this.AddSpecialButton.Skin = GetItemSkin().EditDateSkin;
-            if (this.EditUserButton != null) this.EditUserButton.Skin = GetItemSkin().EditSpecialSkin;
-            if (this.EditDateButton != null) this.EditDateButton.Skin = GetItemSkin().EditUnlinkedSkin;
-            if (this.RemoveSpecialButton != null) this.RemoveSpecialButton.Skin = GetItemSkin().AddSpecialSkin;
-            if (this.EditSpecialButton != null) this.EditSpecialButton.Skin = GetItemSkin().RemoveSpecialSkin;
-            if (this.EditUnlinkedButton != null) this.EditUnlinkedButton.Skin = GetItemSkin().RemoveUnlinkedSkin;
-            if (this.SendSmsButton != null) this.SendSmsButton.Skin = GetItemSkin().RemoveTaskSkin;
-            if (this.RemoveTaskButton != null) this.RemoveTaskButton.Skin = GetItemSkin().EditTaskSkin;
-            if (this.CallButton != null) this.CallButton.Skin = GetItemSkin().CompleteTaskSkin;
-            if (this.EditTaskButton != null) this.EditTaskButton.Skin = GetItemSkin().CallSkin;
-            if (this.CompleteTaskButton != null) this.CompleteTaskButton.Skin = GetItemSkin().SendSmsSkin;
+            if (this.RemoveUnlinkedButton != null) this.RemoveUnlinkedButton.Skin = GetItemSkin().RemoveUnlinkedSkin;
+            if (this.AddSpecialButton != null) this.AddSpecialButton.Skin = GetItemSkin().AddSpecialSkin;
+            if (this.EditUserButton != null) this.EditUserButton.Skin = GetItemSkin().EditUserSkin;
+            if (this.EditDateButton != null) this.EditDateButton.Skin = GetItemSkin().EditDateSkin;
+            if (this.RemoveSpecialButton != null) this.RemoveSpecialButton.Skin = GetItemSkin().RemoveSpecialSkin;
+            if (this.EditSpecialButton != null) this.EditSpecialButton.Skin = GetItemSkin().EditSpecialSkin;
+            if (this.EditUnlinkedButton != null) this.EditUnlinkedButton.Skin = GetItemSkin().EditUnlinkedSkin;
+            if (this.SendSmsButton != null) this.SendSmsButton.Skin = GetItemSkin().SendSmsSkin;
+            if (this.RemoveTaskButton != null) this.RemoveTaskButton.Skin = GetItemSkin().RemoveTaskSkin;
+            if (this.CallButton != null) this.CallButton.Skin = GetItemSkin().CallSkin;
+            if (this.EditTaskButton != null) this.EditTaskButton.Skin = GetItemSkin().EditTaskSkin;
+            if (this.CompleteTaskButton != null) this.CompleteTaskButton.Skin = GetItemSkin().CompleteTaskSkin;
         }
 
         #region IComparable Members
