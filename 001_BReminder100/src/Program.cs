@@ -73,7 +73,7 @@ namespace Reminders
             ScrollInputDialog.ScrollIntegerSkin = (ValueSelectorSkin)AppState.Skins["scrollinteger"];
 
             AppState.Repository = new EventRepository(AppState.Config.EventsFile);
-            // AppState.Scheduler: set here once ReminderScheduler (the reminders issue) exists.
+            AppState.Scheduler = new ReminderScheduler();
             AppState.CreateDialogs();
 
             ReminderListWindow window = new ReminderListWindow((FormBaseSkin)AppState.Skins["form"]);

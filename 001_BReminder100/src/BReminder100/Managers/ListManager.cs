@@ -11,7 +11,7 @@ using Renderer.BaseObjects.Controls.Forms;
 
 namespace Reminders
 {
-	internal static class AppState
+	internal static partial class AppState
 	{
 		public static UniversalSkinContainer Skins;
 		public static EventRepository Repository;
