@@ -79,7 +79,7 @@ namespace Reminders
             Dictionary<CalendarItem, ReminderListItem> shown = new Dictionary<CalendarItem, ReminderListItem>();
             this.listView.BeginInit();
             this.listView.Items.Clear();
-            foreach (CalendarItem item in items)
+            foreach (CalendarItem item in items.FindAll(AppState.IsListed))
             {
                 ReminderListItem row;
                 if (!this.rows.TryGetValue(item, out row))

@@ -65,5 +65,14 @@ namespace Reminders
 
 		/// <summary>The serial typed into the Register page.</summary>
 		public string Serial = string.Empty;
+
+		/// <summary>What the list shows: which kinds of items, and how many days ahead (tasks apart; tasks without a due date apart).</summary>
+		public int DaysAhead = 365;
+		public bool ShowBirthdays = true;
+		public bool ShowAnniversaries = true;
+		public bool ShowEvents = true;
+		public bool ShowTasks = true;
+		public bool ShowUndatedTasks = true;
+		public int TaskDaysAhead = 365;
 	}
 }
