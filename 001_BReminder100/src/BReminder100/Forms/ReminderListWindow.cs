@@ -252,12 +252,10 @@ namespace Reminders
 
         private void OnSettingsClick(object sender, EventArgs e)
         {
-            SettingsForm settings = new SettingsForm((FormBaseSkin)AppState.Skins["form"]);
-            settings.Hidden += delegate
+            new SettingsForm((FormBaseSkin)AppState.Skins["form"], delegate(SettingsForm sender)
             {
                 this.FillList();
-            };
-            settings.Show();
+            }).Show();
         }
 
         private void OnSnoozeOptionsClick(object sender, EventArgs e)
