@@ -63,10 +63,10 @@ namespace Reminders
 			NativeMethods.RunAppAtTime(this.application, DateTime.Today.AddDays(1));
 		}
 
-		/// <summary>What the settings and the item's own flags say: a dated item, not hidden, enabled, or a task with its reminder set.</summary>
+		/// <summary>What the settings and the item's own flags say: a dated item the list shows (upcoming), not hidden, enabled, or a task with its reminder set.</summary>
 		private static bool IsReminded(CalendarItem item, AppConfig config)
 		{
-			if (EventRepository.lk(item.SortDate))
+			if (EventRepository.lk(item.SortDate) || !AppState.IsListed(item))
 			{
 				return false;
 			}
