@@ -43,6 +43,7 @@ namespace BReminder.Tests
 
         public void Dispose()
         {
+            Set("Scheduler", null);
             Environment.SetEnvironmentVariable("POCKETOUTLOOK_STORE", null);
             Directory.Delete(this.folder, true);
         }
@@ -77,6 +78,18 @@ namespace BReminder.Tests
             List<string> moved = Notifications(output);
             Assert.Contains(At(8) + " | Concert | Opera", moved);
             Assert.DoesNotContain(moved, line => line.StartsWith(At(3)));
+        }
+
+        [Fact]
+        public void AnAddedEnabledEventIsScheduled()
+        {
+            ReminderScheduler scheduler = null;
+            Capture(() => scheduler = new ReminderScheduler());
+            Set("Scheduler", scheduler);
+            EventRepository repository = (EventRepository)AppStateType.GetField("Repository").GetValue(null);
+            UnlinkedEvent party = new UnlinkedEvent { Title = "Party", Detail = "Garden", Date = Day(1), IsEnabled = true };
+            string output = Capture(() => repository.AddUnlinked(party));
+            Assert.Contains(At(1) + " | Party | Garden", Notifications(output));
         }
 
         private DateTime Day(int days)
