@@ -44,6 +44,7 @@ namespace Reminders
         {
             Form form = new Form();
             form.Text = "BReminder";
+            form.FormBorderStyle = FormBorderStyle.None;
             form.ClientSize = new Size(480, 640);
             Program.Start(form, AppConfig.DefaultFileName);
             Application.Run(form);

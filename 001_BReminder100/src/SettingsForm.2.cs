@@ -3,6 +3,7 @@ using Renderer.BaseObjects.Controls.Forms;
 using Renderer.Controls;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
+using Renderer.OGL1Engine;
 using SharedState;
 using System;
 using System.Collections.Generic;

@@ -109,7 +109,7 @@ namespace Reminders
                 case ReminderListItem.ReminderAction.editDate:
                     ScrollInputDialog.Show((FormBaseSkin)AppState.Skins["dialog"], SharedRenderState.Context.GetString("Editor.Date"),
                         item.Kind == CalendarItem.CalendarItemKind.Birthday ? item.Owner.sourceContact.Birthday : item.Owner.sourceContact.Anniversary,
-                        ValueTypeEnum.Date, delegate(object s, DialogEventArgs e)
+                        ScrollInputDialog.ValueTypeEnum.Date, delegate(object s, DialogEventArgs e)
                         {
                             if (e.Result == DialogResult.OK)
                             {

@@ -2,6 +2,7 @@ using Renderer.Animations;
 using Renderer.Controls;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
+using Renderer.OGL1Engine;
 using SharedState;
 using System;
 using System.Drawing;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Renderer.Animations;
+using Renderer.BaseObjects.Controls.Forms;
 using Renderer.Controls;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
