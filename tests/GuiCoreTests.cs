@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using Keys = System.Windows.Forms.Keys;
 using Renderer.Animations;
 using Renderer.Controls;
 using Renderer.Core;
@@ -105,6 +106,24 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void KeysOnTheFormReachTheFocusedWindow()
+        {
+            Window window = Show(new Panel { Bounds = new Rectangle(0, 0, 480, 640), Color = Blue });
+            System.Collections.Generic.List<Keys> keys = new System.Collections.Generic.List<Keys>();
+            try
+            {
+                Ui.Do(() => window.KeyDown += (s, e) => keys.Add(e.KeyCode));
+                Ui.Key(Keys.Down);
+                Ui.Key(Keys.Enter);
+                Assert.Equal(new[] { Keys.Down, Keys.Enter }, keys.ToArray());
+            }
+            finally
+            {
+                Hide(window);
+            }
+        }
+
+        [Fact]
         public void DragOnTheFormScrollsTheScrollPanel()
         {
             ScrollPanel scroll = null;
@@ -118,8 +137,16 @@ namespace BReminder.Tests
             try
             {
                 Assert.Equal(2000, Ui.Do(() => scroll.TotalHeight));
-                Ui.Drag(240, 500, 240, 200, 10);
-                Ui.Wait(800);
+                // a slow drag: held still before the release, so no kinetic scroll follows
+                Ui.Press(240, 500);
+                for (int y = 470; y >= 200; y -= 30)
+                {
+                    Ui.Wait(15);
+                    Ui.Move(240, y);
+                }
+                Ui.Wait(500);
+                Ui.Release(240, 200);
+                Ui.Wait(600);
                 int top = Ui.Do(() => scroll.TopOffset);
                 Assert.True(top >= 200 && top <= 2000 - 640, "top offset " + top);
                 using (Bitmap shot = Ui.Screenshot())
