@@ -133,6 +133,12 @@ int GetCharWidth32(void *hdc, unsigned int first, unsigned int last, int *buffer
     return 1;
 }
 
+static int32_t Ceiling(float value)
+{
+    int32_t whole = (int32_t)value;
+    return (float)whole < value ? whole + 1 : whole;
+}
+
 /* The caller's TEXTMETRIC: only its leading LONG fields are written. */
 typedef struct
 {
@@ -160,8 +166,9 @@ int GetTextMetrics(void *hdc, TextMetricLongs *tm)
         return 0;
 
     perUnit = height / spacing;
-    tm->tmAscent = (int32_t)(ascent * perUnit + 0.5f);
-    tm->tmDescent = (int32_t)(descent * perUnit + 0.5f);
+    /* whole pixels, rounded up as the glyph rasterizer does (glyphs stay inside the cell) */
+    tm->tmAscent = Ceiling(ascent * perUnit);
+    tm->tmDescent = Ceiling(descent * perUnit);
     tm->tmHeight = tm->tmAscent + tm->tmDescent;
     tm->tmInternalLeading = tm->tmHeight - (int32_t)(em * perUnit + 0.5f);
     if (tm->tmInternalLeading < 0)
