@@ -86,7 +86,7 @@ namespace Renderer.Controls
         {
             string CurName;
             Type T = null;
-            AppPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            AppPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             SkinPath = AppPath + @"\" + SkinFolder + @"\";
 
             FileStream fs = new FileStream(SkinPath + SkinName + ".xml", FileMode.Open);
@@ -226,7 +226,7 @@ namespace Renderer.Controls
             List<string> l = new List<string>();
             try
             {
-                string p = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+                string p = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 if (!p.EndsWith(@"\")) p = p + @"\";
                 p = p + SkinsFolder;
 

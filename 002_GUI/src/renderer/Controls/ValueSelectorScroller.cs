@@ -293,6 +293,7 @@ namespace Renderer.Controls
                 visuals.Add(sv);
                 visValues.Add(new ValueEntry(sv, v, Format));
                 }
+            if (selectedValue >= visValues.Count) selectedValue = visValues.Count - 1;
 
             Invalidate(InvalidationFlag.Size | InvalidationFlag.Appearance | InvalidationFlag.Layout);
             }
@@ -316,6 +317,7 @@ namespace Renderer.Controls
                 visuals.Add(sv);
                 visValues.Add(new ValueEntry(sv, v, Format));
                 }
+            if (selectedValue >= visValues.Count) selectedValue = visValues.Count - 1;
             Invalidate(InvalidationFlag.Size | InvalidationFlag.Appearance | InvalidationFlag.Layout);
             }
 

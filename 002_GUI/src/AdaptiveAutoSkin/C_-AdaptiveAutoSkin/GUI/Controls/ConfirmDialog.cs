@@ -48,7 +48,7 @@ namespace Renderer.Controls
             {
                 Text = "OK",
                 Size = new Size(160, 64),
-                Margin = new Margin(xOffset, default(int), default(int), 16),
+                Margin = new Margin(xOffset, null, null, 16),
                 Result = DialogResult.OK,
                 Style = RenderStyle.Chrome,
                 Skin = Skin.ButtonSkin,
@@ -59,7 +59,7 @@ namespace Renderer.Controls
             {
                 Text = "Cancel",
                 Size = new Size(160, 64),
-                Margin = new Margin(default(int), default(int), xOffset, 16),
+                Margin = new Margin(null, null, xOffset, 16),
                 Result = DialogResult.Cancel,
                 Style = RenderStyle.Chrome,
                 Skin = Skin.ButtonSkin,
@@ -147,8 +147,8 @@ namespace Renderer.Controls
         protected override void OnLayout()
         {
             int xOffset = (Screen.Width - (btnOk.Width * 2 + 10)) / 2;
-            btnOk.Margin = new Margin(xOffset, default(int), default(int), 16);
-            btnCancel.Margin = new Margin(default(int), default(int), xOffset, 16);
+            btnOk.Margin = new Margin(xOffset, null, null, 16);
+            btnCancel.Margin = new Margin(null, null, xOffset, 16);
             base.OnLayout();
         }
 

@@ -48,7 +48,7 @@ namespace Renderer.Controls
             {
                 Text = "OK",
                 Size = new Size(160, 64),
-				Margin = new Margin((Screen.Width - Margin.Left - 160) / 2, default(int), default(int), 16),
+				Margin = new Margin((Screen.Width - Margin.Left - 160) / 2, null, null, 16),
 				Result = DialogResult.OK,
                 Style = RenderStyle.Chrome,
                 Skin = DialogSkin.ButtonSkin,
@@ -113,7 +113,7 @@ namespace Renderer.Controls
 
         protected override void OnLayout()
         {
-            btnOk.Margin = new Margin((Screen.Width - Margin.Left - btnOk.Width) / 2, default(int), default(int), 16);
+            btnOk.Margin = new Margin((Screen.Width - Margin.Left - btnOk.Width) / 2, null, null, 16);
             base.OnLayout();
         }
 

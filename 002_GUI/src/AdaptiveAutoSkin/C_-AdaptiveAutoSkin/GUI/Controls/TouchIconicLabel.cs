@@ -328,7 +328,7 @@ namespace Renderer.Controls
             base.LoadFromXML(reader, ImagesPath);
 
             reader.MoveToElement();
-            Boolean EmptyElement = !reader.IsEmptyElement;
+            Boolean EmptyElement = reader.IsEmptyElement;
             while (reader.MoveToNextAttribute())
             {
                 if (reader.Name.ToLower().CompareTo("selector") == 0 && !string.IsNullOrEmpty(reader.Value))
