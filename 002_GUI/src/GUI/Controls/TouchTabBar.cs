@@ -182,7 +182,7 @@ namespace Renderer.Controls
             newTab.Tag = Tag;
             newTab.Caption = new Label
             {
-                Flags = Classes.ControlFlags.DisableHitTest,
+                Flags = ControlFlags.DisableHitTest,
                 TextColor = textColor,
                 Text = newTab.Text,
                 Alignment = Engine.Alignment.Center,

@@ -10,7 +10,6 @@ using Renderer.Visuals;
 
 namespace Renderer.Controls
 {
-    using OGLEngine = Renderer.OGL1Engine;
 	/// <summary>
 	/// Control containing text preceded by icon
 	/// </summary>
