@@ -183,3 +183,298 @@ int GetTextMetrics(void *hdc, TextMetricLongs *tm)
     tm->tmDigitizedAspectY = 96;
     return 1;
 }
+
+/* ---- Notifications and power (Windows CE notify.h / pm.h). The device keeps the notifications
+   it is given; this stand-in keeps them in a table, answers the calls like a device that accepts
+   them, and prints what was scheduled (time, title, text) to stdout, so that a run can be read. */
+
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+
+typedef struct
+{
+    int16_t wYear, wMonth, wDayOfWeek, wDay, wHour, wMinute, wSecond, wMilliseconds;
+} SYSTEMTIME;
+
+typedef struct
+{
+    uint32_t dwSize;
+    uint32_t dwType;
+    uint32_t dwEvent;
+    uint16_t *lpszApplication;
+    uint16_t *lpszArguments;
+    SYSTEMTIME stStartTime;
+    SYSTEMTIME stEndTime;
+} CE_NOTIFICATION_TRIGGER;
+
+typedef struct
+{
+    uint32_t ActionFlags;
+    uint16_t *pwszDialogTitle;
+    uint16_t *pwszDialogText;
+    uint16_t *pwszSound;
+    uint32_t nMaxSound;
+    uint32_t dwReserved;
+} CE_USER_NOTIFICATION;
+
+typedef struct
+{
+    void *hNotification;
+    uint32_t dwStatus;
+    CE_NOTIFICATION_TRIGGER *pcent;
+    CE_USER_NOTIFICATION *pceun;
+} CE_NOTIFICATION_INFO_HEADER;
+
+typedef struct
+{
+    int handle;
+    CE_NOTIFICATION_TRIGGER trigger;
+    CE_USER_NOTIFICATION dialog;
+    int hasDialog;
+} Notification;
+
+static Notification *notifications;
+static int notificationCount;
+static int lastHandle;
+
+static size_t wlen(const uint16_t *s)
+{
+    size_t n = 0;
+    while (s != NULL && s[n] != 0)
+    {
+        n++;
+    }
+    return n;
+}
+
+static uint16_t *wdup(const uint16_t *s)
+{
+    if (s == NULL)
+    {
+        return NULL;
+    }
+    size_t size = (wlen(s) + 1) * sizeof(uint16_t);
+    uint16_t *copy = malloc(size);
+    memcpy(copy, s, size);
+    return copy;
+}
+
+/* Prints a UTF-16 string as UTF-8. */
+static void wprint(const uint16_t *s)
+{
+    for (size_t i = 0; s != NULL && s[i] != 0; i++)
+    {
+        uint32_t c = s[i];
+        if (c >= 0xD800 && c < 0xDC00 && s[i + 1] >= 0xDC00 && s[i + 1] < 0xE000)
+        {
+            c = 0x10000 + ((c - 0xD800) << 10) + (s[++i] - 0xDC00);
+        }
+        if (c < 0x80)
+        {
+            putchar(c);
+        }
+        else if (c < 0x800)
+        {
+            putchar(0xC0 | (c >> 6));
+            putchar(0x80 | (c & 0x3F));
+        }
+        else if (c < 0x10000)
+        {
+            putchar(0xE0 | (c >> 12));
+            putchar(0x80 | ((c >> 6) & 0x3F));
+            putchar(0x80 | (c & 0x3F));
+        }
+        else
+        {
+            putchar(0xF0 | (c >> 18));
+            putchar(0x80 | ((c >> 12) & 0x3F));
+            putchar(0x80 | ((c >> 6) & 0x3F));
+            putchar(0x80 | (c & 0x3F));
+        }
+    }
+}
+
+static void tprint(const SYSTEMTIME *t)
+{
+    printf("%04d-%02d-%02d %02d:%02d:%02d", t->wYear, t->wMonth, t->wDay, t->wHour, t->wMinute, t->wSecond);
+}
+
+static Notification *find(int handle)
+{
+    for (int i = 0; i < notificationCount; i++)
+    {
+        if (notifications[i].handle == handle)
+        {
+            return &notifications[i];
+        }
+    }
+    return NULL;
+}
+
+static void release(Notification *n)
+{
+    free(n->trigger.lpszApplication);
+    free(n->trigger.lpszArguments);
+    free(n->dialog.pwszDialogTitle);
+    free(n->dialog.pwszDialogText);
+    free(n->dialog.pwszSound);
+}
+
+/* Sets (handle 0: adds) a notification; returns its handle. */
+int CeSetUserNotificationEx(int handle, const CE_NOTIFICATION_TRIGGER *trigger, const CE_USER_NOTIFICATION *dialog)
+{
+    if (trigger == NULL)
+    {
+        return 0;
+    }
+    Notification *n = handle != 0 ? find(handle) : NULL;
+    if (handle != 0 && n == NULL)
+    {
+        return 0;
+    }
+    if (n == NULL)
+    {
+        notifications = realloc(notifications, (notificationCount + 1) * sizeof(Notification));
+        n = &notifications[notificationCount++];
+        n->handle = ++lastHandle;
+    }
+    else
+    {
+        release(n);
+    }
+    n->trigger = *trigger;
+    n->trigger.lpszApplication = wdup(trigger->lpszApplication);
+    n->trigger.lpszArguments = wdup(trigger->lpszArguments);
+    n->hasDialog = dialog != NULL;
+    memset(&n->dialog, 0, sizeof(n->dialog));
+    if (dialog != NULL)
+    {
+        n->dialog = *dialog;
+        n->dialog.pwszDialogTitle = wdup(dialog->pwszDialogTitle);
+        n->dialog.pwszDialogText = wdup(dialog->pwszDialogText);
+        n->dialog.pwszSound = wdup(dialog->pwszSound);
+    }
+    printf("notification %d: ", n->handle);
+    tprint(&n->trigger.stStartTime);
+    printf(" | ");
+    wprint(n->dialog.pwszDialogTitle);
+    printf(" | ");
+    wprint(n->dialog.pwszDialogText);
+    printf("\n");
+    fflush(stdout);
+    return n->handle;
+}
+
+int CeClearUserNotification(int handle)
+{
+    Notification *n = find(handle);
+    if (n == NULL)
+    {
+        return 0;
+    }
+    printf("notification %d cleared\n", handle);
+    fflush(stdout);
+    release(n);
+    *n = notifications[--notificationCount];
+    return 1;
+}
+
+int CeGetUserNotificationHandles(void **handles, uint32_t count, uint32_t *needed)
+{
+    *needed = notificationCount;
+    if (handles == NULL || count < (uint32_t)notificationCount)
+    {
+        return handles == NULL && count == 0;
+    }
+    for (int i = 0; i < notificationCount; i++)
+    {
+        handles[i] = (void *)(intptr_t)notifications[i].handle;
+    }
+    return 1;
+}
+
+/* Fills the buffer with a CE_NOTIFICATION_INFO_HEADER, the trigger, the user notification and
+   their strings, the pointers pointing into the buffer, as the device does. */
+int CeGetUserNotification(void *handle, uint32_t size, uint32_t *needed, unsigned char *buffer)
+{
+    Notification *n = find((int)(intptr_t)handle);
+    if (n == NULL)
+    {
+        return 0;
+    }
+    const uint16_t *strings[5] = { n->trigger.lpszApplication, n->trigger.lpszArguments,
+        n->dialog.pwszDialogTitle, n->dialog.pwszDialogText, n->dialog.pwszSound };
+    size_t total = sizeof(CE_NOTIFICATION_INFO_HEADER) + sizeof(CE_NOTIFICATION_TRIGGER) + sizeof(CE_USER_NOTIFICATION);
+    for (int i = 0; i < 5; i++)
+    {
+        total += strings[i] != NULL ? (wlen(strings[i]) + 1) * sizeof(uint16_t) : 0;
+    }
+    *needed = (uint32_t)total;
+    if (buffer == NULL || size < total)
+    {
+        return 0;
+    }
+    CE_NOTIFICATION_INFO_HEADER *header = (CE_NOTIFICATION_INFO_HEADER *)buffer;
+    CE_NOTIFICATION_TRIGGER *trigger = (CE_NOTIFICATION_TRIGGER *)(header + 1);
+    CE_USER_NOTIFICATION *dialog = (CE_USER_NOTIFICATION *)(trigger + 1);
+    uint16_t *next = (uint16_t *)(dialog + 1);
+    uint16_t *copies[5];
+    for (int i = 0; i < 5; i++)
+    {
+        copies[i] = NULL;
+        if (strings[i] != NULL)
+        {
+            size_t length = wlen(strings[i]) + 1;
+            memcpy(next, strings[i], length * sizeof(uint16_t));
+            copies[i] = next;
+            next += length;
+        }
+    }
+    header->hNotification = handle;
+    header->dwStatus = 0;
+    header->pcent = trigger;
+    header->pceun = n->hasDialog ? dialog : NULL;
+    *trigger = n->trigger;
+    trigger->lpszApplication = copies[0];
+    trigger->lpszArguments = copies[1];
+    *dialog = n->dialog;
+    dialog->pwszDialogTitle = copies[2];
+    dialog->pwszDialogText = copies[3];
+    dialog->pwszSound = copies[4];
+    return 1;
+}
+
+/* Starts the application at the time (NULL: clears the application's start). The program declares the name
+   without a CharSet: the device's .NET Compact Framework passes it as UTF-16, Mono here as UTF-8. */
+int CeRunAppAtTime(const char *application, const SYSTEMTIME *time)
+{
+    printf("run %s", application != NULL ? application : "");
+    if (time != NULL)
+    {
+        printf(" at ");
+        tprint(time);
+    }
+    else
+    {
+        printf(" cleared");
+    }
+    printf("\n");
+    fflush(stdout);
+    return 1;
+}
+
+int SetSystemPowerState(const uint16_t *state, uint32_t flags, uint32_t options)
+{
+    printf("power state");
+    if (state != NULL)
+    {
+        printf(" ");
+        wprint(state);
+    }
+    printf(" flags 0x%x%s options 0x%x%s\n", flags, (flags & 0x10000) != 0 ? " (on)" : "",
+        options, (options & 0x1000) != 0 ? " (force)" : "");
+    fflush(stdout);
+    return 0;
+}
