@@ -167,20 +167,21 @@ namespace BReminder.Tests
         public void ClockRunsAnAnimationToItsEnd()
         {
             Animation animation = null;
-            int steps = 0, completed = 0;
+            int steps = 0, completed = 0, started = 0, ended = 0;
             Ui.Do(() =>
             {
                 if (ViewArea.Current == null)
                     ViewArea.Initialize(Ui.Form);
                 animation = new Animation(200, 0, 100, 0);
                 animation.Progress += (s, e) => steps++;
-                animation.Complete += (s, e) => completed++;
+                animation.Complete += (s, e) => { completed++; ended = Environment.TickCount; };
+                started = Environment.TickCount;
                 animation.InvokeAsync();
             });
-            Ui.Wait(150);
-            Assert.Equal(0, completed);
-            Ui.Wait(400);
+            for (int i = 0; i < 100 && completed == 0; i++)
+                Ui.Wait(20);
             Assert.Equal(1, completed);
+            Assert.True(ended - started >= 180, "ended after " + (ended - started) + " ms");
             Assert.Equal(100, animation.Value);
             Assert.True(steps > 2, "steps " + steps);
         }
