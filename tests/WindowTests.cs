@@ -24,7 +24,7 @@ namespace BReminder.Tests
     /// Windows, dialogs, lists and the controls the program's screens are built from,
     /// driven through a ViewArea on the test form with clicks, drags and keys.
     /// </summary>
-    public class WindowTests
+    public class WindowTests : IDisposable
     {
         const string SkinXml = @"<test>
   <dialog backgroundcolor='#203040' foregroundcolor='#FFFFFF' fogcolor='#102030' height='500'>
@@ -71,6 +71,12 @@ namespace BReminder.Tests
             });
             Ui.Wait(100);
             return skins;
+        }
+
+        /// <summary>Each test leaves no window or dialog on the screen behind it.</summary>
+        public void Dispose()
+        {
+            Ui.Do(() => ViewArea.Current.Dispose());
         }
 
         static FormBaseSkin DialogSkin
