@@ -34,7 +34,7 @@ namespace BReminder.Tests
     <toolbar height='64'><button backgroundcolor='#000000'/></toolbar>
   </dialog>
   <caption height='60' backgroundcolor='#405060'/>
-  <inputbox height='120' inputbackgroundcolor='#FFFFFF'></inputbox>
+  <inputbox height='120' inputbackgroundcolor='#FFFFFF'/>
   <listitem height='60' backgroundcolor='#000000'/>
   <combo height='60'/>
   <toolbar height='64'><button backgroundcolor='#000000'/></toolbar>
@@ -140,6 +140,9 @@ namespace BReminder.Tests
             Assert.Equal(64, dialog.MainMenuToolbarSkin.Height);
             Assert.IsType<ValueSelectorSkin>(skins["scroll"]);
             Assert.Equal(210, ((ValueSelectorSkin)skins["scroll"]).Height);
+            // an empty element ends its skin: the skins after the input box are read too
+            Assert.IsType<TouchIconicLabelSkin>(skins["listitem"]);
+            Assert.IsType<ToolbarBaseSkin>(skins["toolbar"]);
             Assert.Null(skins["unknown"]);
         }
 

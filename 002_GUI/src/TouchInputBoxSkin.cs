@@ -128,6 +128,8 @@ namespace Renderer.Controls
             }
 
 
+            reader.MoveToElement();
+            if (reader.IsEmptyElement) return true;
             while (reader.Read())
             {
                 if ((reader.NodeType == XmlNodeType.Element) && (reader.Name.ToLower().StartsWith("button_")))
