@@ -24,7 +24,7 @@ namespace BReminder.Tests
     /// Windows, dialogs, lists and the controls the program's screens are built from,
     /// driven through a ViewArea on the test form with clicks, drags and keys.
     /// </summary>
-    public class WindowTests
+    public class WindowTests : IDisposable
     {
         const string SkinXml = @"<test>
   <dialog backgroundcolor='#203040' foregroundcolor='#FFFFFF' fogcolor='#102030' height='500'>
@@ -34,7 +34,7 @@ namespace BReminder.Tests
     <toolbar height='64'><button backgroundcolor='#000000'/></toolbar>
   </dialog>
   <caption height='60' backgroundcolor='#405060'/>
-  <inputbox height='120' inputbackgroundcolor='#FFFFFF'></inputbox>
+  <inputbox height='120' inputbackgroundcolor='#FFFFFF'/>
   <listitem height='60' backgroundcolor='#000000'/>
   <combo height='60'/>
   <toolbar height='64'><button backgroundcolor='#000000'/></toolbar>
@@ -71,6 +71,12 @@ namespace BReminder.Tests
             });
             Ui.Wait(100);
             return skins;
+        }
+
+        /// <summary>Each test leaves no window or dialog on the screen behind it.</summary>
+        public void Dispose()
+        {
+            Ui.Do(() => ViewArea.Current.Dispose());
         }
 
         static FormBaseSkin DialogSkin
@@ -134,6 +140,9 @@ namespace BReminder.Tests
             Assert.Equal(64, dialog.MainMenuToolbarSkin.Height);
             Assert.IsType<ValueSelectorSkin>(skins["scroll"]);
             Assert.Equal(210, ((ValueSelectorSkin)skins["scroll"]).Height);
+            // an empty element ends its skin: the skins after the input box are read too
+            Assert.IsType<TouchIconicLabelSkin>(skins["listitem"]);
+            Assert.IsType<ToolbarBaseSkin>(skins["toolbar"]);
             Assert.Null(skins["unknown"]);
         }
 
