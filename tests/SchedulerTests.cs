@@ -1,13 +1,19 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using ControlHooks;
 using Reminders;
+using Renderer.Controls;
+using Renderer.Core;
 using SharedState;
 using Xunit;
+using Control = Renderer.Controls.Control;
 
 namespace BReminder.Tests
 {
@@ -90,6 +96,58 @@ namespace BReminder.Tests
             UnlinkedEvent party = new UnlinkedEvent { Title = "Party", Detail = "Garden", Date = Day(1), IsEnabled = true };
             string output = Capture(() => repository.AddUnlinked(party));
             Assert.Contains(At(1) + " | Party | Garden", Notifications(output));
+        }
+
+        [Fact]
+        public void TheRegisterPageRefusesASerial()
+        {
+            Ui.Do(() =>
+            {
+                if (ViewArea.Current != null)
+                {
+                    ViewArea.Current.Dispose();
+                }
+                Program.Start(Ui.Form, Path.Combine(this.folder, "config.xml").Replace('/', '\\'));
+            });
+            Ui.Wait(300);
+            Tap(Ui.Do(() => Top<Window>().Toolbar.RightButton));
+            Tap(Ui.Do(() => Top<Menu>().Items.OfType<MenuItem>().First(i => i.Text == "Settings")));
+            SettingsForm settings = Top<SettingsForm>();
+            Ui.Do(() => ((TabPager)Get(settings, "pager")).SelectedPageIndex = 3);
+            Ui.Wait(500);
+            Tap(Ui.Do(() => ((Control)Get(settings, "valueLabel6")).GetControls().OfType<Renderer.Controls.Button>().First()));
+            InputTextWindow input = Top<InputTextWindow>();
+            Ui.Do(() => input.Text = "1234-5678-ABCD");
+            Tap(Ui.Do(() => input.Toolbar.LeftButton));
+            Tap((Control)Get(settings, "button"));
+            Assert.Equal("Serial refused", Ui.Do(() => ((TouchLabelValue)Get(settings, "valueLabel7")).Value));
+            Assert.False(AppState.IsRegistered);
+        }
+
+        private static object Get(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                {
+                    return f.GetValue(o);
+                }
+            }
+            throw new MissingFieldException(o.GetType().Name, name);
+        }
+
+        /// <summary>The topmost shown window, menu or dialog of the type.</summary>
+        private static T Top<T>() where T : Control
+        {
+            return Ui.Do(() => ((IEnumerable)Get(ViewArea.Current, "internalControls")).OfType<T>().LastOrDefault(c => c.Visible));
+        }
+
+        private static void Tap(Control control)
+        {
+            Rectangle r = Ui.Do(() => control.ToScreenBounds());
+            Ui.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+            Ui.Wait(600);
         }
 
         private DateTime Day(int days)
