@@ -101,6 +101,7 @@ namespace BReminder.Tests
         [Fact]
         public void TheRegisterPageRefusesASerial()
         {
+            File.WriteAllText(Path.Combine(this.folder, "config.xml"), "<config />");
             Ui.Do(() =>
             {
                 if (ViewArea.Current != null)
