@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using ControlHooks;
 using Reminders;
+using Renderer.BaseObjects.Controls.Forms;
 using Renderer.Controls;
 using Renderer.Core;
 using SharedState;

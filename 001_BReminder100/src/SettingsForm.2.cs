@@ -81,7 +81,7 @@ namespace Reminders
             if (Screen.InputPanel.Enabled)
                 height = Screen.InputPanel.Bounds.Y - CaptionHeight;
             else
-                height = Screen.Height - toolbar.Height - CaptionHeight;
+                height = Screen.Height - ToolbarHeight - CaptionHeight;
 
             Rectangle bounds = new Rectangle(0, CaptionHeight, Screen.Width, height);
             if (pagerDecorator != null)
