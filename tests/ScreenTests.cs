@@ -50,7 +50,7 @@ namespace BReminder.Tests
                     ViewArea.Current.Dispose();
                 main = Program.Start(Ui.Form, ConfigPath);
             });
-            Ui.Wait(500);
+            Settle();
         }
 
         public void Dispose()
@@ -80,7 +80,15 @@ namespace BReminder.Tests
         {
             Rectangle r = Ui.Do(() => control.ToScreenBounds());
             Ui.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
-            Ui.Wait(600);
+            Settle();
+        }
+
+        /// <summary>Lets the taps' transitions (windows and dialogs shown or hidden) run to their end.</summary>
+        private static void Settle()
+        {
+            for (int i = 0; i < 50 && Ui.Do(() => ((IEnumerable)Get(ViewArea.Current, "internalControls")).OfType<Control>().Any(c => c.IsAnimated)); i++)
+                Ui.Wait(100);
+            Ui.Wait(300);
         }
 
         /// <summary>A check box toggles when its box is tapped.</summary>
@@ -89,7 +97,7 @@ namespace BReminder.Tests
             Rectangle r = Ui.Do(() => box.ToScreenBounds());
             Rectangle image = Ui.Do(() => ((Renderer.Visuals.Visual)Get(box, "checkBoxImage")).Bounds);
             Ui.Click(r.X + image.X + image.Width / 2, r.Y + image.Y + image.Height / 2);
-            Ui.Wait(600);
+            Settle();
         }
 
         /// <summary>The row's own button (keyboard, date, picture).</summary>
@@ -135,6 +143,7 @@ namespace BReminder.Tests
                 dialog.GetType().GetField("Path", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialog, folder.Replace('/', '\\'));
                 dialog.GetType().GetMethod("FillList", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { folder.Replace('/', '\\') });
             });
+            Settle();
             Tap(Ui.Do(() => ((ListView)Get(dialog, "list")).Items.OfType<ListViewIconicLabel>().First(i => i.IconicLabel.Text == file)));
             TapSoftKey(dialog, true);
         }
