@@ -24,8 +24,11 @@ namespace Reminders
 		}
 
 		/// <summary>Shows the shared file dialog over the owner to pick a picture file (imagePatterns); keeps the last one picked.</summary>
-		public static void SelectImage(Window owner, object target, OpenDialog.SelectingDoneHandler done)
+		public static void SelectImage(Window owner, string caption, object target, OpenDialog.SelectingDoneHandler done)
 		{
+			openDialog.CaptionText = caption;
+			openDialog.SelectText = SharedRenderState.Context.GetString("Common.Ok");
+			openDialog.CancelText = SharedRenderState.Context.GetString("Common.Cancel");
 			openDialog.Filter = SharedRenderState.Context.GetString("Editor.Images") + "|" + string.Join(",", imagePatterns);
 			openDialog.SelectFile(owner, target, delegate(OpenDialog sender, object selected)
 			{

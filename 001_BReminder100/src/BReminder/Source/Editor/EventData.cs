@@ -75,7 +75,7 @@ namespace Reminders
         /// <summary>A picture row (icon, image): an image file is chosen in the program's open dialog.</summary>
         public void SelectImage(Window owner, ImageValue row, Action<string> store)
         {
-            AppState.SelectImage(owner, row, delegate(OpenDialog sender, object target)
+            AppState.SelectImage(owner, row.Text, row, delegate(OpenDialog sender, object target)
             {
                 if (sender.Result == DialogResult.OK)
                 {
