@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using Renderer.Controls.Base;
 using Reminders;
 using Renderer.Controls;
 using Renderer.Core;
@@ -65,21 +66,59 @@ namespace BReminder.Tests
             return this.Rows().First(r => r.Data.GetName() == name && r.Data.GetDetail() == detail);
         }
 
+        /// <summary>Lets the program run until the condition holds (a tap's click comes 200 ms after it, transitions take 375 ms).</summary>
+        private static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 50 && !Ui.Do(condition); i++)
+            {
+                Ui.Wait(100);
+            }
+        }
+
+        /// <summary>A quick tap at a point of the form: down and up in one go, so that a busy first frame can't stretch it
+        /// past the 950 ms after which the program takes it for no click.</summary>
+        private static void Tap(int x, int y)
+        {
+            System.Reflection.MethodInfo down = typeof(System.Windows.Forms.Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            System.Reflection.MethodInfo up = typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Ui.Do(() =>
+            {
+                down.Invoke(Ui.Form, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
+                up.Invoke(Ui.Form, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
+            });
+            Ui.Wait(300);
+        }
+
         /// <summary>A tap on the middle of a control, at its place on the form.</summary>
         private static void Tap(Control control)
         {
             System.Drawing.Rectangle r = Ui.Do(() => control.ToScreenBounds());
-            Ui.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
-            Ui.Wait(300);
+            Tap(r.X + r.Width / 2, r.Y + r.Height / 2);
         }
 
         /// <summary>A tap on a row's upper part (its texts), then on one of the buttons that tap shows.</summary>
         private static void Act(ReminderListItem row, Func<ReminderListItem, Renderer.Controls.Button> button)
         {
             System.Drawing.Rectangle r = Ui.Do(() => row.ToScreenBounds());
-            Ui.Click(r.X + 200, r.Y + 20);
+            Tap(r.X + 200, r.Y + 20);
+            Until(() => button(row).Visible);
             Ui.Wait(300);
             Tap(button(row));
+        }
+
+        /// <summary>The topmost window or dialog of the given type on the screen, once it is there.</summary>
+        private static T Top<T>() where T : Control
+        {
+            Until(() => ViewArea.Current.MessageServer.Controls.OfType<T>().Any());
+            return Ui.Do(() => ViewArea.Current.MessageServer.Controls.OfType<T>().LastOrDefault());
+        }
+
+        /// <summary>A tap on a dialog's first (OK / Yes / Set) button; the dialog closes.</summary>
+        private static void Confirm(Dialog dialog)
+        {
+            Ui.Wait(400);
+            Tap(Ui.Do(() => dialog.Controls.OfType<DialogButton>().First()));
+            Until(() => !ViewArea.Current.MessageServer.Controls.Contains(dialog));
         }
 
         [Fact]
@@ -97,11 +136,79 @@ namespace BReminder.Tests
             ReminderListItem row = this.Row("Buy a gift", "Task");
             Assert.False(Ui.Do(() => row.CompleteTaskButton.Visible));
             System.Drawing.Rectangle r = Ui.Do(() => row.ToScreenBounds());
-            Ui.Click(r.X + 200, r.Y + 20);
-            Ui.Wait(300);
+            Tap(r.X + 200, r.Y + 20);
             Assert.Equal(156, Ui.Do(() => row.Height));
             Assert.True(Ui.Do(() => row.EditTaskButton.Visible && row.CompleteTaskButton.Visible && row.RemoveTaskButton.Visible));
             Assert.Null(row.CallButton);
+        }
+
+        [Fact]
+        public void EditingASpecialEventOpensTheEditorWithItsValues()
+        {
+            this.Start();
+            ReminderListItem row = this.Row("Anna Nowak", "Name day");
+            Act(row, r => r.EditSpecialButton);
+            SpecialEventEditorWindow editor = Top<SpecialEventEditorWindow>();
+            Assert.NotNull(editor);
+            Assert.Same(row.Data.Special, editor.Options);
+            Assert.Equal("Anna Nowak", editor.Model.DisplayName);
+        }
+
+        [Fact]
+        public void RemovingAFreeStandingEventAsksFirstAndRemovesItOnYes()
+        {
+            this.Start();
+            Act(this.Row("Dentist", "Check-up"), r => r.RemoveUnlinkedButton);
+            Assert.Equal(5, this.Rows().Length);
+            Confirm(Top<ConfirmDialog>());
+            Assert.DoesNotContain(this.Rows(), r => r.Data.GetName() == "Dentist");
+            Assert.DoesNotContain("Dentist", File.ReadAllText(this.events));
+            Assert.Contains("Name day", File.ReadAllText(this.events));
+        }
+
+        [Fact]
+        public void ACompletedTaskIsStoredCompleteAndLeavesTheList()
+        {
+            this.Start();
+            Act(this.Row("Buy a gift", "Task"), r => r.CompleteTaskButton);
+            Until(() => this.window.List.Items.Count == 4);
+            Assert.Contains("complete=\"true\"", File.ReadAllText(this.store));
+            Assert.DoesNotContain(this.Rows(), r => r.Data.GetName() == "Buy a gift");
+        }
+
+        [Fact]
+        public void AContactsNewBirthdayIsStoredAndMovesItsRow()
+        {
+            this.Start();
+            Act(this.Row("Jan Kowalski", "Birthday"), r => r.EditDateButton);
+            ScrollInputDialog dialog = Top<ScrollInputDialog>();
+            Ui.Do(() => dialog.Value = Today.AddDays(25).AddYears(-30));
+            Confirm(dialog);
+            Assert.Equal(new[] { "Dentist", "Buy a gift", "Anna Nowak", "Jan Kowalski", "Anna Nowak" },
+                this.Rows().Select(r => r.Data.GetName()).ToArray());
+            Assert.Contains(Day(25, 30), File.ReadAllText(this.store));
+        }
+
+        [Fact]
+        public void CallAndSendSmsGoToTheContactsMobileNumber()
+        {
+            this.Start();
+            StringWriter output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                ReminderListItem row = this.Row("Jan Kowalski", "Birthday");
+                Act(row, r => r.CallButton);
+                Tap(row.SendSmsButton);
+                Until(() => output.ToString().Contains("Messaging"));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("Phone: dialling +48600300400", output.ToString());
+            Assert.Contains("Messaging: SMS to +48600300400", output.ToString());
         }
     }
 }
