@@ -10,7 +10,6 @@ using Renderer.Visuals;
 
 namespace Renderer.Controls
 {
-    using OGLEngine = Renderer.OGL1Engine;
 	/// <summary>
 	/// Control containing text preceded by icon
 	/// </summary>
@@ -328,7 +327,7 @@ namespace Renderer.Controls
             base.LoadFromXML(reader, ImagesPath);
 
             reader.MoveToElement();
-            Boolean EmptyElement = !reader.IsEmptyElement;
+            Boolean EmptyElement = reader.IsEmptyElement;
             while (reader.MoveToNextAttribute())
             {
                 if (reader.Name.ToLower().CompareTo("selector") == 0 && !string.IsNullOrEmpty(reader.Value))
