@@ -21,7 +21,6 @@ namespace BReminder.Tests
     /// <summary>Reminders through the device's notifications: what the notification stand-in prints (fd 1).</summary>
     public class SchedulerTests : IDisposable
     {
-        private static readonly Type AppStateType = typeof(EventRepository).Assembly.GetType("Reminders.AppState");
         private readonly string folder = Path.Combine(Path.GetTempPath(), "sched" + Guid.NewGuid().ToString("N"));
         private readonly DateTime today = DateTime.Today;
 
@@ -44,13 +43,13 @@ namespace BReminder.Tests
             SharedRenderState.Context = new RenderContext(@"Languages\English.xml");
             AppConfig config = AppConfig.Load(Path.Combine(this.folder, "config.xml"));
             config.RemindTime = 9 * 60;
-            Set("Config", config);
-            Set("Repository", new EventRepository(Path.Combine(this.folder, "events.xml").Replace('/', '\\')));
+            AppState.Config = config;
+            AppState.Repository = new EventRepository(Path.Combine(this.folder, "events.xml").Replace('/', '\\'));
         }
 
         public void Dispose()
         {
-            Set("Scheduler", null);
+            AppState.Scheduler = null;
             Environment.SetEnvironmentVariable("POCKETOUTLOOK_STORE", null);
             Directory.Delete(this.folder, true);
         }
@@ -58,7 +57,7 @@ namespace BReminder.Tests
         [Fact]
         public void SchedulingSetsOneNotificationPerItemDueAtItsNextDate()
         {
-            string output = Capture(() => Set("Scheduler", new ReminderScheduler()));
+            string output = Capture(() => AppState.Scheduler = new ReminderScheduler());
             List<string> set = Notifications(output);
             Assert.Equal(3, set.Count);
             Assert.Equal(At(3) + " | Concert | Opera", set[0]);
@@ -71,13 +70,10 @@ namespace BReminder.Tests
         [Fact]
         public void AChangedEventDateMovesItsNotification()
         {
-            ReminderScheduler scheduler = null;
-            string first = Capture(() => scheduler = new ReminderScheduler());
-            Set("Scheduler", scheduler);
-            EventRepository repository = (EventRepository)AppStateType.GetField("Repository").GetValue(null);
-            CalendarItem concert = ((List<CalendarItem>)AppStateType.GetField("Items").GetValue(null)).Find(i => i.GetName() == "Concert");
+            string first = Capture(() => AppState.Scheduler = new ReminderScheduler());
+            CalendarItem concert = AppState.Items.Find(i => i.GetName() == "Concert");
             concert.Unlinked2.Date = Day(8);
-            string output = Capture(() => repository.Update(concert));
+            string output = Capture(() => AppState.Repository.Update(concert));
             foreach (Match set in Regex.Matches(first, @"notification (\d+):"))
             {
                 Assert.Contains("notification " + set.Groups[1].Value + " cleared", output);
@@ -90,12 +86,9 @@ namespace BReminder.Tests
         [Fact]
         public void AnAddedEnabledEventIsScheduled()
         {
-            ReminderScheduler scheduler = null;
-            Capture(() => scheduler = new ReminderScheduler());
-            Set("Scheduler", scheduler);
-            EventRepository repository = (EventRepository)AppStateType.GetField("Repository").GetValue(null);
+            Capture(() => AppState.Scheduler = new ReminderScheduler());
             UnlinkedEvent party = new UnlinkedEvent { Title = "Party", Detail = "Garden", Date = Day(1), IsEnabled = true };
-            string output = Capture(() => repository.AddUnlinked(party));
+            string output = Capture(() => AppState.Repository.AddUnlinked(party));
             Assert.Contains(At(1) + " | Party | Garden", Notifications(output));
         }
 
@@ -160,11 +153,6 @@ namespace BReminder.Tests
         private string At(int days)
         {
             return Day(days).ToString("yyyy-MM-dd") + " 09:00:00";
-        }
-
-        private static void Set(string field, object value)
-        {
-            AppStateType.GetField(field).SetValue(null, value);
         }
 
         /// <summary>The notifications set in the output, in order: "time | title | text".</summary>
