@@ -210,5 +210,34 @@ namespace BReminder.Tests
             Assert.Contains("Phone: dialling +48600300400", output.ToString());
             Assert.Contains("Messaging: SMS to +48600300400", output.ToString());
         }
+
+        /// <summary>Opens the screen through the right soft key's menu entry, checks its type and closes it with the soft key that leaves it.</summary>
+        private void OpenFromMenu<T>(string entry, bool leftKeyCloses) where T : Window
+        {
+            Tap(Ui.Do(() => this.window.Toolbar.RightButton));
+            Menu menu = Top<Menu>();
+            Tap(Ui.Do(() => menu.Items.OfType<MenuItem>().First(i => i.Text == entry)));
+            T screen = Top<T>();
+            Assert.NotNull(screen);
+            Ui.Wait(400);
+            Tap(Ui.Do(() => leftKeyCloses ? screen.Toolbar.LeftButton : screen.Toolbar.RightButton));
+            Until(() => !ViewArea.Current.MessageServer.Controls.Contains(screen));
+        }
+
+        [Fact]
+        public void TheSoftKeysAndTheMenuReachEveryScreen()
+        {
+            this.Start();
+            Tap(Ui.Do(() => this.window.Toolbar.LeftButton));
+            EventEditorWindow editor = Top<EventEditorWindow>();
+            Assert.Equal("Event", editor.EditedEvent.Title);
+            Ui.Wait(400);
+            Tap(Ui.Do(() => editor.Toolbar.RightButton));
+            Until(() => !ViewArea.Current.MessageServer.Controls.Contains(editor));
+            this.OpenFromMenu<SettingsForm>("Settings", false);
+            this.OpenFromMenu<SnoozeOptionsWindow>("Snooze options", true);
+            this.OpenFromMenu<AboutWindow>("About", false);
+            Assert.Equal(5, this.Rows().Length);
+        }
     }
 }

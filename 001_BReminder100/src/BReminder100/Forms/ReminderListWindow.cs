@@ -200,7 +200,7 @@ namespace Reminders
             SpecialEventEditorWindow editor = new SpecialEventEditorWindow();
             editor.Model = contact;
             editor.Options = special;
-            editor.Hidden += delegate
+            editor.Hiding += delegate
             {
                 if (editor.Result == DialogResult.OK)
                 {
@@ -223,7 +223,7 @@ namespace Reminders
         {
             EventEditorWindow editor = new EventEditorWindow();
             editor.EditedEvent = unlinked;
-            editor.Hidden += delegate
+            editor.Hiding += delegate
             {
                 if (editor.Result == DialogResult.OK)
                 {
