@@ -102,6 +102,20 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void AContactBirthdayChangedInTheStoreGivesItsItemTheNewNextDate()
+        {
+            Open(Store(null));
+            CalendarItem bob = AppState.Items.Single(i => i.GetName() == "Bob Earlier");
+            int told = 0;
+            bob.AddChangedHandler(delegate { told++; });
+            bob.Owner.sourceContact.Birthday = Today.AddDays(7).AddYears(-20);
+            bob.Owner.sourceContact.Update();
+            Assert.Equal(1, told);
+            Assert.Equal(Today.AddDays(7), bob.SortDate);
+            Assert.Equal(20, bob.Occurrence);
+        }
+
+        [Fact]
         public void GetStringReturnsTheShippedTableTextWithItsArgumentsFormattedIn()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
