@@ -116,6 +116,18 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void ManyTasksWithoutADueDateComeFirstWithoutUpsettingTheSort()
+        {
+            string dir = Store(null);
+            string tasks = string.Concat(Enumerable.Range(0, 30).Select(i => "<task subject='Undated' />"));
+            File.WriteAllText(Path.Combine(dir, "outlook.xml"), File.ReadAllText(Path.Combine(dir, "outlook.xml")).Replace("</pocketoutlook>", tasks + "</pocketoutlook>"));
+            Open(dir);
+            Assert.Equal(35, AppState.Items.Count);
+            Assert.All(AppState.Items.Take(30), i => Assert.Equal("Undated", i.GetName()));
+            Assert.Equal("No date", AppState.Items[0].GetDateText());
+        }
+
+        [Fact]
         public void GetStringReturnsTheShippedTableTextWithItsArgumentsFormattedIn()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;

@@ -71,7 +71,7 @@ namespace Reminders
 			CalendarItem other = (CalendarItem)obj;
 			if (EventRepository.lk(this.SortDate))
 			{
-				return -1;
+				return EventRepository.lk(other.SortDate) ? 0 : -1;
 			}
 			if (EventRepository.lk(other.SortDate))
 			{
