@@ -102,6 +102,32 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void AContactBirthdayChangedInTheStoreGivesItsItemTheNewNextDate()
+        {
+            Open(Store(null));
+            CalendarItem bob = AppState.Items.Single(i => i.GetName() == "Bob Earlier");
+            int told = 0;
+            bob.AddChangedHandler(delegate { told++; });
+            bob.Owner.sourceContact.Birthday = Today.AddDays(7).AddYears(-20);
+            bob.Owner.sourceContact.Update();
+            Assert.Equal(1, told);
+            Assert.Equal(Today.AddDays(7), bob.SortDate);
+            Assert.Equal(20, bob.Occurrence);
+        }
+
+        [Fact]
+        public void ManyTasksWithoutADueDateComeFirstWithoutUpsettingTheSort()
+        {
+            string dir = Store(null);
+            string tasks = string.Concat(Enumerable.Range(0, 30).Select(i => "<task subject='Undated' />"));
+            File.WriteAllText(Path.Combine(dir, "outlook.xml"), File.ReadAllText(Path.Combine(dir, "outlook.xml")).Replace("</pocketoutlook>", tasks + "</pocketoutlook>"));
+            Open(dir);
+            Assert.Equal(35, AppState.Items.Count);
+            Assert.All(AppState.Items.Take(30), i => Assert.Equal("Undated", i.GetName()));
+            Assert.Equal("No date", AppState.Items[0].GetDateText());
+        }
+
+        [Fact]
         public void GetStringReturnsTheShippedTableTextWithItsArgumentsFormattedIn()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
