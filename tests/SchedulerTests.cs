@@ -117,6 +117,7 @@ namespace BReminder.Tests
             Tap((Control)Get(settings, "button"));
             Assert.Equal("Serial refused", Ui.Do(() => ((TouchLabelValue)Get(settings, "valueLabel7")).Value));
             Assert.False(AppState.IsRegistered);
+            Ui.Do(() => ViewArea.Current.Dispose());
         }
 
         private static object Get(object o, string name)
