@@ -68,6 +68,21 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void TheSettingsSayWhichItemsHowManyDaysBeforeAndAReminderThatHasComeComesAgain()
+        {
+            int minutes = (int)DateTime.Now.TimeOfDay.TotalMinutes - 1;
+            AppState.Config.RemindTime = minutes;
+            AppState.Config.RemindDaysBefore = 3;
+            AppState.Config.RemindContacts = false;
+            AppState.Config.SnoozeMinutes = 10;
+            AppState.Config.SnoozeRepeat = 2;
+            List<string> set = Notifications(Capture(() => AppState.Scheduler = new ReminderScheduler()));
+            Assert.Equal(2, set.Count);
+            Assert.Equal(this.today.AddMinutes(minutes + 10).ToString("yyyy-MM-dd HH:mm:ss") + " | Concert | Opera", set[0]);
+            Assert.StartsWith(Day(5).AddMinutes(minutes).ToString("yyyy-MM-dd HH:mm:ss") + " | Pay rent | ", set[1]);
+        }
+
+        [Fact]
         public void AChangedEventDateMovesItsNotification()
         {
             string first = Capture(() => AppState.Scheduler = new ReminderScheduler());
