@@ -44,7 +44,6 @@ namespace Reminders
 			this.EditedEvent.ShowCounter = this.eventData.ShowCounter;
 			this.EditedEvent.IsBirthday = this.eventData.ShowZodiac;
 			this.selectedDate = this.eventData.Date;
-			AppState.Repository.Save();
 
 			this.IsModified = true;
 			this.Result = global::Renderer.Controls.Classes.DialogResult.OK;

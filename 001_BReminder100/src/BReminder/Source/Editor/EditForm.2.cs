@@ -55,7 +55,6 @@ namespace Reminders
             this.Options.IconPath = this.eventData.Icon;
             this.Options.ShowCounter = this.eventData.ShowCounter;
             this.Options.IsBirthday = this.eventData.ShowZodiac;
-            AppState.Repository.Save();
 
             this.IsChanged = true;
             this.Result = DialogResult.OK;
