@@ -168,7 +168,7 @@ namespace Renderer.Controls
             int width = this.Width;
             if (width == 0)
                 width = 1;
-            int offset = this.Offset - (width / 2);
+            int offset = this.Offset + (width / 2);
             // Assume the loaded controls are placed left to right,
             // and that this.Offset depending on the Animation is an offset
             // (actually the offset from right border of the chunk at the left)

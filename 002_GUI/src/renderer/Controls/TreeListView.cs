@@ -41,7 +41,12 @@ namespace Renderer.Controls
                 {
                 return parentItem.Items[index];
                 }
-            return owner.OnAttachItem(index, parentItem);
+            ItemBase item = owner.OnAttachItem(index, parentItem);
+            if (item != null)
+                {
+                item.Height = owner.ItemHeight;
+                }
+            return item;
             }
 
         protected internal override void OnDetachItem(int index, ItemBase item)

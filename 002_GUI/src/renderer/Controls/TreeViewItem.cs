@@ -26,6 +26,7 @@ namespace Renderer.Controls
             visualText.LineAlignment = Alignment.Center;
             visualText.LineMode = LineMode.SingleLineEndElipsis;
             Visuals = new Visual[] { visualText };
+            Height = ScaleY(48);
 
             items = new TreeViewItemCollection(this);
             items.ListChanged += OnItemsChanged;

@@ -2,50 +2,67 @@
 
 using System;
 using System.Drawing;
-using System.Linq;
 
-using Renderer.Controls.Base;
+using Renderer.Animations;
 using Renderer.Controls.Classes;
 using Renderer.Controls.Interfaces;
 using Renderer.Controls.Utils;
-using Renderer.Utils;
-using Renderer.Visuals;
 
 #endregion
 
 namespace Renderer.Controls
 {
 	/// <summary>
-	/// Menu shown beside a control: after a long press on a control that has one, or from a drop down button.
-	/// It closes when a control outside of it is touched.
+	/// Pop-up list of <see cref="MenuItem"/>s shown beside a control: after a long press on a
+	/// control that has one, or from a drop down button.
 	/// </summary>
-	public partial class ContextMenu : DialogBase
+	public partial class ContextMenu : Menu
 	{
-		private BackgroundVisual background;
+		private const int MinWidth = 240;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="ContextMenu"/> class.
 		/// </summary>
 		public ContextMenu()
 		{
-			this.background = new BackgroundVisual { Colors = ColorUtil.SingleColor(Color.White) };
-			this.Visuals = new Visual[] { this.background };
+			HideTransition = TransitionMode.FadeOut;
 		}
 
 		/// <summary>
-		/// Gets or sets the side of the anchor the menu opens on.
+		/// Gets or sets the transition <see cref="Hide()"/> uses.
 		/// </summary>
-		public MenuPosition MenuPosition { get; set; }
+		public TransitionMode HideTransition { get; set; }
+
+		/// <summary>
+		/// Gets or sets how the menu was closed: <see cref="DialogResult.OK"/> when an item was clicked.
+		/// </summary>
+		public DialogResult Result { get; set; }
 
 		/// <summary>
 		/// Shows the menu beside the specified control.
 		/// </summary>
 		/// <param name="anchor">Control the menu belongs to.</param>
-		public virtual void Show(Control anchor)
+		public new virtual void Show(Control anchor)
 		{
 			this.Anchor = anchor;
+			this.Result = DialogResult.None;
+			this.Size = new Size(Math.Max(MinWidth, Width), Math.Min(TotalHeight, Screen.Height));
 			this.Bounds = ContextMenuUtil.GetMenuBounds(this, anchor);
 			((IMenu)this).Show();
+		}
+
+		/// <summary>
+		/// Hides the menu with its <see cref="HideTransition"/>.
+		/// </summary>
+		public void Hide()
+		{
+			Hide(HideTransition);
+		}
+
+		public override void OnItemClick(ItemBase item)
+		{
+			this.Result = DialogResult.OK;
+			base.OnItemClick(item);
 		}
 
 		/// <summary>
@@ -53,16 +70,15 @@ namespace Renderer.Controls
 		/// </summary>
 		protected virtual void OnClose()
 		{
-			Screen.MouseFocusChanged -= OnScreenFocusChanged;
+			this.SelectedItem = null;
 		}
 
 		/// <summary>
-		/// Called when the menu has been put on the screen.
+		/// Called when the menu has been put on the screen: the keys move through its items.
 		/// </summary>
 		protected virtual void OnShowWindowComplete()
 		{
-			Screen.MouseFocusChanged -= OnScreenFocusChanged;
-			Screen.MouseFocusChanged += OnScreenFocusChanged;
+			FocusItem();
 		}
 
 		/// <summary>
@@ -71,34 +87,6 @@ namespace Renderer.Controls
 		protected virtual void OnCloseWindowComplete()
 		{
 			this.Anchor = null;
-		}
-
-		private void OnScreenFocusChanged(object sender, EventArgs e)
-		{
-			Control focused = Screen.MessageServer.MouseFocusControl;
-			if (Visible && focused != null && focused != this && !Screen.GetAncestors(focused).Contains(this))
-			{
-				((IMenu)this).Close();
-			}
-		}
-
-		protected override void OnHidden()
-		{
-			Screen.MouseFocusChanged -= OnScreenFocusChanged;
-			base.OnHidden();
-		}
-
-		protected override void OnLayout()
-		{
-			this.background.Size = this.Size;
-			base.OnLayout();
-		}
-
-		public override void Dispose()
-		{
-			if (Screen != null)
-				Screen.MouseFocusChanged -= OnScreenFocusChanged;
-			base.Dispose();
 		}
 	}
 }

@@ -201,7 +201,7 @@ namespace Renderer.Core
 
         private Viewport currentViewport = new Viewport();
         /// <summary>
-        /// Gets the viewport that menus and dialogs are shown in.
+        /// Gets the viewport that menus are shown in.
         /// </summary>
         /// <value>The viewport.</value>
         public Viewport CurrentViewport

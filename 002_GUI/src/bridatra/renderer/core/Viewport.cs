@@ -1,27 +1,27 @@
 using Renderer.Animations;
-using Renderer.Controls.Interfaces;
+using Renderer.Controls;
 
 namespace Renderer.Core
 {
     /// <summary>
-    /// The part of the <see cref="ViewArea"/> that menus and dialogs are shown in.
+    /// The part of the <see cref="ViewArea"/> that menus are shown in.
     /// </summary>
     public class Viewport
     {
         /// <summary>
-        /// Shows a form in the viewport with the specified transition.
+        /// Shows a menu in the viewport with the specified transition.
         /// </summary>
-        public void Add(IForm form, TransitionMode mode)
+        public void Add(ContextMenu menu, TransitionMode mode)
         {
-            form.Show(mode);
+            menu.Show(mode);
         }
 
         /// <summary>
-        /// Takes a form off the viewport with the specified transition.
+        /// Takes a menu off the viewport with the specified transition.
         /// </summary>
-        public void Remove(IForm form, TransitionMode mode)
+        public void Remove(ContextMenu menu, TransitionMode mode)
         {
-            form.Hide(mode);
+            menu.Hide(mode);
         }
     }
 }

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using Keys = System.Windows.Forms.Keys;
+using Renderer.Controls;
+using Renderer.Core;
+using Xunit;
+using Control = Renderer.Controls.Control;
+
+namespace BReminder.Tests
+{
+    /// <summary>The library's controls driven by input sent to the form, as the touch screen sends it.</summary>
+    public class ControlTests
+    {
+        /// <summary>A fresh ViewArea on the test form and an empty skin (the controls' default looks and fonts).</summary>
+        static void Start()
+        {
+            Ui.Do(() =>
+            {
+                if (ViewArea.Current != null)
+                    ViewArea.Current.Dispose();
+                ViewArea.Initialize(Ui.Form);
+                if (UniversalSkinContainer.MainContainer == null)
+                {
+                    string folder = Path.Combine(Path.GetDirectoryName(typeof(ViewArea).Assembly.Location), "ctlskins");
+                    Directory.CreateDirectory(folder);
+                    File.WriteAllText(Path.Combine(folder, "ctl.xml"), "<ctl/>");
+                    new UniversalSkinContainer("ctlskins", "ctl", "ctl", new Dictionary<string, Type>(), "");
+                }
+            });
+        }
+
+        /// <summary>Puts the controls on the screen in a full-screen window and lets it settle.</summary>
+        static Window Host(params Control[] controls)
+        {
+            Window window = Ui.Do(() =>
+            {
+                Window w = new Window { Bounds = new Rectangle(0, 0, 480, 640) };
+                foreach (Control c in controls)
+                    w.Controls.Add(c);
+                w.Show();
+                return w;
+            });
+            Ui.Wait(700);
+            return window;
+        }
+
+        static void Close(Window window)
+        {
+            Ui.Do(() => window.Hide());
+            Ui.Wait(500);
+        }
+
+        [Fact]
+        public void LongPressOpensTheContextMenuAndTheChosenItemReachesItsHandler()
+        {
+            Start();
+            ContextMenu menu = null;
+            Button button = null;
+            bool called = false;
+            Ui.Do(() =>
+            {
+                MenuItem call = new MenuItem { Text = "Call" };
+                call.Click += (s, e) => called = true;
+                menu = new ContextMenu();
+                menu.Items.Add(call);
+                button = new Button { Bounds = new Rectangle(40, 40, 200, 60), ContextMenu = menu };
+            });
+            Window window = Host(button);
+
+            Ui.Press(100, 70);
+            Ui.Wait(1200);
+            Ui.Release(100, 70);
+            Ui.Wait(700);
+            Assert.True(Ui.Do(() => menu.Visible));
+            Rectangle bounds = Ui.Do(() => menu.Bounds);
+            Assert.Equal(new Point(240, 40), bounds.Location); // beside the button, on the roomier side
+
+            Ui.Click(bounds.X + 40, bounds.Y + 20);
+            Ui.Wait(700);
+            Assert.True(called);
+            Assert.Equal(Renderer.Controls.Classes.DialogResult.OK, Ui.Do(() => menu.Result));
+            Assert.False(Ui.Do(() => menu.Visible));
+            Close(window);
+        }
+
+        [Fact]
+        public void DropDownButtonReportsTheClickedItem()
+        {
+            Start();
+            DropDownButton dropDown = null;
+            ItemEventArgs clicked = null;
+            Ui.Do(() =>
+            {
+                dropDown = new DropDownButton { Bounds = new Rectangle(40, 100, 300, 60) };
+                dropDown.AddItems("One", "Two");
+                dropDown.ItemClicked += (s, e) => clicked = e;
+            });
+            Window window = Host(dropDown);
+
+            Ui.Click(100, 130);
+            Ui.Wait(700);
+            Ui.Click(100, 160 + 64 + 32); // the list opens below the button: the second item
+            Ui.Wait(700);
+
+            Assert.NotNull(clicked);
+            Assert.Equal("Two", ((MenuItem)clicked.Item).Text);
+            Assert.Equal("Two", Ui.Do(() => dropDown.Text));
+            Assert.False(Ui.Do(() => dropDown.IsDown));
+            Close(window);
+        }
+
+        [Fact]
+        public void TreeViewOpensAChildLevelAndGoesBack()
+        {
+            Start();
+            TreeView tree = null;
+            TreeViewItem parent = null;
+            Ui.Do(() =>
+            {
+                tree = new TreeView { Bounds = new Rectangle(0, 0, 480, 480) };
+                parent = new TreeViewItem { Text = "Parent" };
+                tree.Items.Add(parent);
+                tree.Populate += (s, e) => e.NodeCount = 2;
+                tree.AttachItem += (s, e) => e.Item = new TreeViewItem { Text = "Child" + e.Index };
+            });
+            Window window = Host(tree);
+
+            Ui.Click(100, 20);
+            Ui.Wait(800);
+            Assert.Same(parent, Ui.Do(() => tree.Page));
+            TreeViewItem child = Ui.Do(() => (TreeViewItem)parent.ItemListView.Items[1]);
+            Assert.Equal("Child1", child.Text);
+            Assert.Same(parent, child.ParentItem);
+
+            Ui.Key(Keys.Left);
+            Ui.Wait(800);
+            Assert.True(Ui.Do(() => tree.IsRootSelected));
+            Close(window);
+        }
+
+        [Fact]
+        public void ProgressBarFollowsADragAndShowsItsText()
+        {
+            Start();
+            ProgressBar bar = null;
+            string shown = null;
+            Ui.Do(() =>
+            {
+                bar = new ProgressBar { Bounds = new Rectangle(40, 300, 400, 40), Minimum = 0, Maximum = 100, ReadOnly = false, DisplayValue = true };
+                bar.GetDisplayText += (s, e) => shown = e.Text;
+            });
+            Window window = Host(bar);
+
+            Ui.Drag(60, 320, 340, 320, 10);
+            Ui.Wait(300);
+            Assert.Equal(75, Ui.Do(() => bar.Value));
+            Assert.Equal("75", shown);
+            Close(window);
+        }
+
+        [Fact]
+        public void TouchSliderTakesItsValueFromATouch()
+        {
+            Start();
+            TouchSlider slider = null;
+            Ui.Do(() =>
+            {
+                slider = new TouchSlider { Skin = new TouchSliderSkin() };
+                slider.Bounds = new Rectangle(0, 200, 480, 80);
+                slider.MinValue = 0;
+                slider.MaxValue = 100;
+            });
+            Window window = Host(slider);
+
+            Ui.Click(100, 232); // on the slide line, left and then right
+            Ui.Wait(300);
+            double left = Ui.Do(() => slider.Value);
+            Ui.Click(400, 232);
+            Ui.Wait(300);
+            double right = Ui.Do(() => slider.Value);
+            Assert.InRange(left, 5, 30);
+            Assert.InRange(right, 70, 95);
+            Close(window);
+        }
+
+        [Fact]
+        public void SliderPagesOnASwipe()
+        {
+            Start();
+            Slider slider = null;
+            Ui.Do(() =>
+            {
+                slider = new Slider { Bounds = new Rectangle(0, 0, 480, 400) };
+                slider.Chunks.Add(new Panel());
+                slider.Chunks.Add(new Panel());
+                slider.Chunks.Add(new Panel());
+            });
+            Window window = Host(slider);
+
+            Ui.Drag(400, 200, 100, 200, 6);
+            Ui.Wait(800);
+            Assert.Equal(1, Ui.Do(() => slider.SelectedChunk));
+            Close(window);
+        }
+    }
+}
