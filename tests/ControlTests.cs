@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Renderer.Controls.Base;
 using Keys = System.Windows.Forms.Keys;
 using Renderer.Controls;
 using Renderer.Core;
@@ -13,7 +16,9 @@ namespace BReminder.Tests
     /// <summary>The library's controls driven by input sent to the form, as the touch screen sends it.</summary>
     public class ControlTests
     {
-        /// <summary>A fresh ViewArea on the test form and an empty skin (the controls' default looks and fonts).</summary>
+        static UniversalSkinContainer skins;
+
+        /// <summary>A fresh ViewArea on the test form and the test skin: default looks, and a number input whose buttons have a 48x48 image.</summary>
         static void Start()
         {
             Ui.Do(() =>
@@ -21,13 +26,16 @@ namespace BReminder.Tests
                 if (ViewArea.Current != null)
                     ViewArea.Current.Dispose();
                 ViewArea.Initialize(Ui.Form);
-                if (UniversalSkinContainer.MainContainer == null)
+                if (skins == null)
                 {
                     string folder = Path.Combine(Path.GetDirectoryName(typeof(ViewArea).Assembly.Location), "ctlskins");
-                    Directory.CreateDirectory(folder);
-                    File.WriteAllText(Path.Combine(folder, "ctl.xml"), "<ctl/>");
-                    new UniversalSkinContainer("ctlskins", "ctl", "ctl", new Dictionary<string, Type>(), "");
+                    Directory.CreateDirectory(Path.Combine(folder, "ctl"));
+                    using (Bitmap image = new Bitmap(48, 48))
+                        image.Save(Path.Combine(Path.Combine(folder, "ctl"), "button.png"), System.Drawing.Imaging.ImageFormat.Png);
+                    File.WriteAllText(Path.Combine(folder, "ctl.xml"), "<ctl><number><button_add1 image='button.png'/><button_min1 image='button.png'/></number></ctl>");
+                    skins = new UniversalSkinContainer("ctlskins", "ctl", "ctl", new Dictionary<string, Type> { { "number", typeof(TouchNumberInputSkin) } }, "");
                 }
+                UniversalSkinContainer.MainContainer = skins;
             });
         }
 
@@ -202,6 +210,88 @@ namespace BReminder.Tests
             Ui.Drag(400, 200, 100, 200, 6);
             Ui.Wait(800);
             Assert.Equal(1, Ui.Do(() => slider.SelectedChunk));
+            Close(window);
+        }
+
+        [Fact]
+        public void KeyboardPanelKeysTypeIntoTheFocusedTextBox()
+        {
+            Start();
+            TextBox box = null;
+            KeyboardPanel keyboard = null;
+            Ui.Do(() =>
+            {
+                box = new TextBox { Bounds = new Rectangle(40, 100, 400, 48) };
+                keyboard = new KeyboardPanel { Location = new Point(0, 416), Visible = true };
+            });
+            Window window = Host(box);
+            // the keyboard is a layer of its own on the screen, as the ViewArea's other panels
+            Ui.Do(() => typeof(ViewArea).GetMethod("Attach", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ViewArea.Current, new object[] { keyboard }));
+            Ui.Click(100, 124);
+            Ui.Wait(300);
+
+            Ui.Click(24, 416 + 32);      // q
+            Ui.Click(72, 416 + 32);      // w
+            Ui.Click(24, 416 + 128);     // shift
+            Ui.Wait(100);                // the keys show their shifted letters
+            Ui.Click(24 + 24, 416 + 80); // A (second row starts half a key in)
+            Ui.Wait(300);
+            Assert.Equal("qwA", Ui.Do(() => box.Text));
+            Ui.Do(() => typeof(ViewArea).GetMethod("Detach", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ViewArea.Current, new object[] { keyboard }));
+            Close(window);
+        }
+
+        [Fact]
+        public void TextBoxShowsItsToolTipAndPasteInsertsTheClipboardText()
+        {
+            Start();
+            TextBox box = null;
+            Ui.Do(() =>
+            {
+                box = new TextBox { Bounds = new Rectangle(40, 300, 200, 48) };
+                System.Windows.Forms.Clipboard.SetDataObject("pasted");
+            });
+            Window window = Host(box);
+
+            Ui.Click(100, 324);
+            Ui.Wait(1300);
+            Assert.True(Ui.Do(() => box.ToolTip.Visible));
+            Rectangle tip = Ui.Do(() => box.ToolTip.Bounds);
+            Assert.Equal(new Rectangle(40, 300 - 90 - 3, 236, 90), tip); // above the box
+
+            Ui.Click(tip.X + 16 + 2 * (60 + 12) + 30, tip.Y + 8 + 30); // cut, copy, paste
+            Ui.Wait(300);
+            Assert.Equal("pasted", Ui.Do(() => box.Text));
+            Close(window);
+        }
+
+        [Fact]
+        public void TouchNumberInputButtonsStepTheValue()
+        {
+            Start();
+            TouchNumberInput input = null;
+            Ui.Do(() =>
+            {
+                input = new TouchNumberInput { Bounds = new Rectangle(0, 200, 480, 100) };
+                input.SetSkinInfo(skins, "number");
+                input.Add1 = true;
+                input.Min1 = true;
+                input.AsDouble = 5;
+            });
+            Window window = Host(input);
+            ImageButton[] buttons = Ui.Do(() => input.GetControls().OfType<ImageButton>().ToArray());
+            Rectangle plus = Ui.Do(() => ViewArea.Current.ToScreenBounds(buttons[0]));
+            Rectangle minus = Ui.Do(() => ViewArea.Current.ToScreenBounds(buttons[1]));
+            Assert.Equal(new Size(48, 48), plus.Size);
+
+            Ui.Click(plus.X + 24, plus.Y + 24);
+            Ui.Wait(400);
+            Ui.Click(plus.X + 24, plus.Y + 24);
+            Ui.Wait(400);
+            Assert.Equal(7, Ui.Do(() => input.AsDouble));
+            Ui.Click(minus.X + 24, minus.Y + 24);
+            Ui.Wait(400);
+            Assert.Equal(6, Ui.Do(() => input.AsDouble));
             Close(window);
         }
     }
