@@ -11,7 +11,7 @@ using Renderer.BaseObjects.Controls.Forms;
 
 namespace Reminders
 {
-	internal static class AppState
+	internal static partial class AppState
 	{
 		public static UniversalSkinContainer Skins;
 		public static EventRepository Repository;
@@ -34,6 +34,11 @@ namespace Reminders
 		private static string lastPath = string.Empty;
 		public static bool IsReady = false;
 
+
+		/// <summary>The program's key for the maker's engine: CheckSerial and BRInit check a serial against it.</summary>
+		public static byte[] SerialKey = System.Text.Encoding.Unicode.GetBytes("BReminder");
+		/// <summary>The engine's answer at start (NativeMethods.BRInit with the saved serial).</summary>
+		public static bool IsRegistered = false;
 
 		[DllImport("BREngine", EntryPoint = "CheckSerial")]
 		public static extern bool CheckSerial(byte[] key, byte[] serial);
