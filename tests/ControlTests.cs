@@ -18,7 +18,7 @@ namespace BReminder.Tests
     {
         static UniversalSkinContainer skins;
 
-        /// <summary>A fresh ViewArea on the test form and the test skin: default looks, and a number input whose buttons have a 48x48 image.</summary>
+        /// <summary>A fresh ViewArea on the test form and the test skin: default looks, and a number input and a key panel whose buttons have a 48x48 image.</summary>
         static void Start()
         {
             Ui.Do(() =>
@@ -32,8 +32,9 @@ namespace BReminder.Tests
                     Directory.CreateDirectory(Path.Combine(folder, "ctl"));
                     using (Bitmap image = new Bitmap(48, 48))
                         image.Save(Path.Combine(Path.Combine(folder, "ctl"), "button.png"), System.Drawing.Imaging.ImageFormat.Png);
-                    File.WriteAllText(Path.Combine(folder, "ctl.xml"), "<ctl><number><button_add1 image='button.png'/><button_min1 image='button.png'/></number></ctl>");
-                    skins = new UniversalSkinContainer("ctlskins", "ctl", "ctl", new Dictionary<string, Type> { { "number", typeof(TouchNumberInputSkin) } }, "");
+                    File.WriteAllText(Path.Combine(folder, "ctl.xml"), "<ctl><number><button_add1 image='button.png'/><button_min1 image='button.png'/></number>"
+                        + "<keys><button_1 image='button.png'/><button_2 image='button.png'/></keys></ctl>");
+                    skins = new UniversalSkinContainer("ctlskins", "ctl", "ctl", new Dictionary<string, Type> { { "number", typeof(TouchNumberInputSkin) }, { "keys", typeof(TouchKeyPanelSkin) } }, "");
                 }
                 UniversalSkinContainer.MainContainer = skins;
             });
@@ -292,6 +293,29 @@ namespace BReminder.Tests
             Ui.Click(minus.X + 24, minus.Y + 24);
             Ui.Wait(400);
             Assert.Equal(6, Ui.Do(() => input.AsDouble));
+            Close(window);
+        }
+
+        [Fact]
+        public void TouchKeyPanelReportsTheKeyOfItsClickedButton()
+        {
+            Start();
+            TouchKeyPanel panel = null;
+            string pressed = null;
+            Ui.Do(() =>
+            {
+                panel = new TouchKeyPanel { Bounds = new Rectangle(0, 200, 480, 200) };
+                panel.AddButton("1", "One");
+                panel.AddButton("2", "Two");
+                panel.SetSkinInfo(skins, "keys");
+                panel.ButtonClick += (s, key) => pressed = key;
+            });
+            Window window = Host(panel);
+
+            // three 48-pixel columns with equal gaps, one row in the middle
+            Ui.Click(84 + 48 + 84 + 24, 200 + 76 + 24);
+            Ui.Wait(400);
+            Assert.Equal("2", pressed);
             Close(window);
         }
     }

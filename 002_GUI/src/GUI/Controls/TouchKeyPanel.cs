@@ -123,6 +123,11 @@ namespace Renderer.Controls
 			}
 		}
 
+		protected internal override IList<Control> SubControls
+		{
+			get { return new List<Control>(Buttons.Values); }
+		}
+
 		public TouchKeyPanelSkin Skin
 		{
 			get { return skin; }
