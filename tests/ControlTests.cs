@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Renderer.Controls.Base;
+using Renderer.Controls.Classes;
 using Keys = System.Windows.Forms.Keys;
 using Renderer.Controls;
 using Renderer.Core;
@@ -316,6 +317,25 @@ namespace BReminder.Tests
             Ui.Click(84 + 48 + 84 + 24, 200 + 76 + 24);
             Ui.Wait(400);
             Assert.Equal("2", pressed);
+            Close(window);
+        }
+
+        [Fact]
+        public void PageHeaderGoesBackToTheParentPageOnATapOnItsLeftQuarter()
+        {
+            Start();
+            PageHeader header = null;
+            PageDescriptor root = new PageDescriptor { Title = "Root" };
+            PageDescriptor child = new PageDescriptor { Title = "Child", ParentPage = root };
+            Ui.Do(() => header = new PageHeader { Bounds = new Rectangle(0, 0, 480, 64), Page = child });
+            Window window = Host(header);
+
+            Ui.Click(200, 32); // the title: nothing
+            Ui.Wait(400);
+            Assert.Same(child, Ui.Do(() => header.Page));
+            Ui.Click(60, 32);  // the parent's title with the back arrow
+            Ui.Wait(700);
+            Assert.Same(root, Ui.Do(() => header.Page));
             Close(window);
         }
     }
