@@ -78,7 +78,8 @@ namespace Renderer.Controls
 		/// </summary>
 		protected virtual void OnShowWindowComplete()
 		{
-			FocusItem();
+			if (ItemCount > 0)
+				FocusItem();
 		}
 
 		/// <summary>
