@@ -1,20 +1,26 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using ControlHooks;
 using Reminders;
+using Renderer.BaseObjects.Controls.Forms;
+using Renderer.Controls;
+using Renderer.Core;
 using SharedState;
 using Xunit;
+using Control = Renderer.Controls.Control;
 
 namespace BReminder.Tests
 {
     /// <summary>Reminders through the device's notifications: what the notification stand-in prints (fd 1).</summary>
     public class SchedulerTests : IDisposable
     {
-        private static readonly Type AppStateType = typeof(EventRepository).Assembly.GetType("Reminders.AppState");
         private readonly string folder = Path.Combine(Path.GetTempPath(), "sched" + Guid.NewGuid().ToString("N"));
         private readonly DateTime today = DateTime.Today;
 
@@ -37,13 +43,13 @@ namespace BReminder.Tests
             SharedRenderState.Context = new RenderContext(@"Languages\English.xml");
             AppConfig config = AppConfig.Load(Path.Combine(this.folder, "config.xml"));
             config.RemindTime = 9 * 60;
-            Set("Config", config);
-            Set("Repository", new EventRepository(Path.Combine(this.folder, "events.xml").Replace('/', '\\')));
+            AppState.Config = config;
+            AppState.Repository = new EventRepository(Path.Combine(this.folder, "events.xml").Replace('/', '\\'));
         }
 
         public void Dispose()
         {
-            Set("Scheduler", null);
+            AppState.Scheduler = null;
             Environment.SetEnvironmentVariable("POCKETOUTLOOK_STORE", null);
             Directory.Delete(this.folder, true);
         }
@@ -51,7 +57,7 @@ namespace BReminder.Tests
         [Fact]
         public void SchedulingSetsOneNotificationPerItemDueAtItsNextDate()
         {
-            string output = Capture(() => Set("Scheduler", new ReminderScheduler()));
+            string output = Capture(() => AppState.Scheduler = new ReminderScheduler());
             List<string> set = Notifications(output);
             Assert.Equal(3, set.Count);
             Assert.Equal(At(3) + " | Concert | Opera", set[0]);
@@ -62,15 +68,27 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void TheSettingsSayWhichItemsHowManyDaysBeforeAndAReminderThatHasComeComesAgain()
+        {
+            int minutes = (int)DateTime.Now.TimeOfDay.TotalMinutes - 1;
+            AppState.Config.RemindTime = minutes;
+            AppState.Config.RemindDaysBefore = 3;
+            AppState.Config.RemindContacts = false;
+            AppState.Config.SnoozeMinutes = 10;
+            AppState.Config.SnoozeRepeat = 2;
+            List<string> set = Notifications(Capture(() => AppState.Scheduler = new ReminderScheduler()));
+            Assert.Equal(2, set.Count);
+            Assert.Equal(this.today.AddMinutes(minutes + 10).ToString("yyyy-MM-dd HH:mm:ss") + " | Concert | Opera", set[0]);
+            Assert.StartsWith(Day(5).AddMinutes(minutes).ToString("yyyy-MM-dd HH:mm:ss") + " | Pay rent | ", set[1]);
+        }
+
+        [Fact]
         public void AChangedEventDateMovesItsNotification()
         {
-            ReminderScheduler scheduler = null;
-            string first = Capture(() => scheduler = new ReminderScheduler());
-            Set("Scheduler", scheduler);
-            EventRepository repository = (EventRepository)AppStateType.GetField("Repository").GetValue(null);
-            CalendarItem concert = ((List<CalendarItem>)AppStateType.GetField("Items").GetValue(null)).Find(i => i.GetName() == "Concert");
+            string first = Capture(() => AppState.Scheduler = new ReminderScheduler());
+            CalendarItem concert = AppState.Items.Find(i => i.GetName() == "Concert");
             concert.Unlinked2.Date = Day(8);
-            string output = Capture(() => repository.Update(concert));
+            string output = Capture(() => AppState.Repository.Update(concert));
             foreach (Match set in Regex.Matches(first, @"notification (\d+):"))
             {
                 Assert.Contains("notification " + set.Groups[1].Value + " cleared", output);
@@ -83,13 +101,64 @@ namespace BReminder.Tests
         [Fact]
         public void AnAddedEnabledEventIsScheduled()
         {
-            ReminderScheduler scheduler = null;
-            Capture(() => scheduler = new ReminderScheduler());
-            Set("Scheduler", scheduler);
-            EventRepository repository = (EventRepository)AppStateType.GetField("Repository").GetValue(null);
+            Capture(() => AppState.Scheduler = new ReminderScheduler());
             UnlinkedEvent party = new UnlinkedEvent { Title = "Party", Detail = "Garden", Date = Day(1), IsEnabled = true };
-            string output = Capture(() => repository.AddUnlinked(party));
+            string output = Capture(() => AppState.Repository.AddUnlinked(party));
             Assert.Contains(At(1) + " | Party | Garden", Notifications(output));
+        }
+
+        [Fact]
+        public void TheRegisterPageRefusesASerial()
+        {
+            File.WriteAllText(Path.Combine(this.folder, "config.xml"), "<config />");
+            Ui.Do(() =>
+            {
+                if (ViewArea.Current != null)
+                {
+                    ViewArea.Current.Dispose();
+                }
+                Program.Start(Ui.Form, Path.Combine(this.folder, "config.xml").Replace('/', '\\'));
+            });
+            Ui.Wait(300);
+            Tap(Ui.Do(() => Top<Window>().Toolbar.RightButton));
+            Tap(Ui.Do(() => Top<Menu>().Items.OfType<MenuItem>().First(i => i.Text == "Settings")));
+            SettingsForm settings = Top<SettingsForm>();
+            Ui.Do(() => ((TabPager)Get(settings, "pager")).SelectedPageIndex = 3);
+            Ui.Wait(500);
+            Tap(Ui.Do(() => ((Control)Get(settings, "valueLabel6")).GetControls().OfType<Renderer.Controls.Button>().First()));
+            InputTextWindow input = Top<InputTextWindow>();
+            Ui.Do(() => input.Text = "1234-5678-ABCD");
+            Tap(Ui.Do(() => input.Toolbar.LeftButton));
+            Tap((Control)Get(settings, "button"));
+            Assert.Equal("Serial refused", Ui.Do(() => ((TouchLabelValue)Get(settings, "valueLabel7")).Value));
+            Assert.False(AppState.IsRegistered);
+            Ui.Do(() => ViewArea.Current.Dispose());
+        }
+
+        private static object Get(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                {
+                    return f.GetValue(o);
+                }
+            }
+            throw new MissingFieldException(o.GetType().Name, name);
+        }
+
+        /// <summary>The topmost shown window, menu or dialog of the type.</summary>
+        private static T Top<T>() where T : Control
+        {
+            return Ui.Do(() => ((IEnumerable)Get(ViewArea.Current, "internalControls")).OfType<T>().LastOrDefault(c => c.Visible));
+        }
+
+        private static void Tap(Control control)
+        {
+            Rectangle r = Ui.Do(() => control.ToScreenBounds());
+            Ui.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+            Ui.Wait(600);
         }
 
         private DateTime Day(int days)
@@ -100,11 +169,6 @@ namespace BReminder.Tests
         private string At(int days)
         {
             return Day(days).ToString("yyyy-MM-dd") + " 09:00:00";
-        }
-
-        private static void Set(string field, object value)
-        {
-            AppStateType.GetField(field).SetValue(null, value);
         }
 
         /// <summary>The notifications set in the output, in order: "time | title | text".</summary>
