@@ -338,5 +338,29 @@ namespace BReminder.Tests
             Assert.Same(root, Ui.Do(() => header.Page));
             Close(window);
         }
+
+        [Fact]
+        public void TwoQuickTapsReachAControlAsADoubleClickAndOneTapAsAClick()
+        {
+            Start();
+            ProgressBar bar = null; // a control that takes both (a button takes no double click)
+            int clicks = 0, doubleClicks = 0;
+            Ui.Do(() =>
+            {
+                bar = new ProgressBar { Bounds = new Rectangle(40, 40, 200, 60) };
+                bar.Click += (s, e) => clicks++;
+                bar.DblClick += (s, e) => doubleClicks++;
+            });
+            Window window = Host(bar);
+
+            Ui.Click(100, 70);
+            Ui.Click(100, 70);
+            Ui.Wait(400);
+            Assert.Equal(new[] { 0, 1 }, new[] { clicks, doubleClicks });
+            Ui.Click(100, 70);
+            Ui.Wait(400); // the click waits out the double-click period
+            Assert.Equal(new[] { 1, 1 }, new[] { clicks, doubleClicks });
+            Close(window);
+        }
     }
 }

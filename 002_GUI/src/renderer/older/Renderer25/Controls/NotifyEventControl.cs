@@ -88,7 +88,7 @@ namespace Renderer.Controls
                 return;
 
             if (e.AllowDoubleClick)
-                e.AllowDoubleClick = DblClick == null;
+                e.AllowDoubleClick = DblClick != null;
 
             e.Handled = true;
 
