@@ -147,6 +147,13 @@ namespace BReminder.Tests
             Ui.Key(Keys.Left);
             Ui.Wait(800);
             Assert.True(Ui.Do(() => tree.IsRootSelected));
+
+            Ui.Click(100, 20);
+            Ui.Wait(800);
+            Assert.Same(parent, Ui.Do(() => tree.Page));
+            Ui.Drag(100, 200, 400, 200, 6); // a swipe to the right goes back too
+            Ui.Wait(800);
+            Assert.True(Ui.Do(() => tree.IsRootSelected));
             Close(window);
         }
 
