@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Renderer.Controls.Base;
+using Renderer.Controls.Classes;
 using Keys = System.Windows.Forms.Keys;
 using Renderer.Controls;
 using Renderer.Core;
@@ -144,6 +145,13 @@ namespace BReminder.Tests
             Assert.Same(parent, child.ParentItem);
 
             Ui.Key(Keys.Left);
+            Ui.Wait(800);
+            Assert.True(Ui.Do(() => tree.IsRootSelected));
+
+            Ui.Click(100, 20);
+            Ui.Wait(800);
+            Assert.Same(parent, Ui.Do(() => tree.Page));
+            Ui.Drag(100, 200, 400, 200, 6); // a swipe to the right goes back too
             Ui.Wait(800);
             Assert.True(Ui.Do(() => tree.IsRootSelected));
             Close(window);
@@ -316,6 +324,49 @@ namespace BReminder.Tests
             Ui.Click(84 + 48 + 84 + 24, 200 + 76 + 24);
             Ui.Wait(400);
             Assert.Equal("2", pressed);
+            Close(window);
+        }
+
+        [Fact]
+        public void PageHeaderGoesBackToTheParentPageOnATapOnItsLeftQuarter()
+        {
+            Start();
+            PageHeader header = null;
+            PageDescriptor root = new PageDescriptor { Title = "Root" };
+            PageDescriptor child = new PageDescriptor { Title = "Child", ParentPage = root };
+            Ui.Do(() => header = new PageHeader { Bounds = new Rectangle(0, 0, 480, 64), Page = child });
+            Window window = Host(header);
+
+            Ui.Click(200, 32); // the title: nothing
+            Ui.Wait(400);
+            Assert.Same(child, Ui.Do(() => header.Page));
+            Ui.Click(60, 32);  // the parent's title with the back arrow
+            Ui.Wait(700);
+            Assert.Same(root, Ui.Do(() => header.Page));
+            Close(window);
+        }
+
+        [Fact]
+        public void TwoQuickTapsReachAControlAsADoubleClickAndOneTapAsAClick()
+        {
+            Start();
+            ProgressBar bar = null; // a control that takes both (a button takes no double click)
+            int clicks = 0, doubleClicks = 0;
+            Ui.Do(() =>
+            {
+                bar = new ProgressBar { Bounds = new Rectangle(40, 40, 200, 60) };
+                bar.Click += (s, e) => clicks++;
+                bar.DblClick += (s, e) => doubleClicks++;
+            });
+            Window window = Host(bar);
+
+            Ui.Click(100, 70);
+            Ui.Click(100, 70);
+            Ui.Wait(400);
+            Assert.Equal(new[] { 0, 1 }, new[] { clicks, doubleClicks });
+            Ui.Click(100, 70);
+            Ui.Wait(400); // the click waits out the double-click period
+            Assert.Equal(new[] { 1, 1 }, new[] { clicks, doubleClicks });
             Close(window);
         }
     }
