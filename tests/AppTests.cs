@@ -75,17 +75,9 @@ namespace BReminder.Tests
             }
         }
 
-        /// <summary>A quick tap at a point of the form: down and up in one go, so that a busy first frame can't stretch it
-        /// past the 950 ms after which the program takes it for no click.</summary>
         private static void Tap(int x, int y)
         {
-            System.Reflection.MethodInfo down = typeof(System.Windows.Forms.Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            System.Reflection.MethodInfo up = typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            Ui.Do(() =>
-            {
-                down.Invoke(Ui.Form, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
-                up.Invoke(Ui.Form, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, x, y, 0) });
-            });
+            Ui.Click(x, y);
             Ui.Wait(300);
         }
 

@@ -16,6 +16,8 @@ using SharedState;
 using Xunit;
 using Control = Renderer.Controls.Control;
 
+using static BReminder.Tests.Ui;
+
 namespace BReminder.Tests
 {
     /// <summary>Reminders through the device's notifications: what the notification stand-in prints (fd 1).</summary>
@@ -133,32 +135,6 @@ namespace BReminder.Tests
             Assert.Equal("Serial refused", Ui.Do(() => ((TouchLabelValue)Get(settings, "valueLabel7")).Value));
             Assert.False(AppState.IsRegistered);
             Ui.Do(() => ViewArea.Current.Dispose());
-        }
-
-        private static object Get(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null)
-                {
-                    return f.GetValue(o);
-                }
-            }
-            throw new MissingFieldException(o.GetType().Name, name);
-        }
-
-        /// <summary>The topmost shown window, menu or dialog of the type.</summary>
-        private static T Top<T>() where T : Control
-        {
-            return Ui.Do(() => ((IEnumerable)Get(ViewArea.Current, "internalControls")).OfType<T>().LastOrDefault(c => c.Visible));
-        }
-
-        private static void Tap(Control control)
-        {
-            Rectangle r = Ui.Do(() => control.ToScreenBounds());
-            Ui.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
-            Ui.Wait(600);
         }
 
         private DateTime Day(int days)

@@ -11,6 +11,8 @@ using Renderer.Core;
 using Xunit;
 using Control = Renderer.Controls.Control;
 
+using static BReminder.Tests.Ui;
+
 namespace BReminder.Tests
 {
     /// <summary>
@@ -57,38 +59,6 @@ namespace BReminder.Tests
         {
             Environment.SetEnvironmentVariable("POCKETOUTLOOK_STORE", null);
             Directory.Delete(folder, true);
-        }
-
-        private static object Get(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null)
-                    return f.GetValue(o);
-            }
-            throw new MissingFieldException(o.GetType().Name, name);
-        }
-
-        /// <summary>The topmost shown window or dialog of the type.</summary>
-        private static T Top<T>() where T : Control
-        {
-            return Ui.Do(() => ((IEnumerable)Get(ViewArea.Current, "internalControls")).OfType<T>().LastOrDefault(c => c.Visible));
-        }
-
-        private static void Tap(Control control)
-        {
-            Rectangle r = Ui.Do(() => control.ToScreenBounds());
-            Ui.Click(r.X + r.Width / 2, r.Y + r.Height / 2);
-            Settle();
-        }
-
-        /// <summary>Lets the taps' transitions (windows and dialogs shown or hidden) run to their end.</summary>
-        private static void Settle()
-        {
-            for (int i = 0; i < 50 && Ui.Do(() => ((IEnumerable)Get(ViewArea.Current, "internalControls")).OfType<Control>().Any(c => c.IsAnimated)); i++)
-                Ui.Wait(100);
-            Ui.Wait(300);
         }
 
         /// <summary>A check box toggles when its box is tapped.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -53,11 +54,49 @@ namespace BReminder.Tests
             return (T)form.Invoke(func);
         }
 
-        /// <summary>A tap at the form's client point: down, (wait), up, as the touch screen sends them.</summary>
+        /// <summary>A quick tap at the form's client point: down and up in one go on the UI thread, so that a busy
+        /// frame can't stretch it past the time after which the program takes it for no click.</summary>
         public static void Click(int x, int y)
         {
-            Press(x, y);
-            Release(x, y);
+            Do(() =>
+            {
+                Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+                Raise("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            });
+        }
+
+        /// <summary>A tap on the middle of a control, at its place on the form; then the transitions it starts
+        /// (windows and dialogs shown or hidden) run to their end.</summary>
+        public static void Tap(Renderer.Controls.Control control)
+        {
+            Rectangle r = Do(() => control.ToScreenBounds());
+            Click(r.X + r.Width / 2, r.Y + r.Height / 2);
+            Settle();
+        }
+
+        public static void Settle()
+        {
+            for (int i = 0; i < 50 && Do(() => Renderer.Core.ViewArea.Current.MessageServer.Controls.Any(c => c.IsAnimated)); i++)
+                Wait(100);
+            Wait(300);
+        }
+
+        /// <summary>The topmost shown window, menu or dialog of the type.</summary>
+        public static T Top<T>() where T : Renderer.Controls.Control
+        {
+            return Do(() => Renderer.Core.ViewArea.Current.MessageServer.Controls.OfType<T>().LastOrDefault(c => c.Visible));
+        }
+
+        /// <summary>A field of the object, public or not (the screens keep their rows in fields).</summary>
+        public static object Get(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+                if (f != null)
+                    return f.GetValue(o);
+            }
+            throw new MissingFieldException(o.GetType().Name, name);
         }
 
         public static void Press(int x, int y)
