@@ -179,6 +179,7 @@ namespace BReminder.Tests
             Assert.EndsWith("icon.png", saved.IconPath);
             Assert.True(saved.IsBirthday);
             Assert.False(saved.ShowCounter);
+            Assert.True(saved.IsEnabled);
             string file = File.ReadAllText(EventsPath);
             Assert.Contains("title=\"Concert\" detail=\"Opera\"", file);
             Assert.Contains("birthday=\"true\"", file);

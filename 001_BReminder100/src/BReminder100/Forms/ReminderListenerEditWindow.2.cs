@@ -43,6 +43,7 @@ namespace Reminders
 			this.EditedEvent.Icon = this.iconValue.Image;
 			this.EditedEvent.ShowCounter = this.eventData.ShowCounter;
 			this.EditedEvent.IsBirthday = this.eventData.ShowZodiac;
+			this.EditedEvent.IsEnabled = true; // a new event is disabled until it is saved from the editor
 			this.selectedDate = this.eventData.Date;
 
 			this.IsModified = true;
