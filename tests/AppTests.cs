@@ -159,6 +159,17 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void AContactChangedOnItsCardReachesItsRowsAndItsSpecialEvent()
+        {
+            this.Start();
+            File.WriteAllText(this.store, File.ReadAllText(this.store).Replace("lastname=\"Nowak\"", "lastname=\"Lis\""));
+            Act(this.Row("Anna Nowak", "Birthday"), r => r.EditUserButton);
+            Until(() => this.Rows().Any(r => r.Data.GetName() == "Anna Lis"));
+            Assert.DoesNotContain(this.Rows(), r => r.Data.GetName() == "Anna Nowak");
+            Assert.Contains("contact=\"Anna Lis\"", File.ReadAllText(this.events));
+        }
+
+        [Fact]
         public void ACompletedTaskIsStoredCompleteAndLeavesTheList()
         {
             this.Start();

@@ -104,6 +104,8 @@ namespace Reminders
             {
                 case ReminderListItem.ReminderAction.editUser:
                     item.Owner.sourceContact.ShowDialog();
+                    item.Owner.DisplayName = EventRepository.NameOf(item.Owner.sourceContact);
+                    AppState.Repository.Save(); // its special events name the contact
                     this.FillList();
                     break;
                 case ReminderListItem.ReminderAction.editDate:

@@ -48,6 +48,12 @@ namespace Reminders
 			return date.Ticks <= CutoffTicks || date.Ticks >= MinTicks;
 		}
 
+		/// <summary>The name a contact's rows show and its special events name it by.</summary>
+		public static string NameOf(Contact contact)
+		{
+			return (contact.FirstName + " " + contact.LastName).Trim();
+		}
+
 		/// <summary>Reads the contacts and tasks of Pocket Outlook and the events file into the items, in next-date order.</summary>
 		private void ts()
 		{
@@ -57,7 +63,7 @@ namespace Reminders
 			foreach (Contact contact in this.session.Contacts.Items)
 			{
 				ContactEntry entry = new ContactEntry(contact);
-				entry.DisplayName = (contact.FirstName + " " + contact.LastName).Trim();
+				entry.DisplayName = EventRepository.NameOf(contact);
 				this.contacts.Add(entry);
 				if (!EventRepository.lk(contact.Birthday))
 				{
