@@ -10,6 +10,7 @@ using Renderer.Controls;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
 using Renderer.Core;
+using Renderer.OGL1Engine;
 using Xunit;
 using Control = Renderer.Controls.Control;
 using ListView = Renderer.Controls.ListView;
@@ -207,6 +208,32 @@ namespace BReminder.Tests
             SlowDrag(year.X + year.Width / 2, year.Y + year.Height / 2 + step, year.Y + year.Height / 2 - step);
             Assert.Equal(new DateTime(2028, 2, 28), Ui.Do(() => dialog.Value));
             Assert.Equal(29, Ui.Do(() => wheels[0].ValuesCount));
+        }
+
+        [Fact]
+        public void EachShowIntOnOneDialogOpensWithItsOwnRange()
+        {
+            Start();
+            ScrollInputDialog dialog = Ui.Do(() => ScrollInputDialog.CreateDialog(DialogSkin));
+            Ui.Do(() => ScrollInputDialog.ShowInt(dialog, "Days ahead", 365, 1, 365, null));
+            Ui.Wait(600);
+            Ui.Do(() => dialog.Hide());
+            Ui.Wait(600);
+            Ui.Do(() => ScrollInputDialog.ShowInt(dialog, "Days before", 30, 0, 30, null));
+            Ui.Wait(600);
+            ValueSelector wheel = dialog.Controls.OfType<ValueSelector>().Single();
+            Assert.Equal(31, Ui.Do(() => wheel.ValuesCount));
+            Assert.Equal(30, Ui.Do(() => dialog.Value));
+        }
+
+        [Fact]
+        public void AThreeDigitValueCutToTwoDigitsKeepsBoth()
+        {
+            Start();
+            OGLFont font = Ui.Do(() => ((ValueSelectorSkin)skins["scroll"]).Font);
+            int two = Ui.Do(() => font.MeasureString("36").Width);
+            OGLText text = Ui.Do(() => new OGLText(font) { Text = "365", ClipSize = new Size(two + 1, 100) });
+            Assert.Equal(two, Ui.Do(() => text.TextSize.Width));
         }
 
         static ListView ShowList(Window window, int count)

@@ -579,6 +579,7 @@ namespace Renderer.Controls
 			dlg.StringTitle = Caption;
 			dlg.IntMin = Min;
 			dlg.IntMax = Max;
+			dlg.ValueType = ValueTypeEnum.NotSet;
 			dlg.ValueType = ValueTypeEnum.Integer;
 			dlg.Value = Value;
 			dlg.ShowModal(TransitionMode.ZoomIn, Handler);

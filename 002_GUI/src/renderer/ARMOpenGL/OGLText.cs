@@ -400,7 +400,7 @@ namespace Renderer.OGL1Engine
                 width += cWidth;
                 if (width < bounds)
                 {
-                    p = i;
+                    p = i + 1;
                 }
 
                 if (width > max)
