@@ -266,6 +266,7 @@ namespace Reminders
             bar.Vibrator = AppState.Vibrator;
             bar.SetSkinInfo(AppState.Skins, "tabbar");
             bar.Text = Str(key);
+            bar.CaptionWidth = LabelWidth;
             foreach (string choice in choices)
                 bar.Add(choice, choice);
             bar.SelectedTabIndex = Math.Max(0, choices.FindIndex(delegate(string c) { return string.Compare(c, current, StringComparison.OrdinalIgnoreCase) == 0; }));
