@@ -135,6 +135,20 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void TheRowsBelowATappedRowFollowItsHeight()
+        {
+            this.Start();
+            ReminderListItem row = this.Row("Jan Kowalski", "Birthday");
+            ReminderListItem below = this.Rows()[this.Rows().ToList().IndexOf(row) + 1];
+            int y = Ui.Do(() => below.ToScreenBounds().Y);
+            System.Drawing.Rectangle r = Ui.Do(() => row.ToScreenBounds());
+            Tap(r.X + 200, r.Y + 20);
+            Assert.Equal(y + 56, Ui.Do(() => below.ToScreenBounds().Y));
+            Tap(r.X + 200, r.Y + 20); // the row is selected now: no selection change lays the list out
+            Assert.Equal(y, Ui.Do(() => below.ToScreenBounds().Y));
+        }
+
+        [Fact]
         public void EditingASpecialEventOpensTheEditorWithItsValues()
         {
             this.Start();

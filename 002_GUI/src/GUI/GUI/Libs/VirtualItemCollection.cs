@@ -359,6 +359,7 @@ namespace Renderer.Controls.Classes
 			if (index >= 0)
 			{
 				SetOffsets(index);
+				this.listView.ItemHeightChanged(index);
 			}
 		}
 

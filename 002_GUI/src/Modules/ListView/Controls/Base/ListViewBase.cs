@@ -622,6 +622,7 @@ namespace Renderer.Controls.Base
         #endregion
 
         internal void ItemHeightChanged(int index) {
+            Invalidate(InvalidationFlag.LayoutAppearance);
         }
         public virtual void ItemRemoved(int index, ItemBase removed) {
             if (removed == SelectedItem)
