@@ -149,6 +149,18 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void AfterTheTaskCardTheRowsHeightAndButtonsAgree()
+        {
+            this.Start();
+            ReminderListItem row = this.Row("Buy a gift", "Task");
+            Act(row, r => r.EditTaskButton);
+            Ui.Wait(300);
+            ReminderListItem below = this.Rows()[this.Rows().ToList().IndexOf(row) + 1];
+            Assert.Equal(Ui.Do(() => row.ToScreenBounds().Bottom), Ui.Do(() => below.ToScreenBounds().Y));
+            Assert.Equal(Ui.Do(() => row.Height == 156), Ui.Do(() => row.EditTaskButton.Visible && row.CompleteTaskButton.Visible));
+        }
+
+        [Fact]
         public void EditingASpecialEventOpensTheEditorWithItsValues()
         {
             this.Start();

@@ -124,6 +124,7 @@ namespace Reminders
                 this.PhotoVisual.Image = this.Data.GetPicture();
             }
 
+            this.ButtonsVisible = false; // ApplySkin gives the row its skin's (unexpanded) height
             this.ApplySkin();
             this.Invalidate(InvalidationFlag.LayoutInvalidated);
         }
