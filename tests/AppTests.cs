@@ -113,6 +113,36 @@ namespace BReminder.Tests
             Until(() => !ViewArea.Current.MessageServer.Controls.Contains(dialog));
         }
 
+        /// <summary>The colour drawn at a point of a row (x, y from the row's top left), after the frame.</summary>
+        private static System.Drawing.Color Pixel(ReminderListItem row, int x, int y)
+        {
+            System.Drawing.Rectangle r = Ui.Do(() => row.ToScreenBounds());
+            using (System.Drawing.Bitmap shot = Ui.Screenshot())
+            {
+                return shot.GetPixel(r.X + x, r.Y + y);
+            }
+        }
+
+        private static bool Near(System.Drawing.Color a, int r, int g, int b)
+        {
+            return Math.Abs(a.R - r) < 12 && Math.Abs(a.G - g) < 12 && Math.Abs(a.B - b) < 12;
+        }
+
+        /// <summary>Writes a plain red 32x32 picture beside the store and returns its path.</summary>
+        private string RedPicture(string name)
+        {
+            string path = Path.Combine(Path.GetDirectoryName(this.store), name);
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(32, 32))
+            {
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    g.Clear(System.Drawing.Color.Red);
+                }
+                bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return path;
+        }
+
         [Fact]
         public void TheListShowsEveryItemInNextDateOrder()
         {
@@ -188,11 +218,50 @@ namespace BReminder.Tests
         public void AContactChangedOnItsCardReachesItsRowsAndItsSpecialEvent()
         {
             this.Start();
-            File.WriteAllText(this.store, File.ReadAllText(this.store).Replace("lastname=\"Nowak\"", "lastname=\"Lis\""));
+            this.RedPicture("anna.png");
+            File.WriteAllText(this.store, File.ReadAllText(this.store).Replace("lastname=\"Nowak\"", "lastname=\"Lis\" picture=\"anna.png\""));
             Act(this.Row("Anna Nowak", "Birthday"), r => r.EditUserButton);
             Until(() => this.Rows().Any(r => r.Data.GetName() == "Anna Lis"));
             Assert.DoesNotContain(this.Rows(), r => r.Data.GetName() == "Anna Nowak");
             Assert.Contains("contact=\"Anna Lis\"", File.ReadAllText(this.events));
+            Ui.Wait(300);
+            foreach (ReminderListItem row in this.Rows().Where(r => r.Data.GetName() == "Anna Lis"))
+            {
+                Assert.Equal("Anna Lis", Ui.Do(() => ((Renderer.Visuals.StringVisual)Ui.Get(row, "NameVisual")).Text));
+                Assert.True(Near(Pixel(row, 42, 46), 255, 0, 0), "picture: " + Pixel(row, 42, 46));
+            }
+        }
+
+        [Fact]
+        public void AnEventsIconAndZodiacShowOnItsRowAfterOkAndGoWhenTakenAway()
+        {
+            this.Start();
+            string icon = this.RedPicture("icon.png");
+            ReminderListItem row = this.Row("Dentist", "Check-up");
+            foreach (bool on in new[] { true, false })
+            {
+                Act(row, r => r.EditUnlinkedButton);
+                EventEditorWindow editor = Top<EventEditorWindow>();
+                Ui.Wait(400);
+                Ui.Do(() =>
+                {
+                    ((EventData)Ui.Get(editor, "eventData")).Icon = on ? icon : string.Empty;
+                    ((TouchCheckBox)Ui.Get(editor, "showZodiacCheckBox")).Checked = on;
+                });
+                Tap(Ui.Do(() => editor.Toolbar.LeftButton));
+                Until(() => !ViewArea.Current.MessageServer.Controls.Contains(editor));
+                Ui.Wait(300);
+                Assert.True(on == Near(Pixel(row, 452, 26), 255, 0, 0), "icon: " + Pixel(row, 452, 26));
+                Assert.True(on != (Pixel(row, 452, 70) == Pixel(row, 300, 70)), "zodiac: " + Pixel(row, 452, 70));
+            }
+        }
+
+        [Fact]
+        public void AContactWithoutAPictureAndATaskShowTheSkinsPlaceholder()
+        {
+            this.Start();
+            Assert.True(Near(Pixel(this.Row("Jan Kowalski", "Birthday"), 42, 46), 112, 112, 112), "nopicture");
+            Assert.True(Near(Pixel(this.Row("Buy a gift", "Task"), 42, 46), 112, 112, 112), "taskpicture");
         }
 
         [Fact]

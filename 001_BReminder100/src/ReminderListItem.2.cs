@@ -111,18 +111,13 @@ namespace Reminders
         }
 
         /// <summary>
-        /// The item's data changed: its texts, picture and signs are read again.
+        /// The item's data changed: its texts are read again, its picture and signs by ApplySkin.
         /// </summary>
         private void OnDataChanged(object sender, EventArgs e)
         {
             this.NameVisual.Text = this.Data.GetName();
             this.DetailVisual.Text = this.Data.GetDetail();
             this.DateVisual.Text = this.Data.GetDateText();
-
-            if (this.Data.GetPicture() != null)
-            {
-                this.PhotoVisual.Image = this.Data.GetPicture();
-            }
 
             this.ButtonsVisible = false; // ApplySkin gives the row its skin's (unexpanded) height
             this.ApplySkin();

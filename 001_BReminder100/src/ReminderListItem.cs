@@ -259,6 +259,8 @@ namespace Reminders
             this.DateVisual.Font = GetItemSkin().EventSkin.Font;
             this.DateVisual.Color = GetItemSkin().EventSkin.TextColor;
 
+            this.PhotoVisual.Image = this.Data.GetPicture() ?? (this.Data.Kind == CalendarItem.CalendarItemKind.Task ? GetItemSkin().TaskPictureSkin.NormalBitmap : GetItemSkin().NoPictureSkin.NormalBitmap);
+
             switch (this.Data.Kind)
             {
                 case CalendarItem.CalendarItemKind.Birthday:
@@ -281,12 +283,15 @@ namespace Reminders
                     if (this.Data.Kind == CalendarItem.CalendarItemKind.SpecialLinked)
                     {
                         mode = this.Data.Special.IsBirthday;
+                        this.IconVisual.Image = AppState.Skins.GetTexture(this.Data.Special.IconPath);
                     }
 
                     if (this.Data.Kind == CalendarItem.CalendarItemKind.Unlinked)
                     {
                         mode = this.Data.Unlinked2.IsBirthday;
+                        this.IconVisual.Image = AppState.Skins.GetTexture(this.Data.Unlinked2.IconPath);
                     }
+                    this.StatusVisual.Visible = mode;
 
                     if (mode)
                     {

@@ -4,10 +4,13 @@ using Renderer.BaseObjects.Controls.Forms;
 using Renderer.Controls;
 using Renderer.Controls.Base;
 using Renderer.Controls.Classes;
+using Renderer.OGL1Engine;
 using SharedState;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 
 namespace Reminders
 {
@@ -105,6 +108,16 @@ namespace Reminders
                 case ReminderListItem.ReminderAction.editUser:
                     item.Owner.sourceContact.ShowDialog();
                     item.Owner.DisplayName = EventRepository.NameOf(item.Owner.sourceContact);
+                    OGLImage picture = null;
+                    if (item.Owner.sourceContact.Picture != null)
+                    {
+                        MemoryStream m = new MemoryStream();
+                        item.Owner.sourceContact.Picture.Save(m, ImageFormat.Png);
+                        m.Seek(0L, SeekOrigin.Begin);
+                        picture = new OGLImage();
+                        picture.LoadFromStream(m);
+                    }
+                    item.Owner.SetPicture(picture); // the contact's rows take its new name and picture
                     AppState.Repository.Save(); // its special events name the contact
                     this.FillList();
                     break;
