@@ -111,7 +111,7 @@ namespace Reminders
         }
 
         /// <summary>
-        /// The item's data changed: its texts, picture and signs are read again.
+        /// The item's data changed: its texts are read again, its picture and signs by ApplySkin.
         /// </summary>
         private void OnDataChanged(object sender, EventArgs e)
         {
@@ -119,11 +119,7 @@ namespace Reminders
             this.DetailVisual.Text = this.Data.GetDetail();
             this.DateVisual.Text = this.Data.GetDateText();
 
-            if (this.Data.GetPicture() != null)
-            {
-                this.PhotoVisual.Image = this.Data.GetPicture();
-            }
-
+            this.ButtonsVisible = false; // ApplySkin gives the row its skin's (unexpanded) height
             this.ApplySkin();
             this.Invalidate(InvalidationFlag.LayoutInvalidated);
         }
