@@ -221,5 +221,38 @@ namespace BReminder.Tests
                 Hide(window);
             }
         }
+
+        [Fact]
+        public void ImageLoadedOnAWorkerThreadDrawsItsColour()
+        {
+            MemoryStream png = new MemoryStream();
+            using (Bitmap image = new Bitmap(32, 32))
+            {
+                using (Graphics g = Graphics.FromImage(image))
+                    g.Clear(Blue);
+                image.Save(png, ImageFormat.Png);
+            }
+            png.Position = 0;
+            Ui.Do(() =>
+            {
+                if (ViewArea.Current == null)
+                    ViewArea.Initialize(Ui.Form);
+            });
+            // as OpenDialog builds its rows: on a thread without the GL context
+            OGLImage texture = new OGLImage();
+            System.Threading.Thread worker = new System.Threading.Thread(() => texture.LoadFromStream(png));
+            worker.Start();
+            worker.Join();
+            Window window = Show(Ui.Do(() => new PictureBox { Image = texture, Bounds = new Rectangle(200, 400, 32, 32) }));
+            try
+            {
+                using (Bitmap shot = Ui.Screenshot())
+                    Assert.True(Near(Blue, shot.GetPixel(216, 416)), "picture: " + shot.GetPixel(216, 416));
+            }
+            finally
+            {
+                Hide(window);
+            }
+        }
     }
 }

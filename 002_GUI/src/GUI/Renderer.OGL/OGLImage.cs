@@ -21,13 +21,20 @@ namespace Renderer.OGL1Engine
 		private Graphics graphics;
 		private GlesPixelFormat graphicsFormat;
 		private float[] textureCoordinates;
+		// pixels waiting for the rendering thread (the one with the GL context) to upload them at first use
+		private byte[] pendingPixels;
+		private GlesPixelFormat pendingFormat;
 
 		/// <summary>
 		/// Gets the GL texture name.
 		/// </summary>
 		public uint Name
 		{
-			get { return name; }
+			get
+			{
+				UploadPending();
+				return name;
+			}
 		}
 
 		/// <summary>
@@ -161,13 +168,14 @@ namespace Renderer.OGL1Engine
 		{
 			if (textureCoordinates == null)
 				textureCoordinates = new float[] { 1f, 1f, 1f, 0f, 0f, 1f, 0f, 0f };
-			gl.BindTexture(TargetTexture.Texture2D, name);
+			gl.BindTexture(TargetTexture.Texture2D, Name);
 			gl.TexCoordPointer(2, glValueType.Float, 0, textureCoordinates);
 		}
 
 		public void Dispose()
 		{
 			ReleaseBitmap();
+			pendingPixels = null;
 			if (name != 0)
 				gl.DeleteTextures(1, new uint[] { name });
 			name = 0;
@@ -265,6 +273,30 @@ namespace Renderer.OGL1Engine
 					break;
 			}
 
+			lock (this)
+			{
+				pendingFormat = format;
+				pendingPixels = pixels;
+			}
+		}
+
+		/// <summary>
+		/// Uploads the pixels of the last <see cref="Upload"/>: images may be made on any thread,
+		/// the GL texture only on the thread that renders.
+		/// </summary>
+		private void UploadPending()
+		{
+			byte[] pixels;
+			GlesPixelFormat format;
+			lock (this)
+			{
+				pixels = pendingPixels;
+				format = pendingFormat;
+				pendingPixels = null;
+			}
+			if (pixels == null)
+				return;
+			int width = TextureSize.Width, height = TextureSize.Height;
 			if (name == 0)
 			{
 				uint[] names = new uint[1];
