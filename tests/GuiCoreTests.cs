@@ -79,6 +79,60 @@ namespace BReminder.Tests
             }
         }
 
+        /// <summary>The first and last rows of the bitmap with a light pixel.</summary>
+        private static int[] LightRows(Bitmap image, Rectangle area)
+        {
+            int first = -1, last = -1;
+            for (int y = area.Top; y < area.Bottom; y++)
+                for (int x = area.Left; x < area.Right; x++)
+                    if (image.GetPixel(x, y).GetBrightness() > 0.25f)
+                    {
+                        if (first < 0)
+                            first = y;
+                        last = y;
+                        break;
+                    }
+            return new[] { first, last };
+        }
+
+        [Fact]
+        public void SmallTextShowsWholeGlyphsWithoutStrayMarks()
+        {
+            const string text = "counter run gjpqy";
+            // the default small font: its glyphs come from the atlas, whose rows are CharHeight apart
+            OGLFont font = Ui.Do(() => OGLFont.Regular);
+            int[] drawn;
+            using (Bitmap image = new Bitmap(300, 60))
+            {
+                using (Graphics g = Graphics.FromImage(image))
+                {
+                    g.Clear(Color.Black);
+                    g.DrawString(text, font.Font, Brushes.White, 0, 20);
+                }
+                drawn = LightRows(image, new Rectangle(0, 0, 300, 60));
+            }
+            Panel panel = null;
+            Ui.Do(() =>
+            {
+                panel = new Panel { Bounds = new Rectangle(0, 0, 480, 640), Color = Color.Black };
+                panel.Controls.Add(new Label { Text = text, Font = font, LineAlignment = Alignment.Near, Bounds = new Rectangle(20, 100, 300, 40), TextColor = Color.White });
+            });
+            Window window = Show(panel);
+            try
+            {
+                using (Bitmap shot = Ui.Screenshot())
+                {
+                    int[] shown = LightRows(shot, new Rectangle(20, 80, 300, 80));
+                    // the same rows as Mono draws the text: descenders whole, nothing above the letters
+                    Assert.Equal(new[] { drawn[0] - 20, drawn[1] - 20 }, new[] { shown[0] - 100, shown[1] - 100 });
+                }
+            }
+            finally
+            {
+                Hide(window);
+            }
+        }
+
         [Fact]
         public void ClickOnTheFormReachesTheButton()
         {

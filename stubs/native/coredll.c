@@ -6,6 +6,7 @@
 #include <dlfcn.h>
 #include <stdint.h>
 #include <stddef.h>
+#include <stdlib.h>
 
 typedef struct { float X, Y, Width, Height; } RectF;
 typedef int GpStatus;
@@ -23,6 +24,14 @@ static GpStatus (*pGetEmHeight)(void *, int, uint16_t *);
 static GpStatus (*pGetCellAscent)(void *, int, uint16_t *);
 static GpStatus (*pGetCellDescent)(void *, int, uint16_t *);
 static GpStatus (*pGetLineSpacing)(void *, int, uint16_t *);
+static GpStatus (*pCreateBitmap)(int, int, int, int, uint8_t *, void **);
+static GpStatus (*pGetImageGraphics)(void *, void **);
+static GpStatus (*pGraphicsClear)(void *, uint32_t);
+static GpStatus (*pCreateSolidFill)(uint32_t, void **);
+static GpStatus (*pDrawString)(void *, const uint16_t *, int, void *, const RectF *, void *, void *);
+static GpStatus (*pDeleteGraphics)(void *);
+static GpStatus (*pDisposeImage)(void *);
+static GpStatus (*pDeleteBrush)(void *);
 static void *measureFormat;
 
 #define StringFormatFlagsMeasureTrailingSpaces 0x0800
@@ -52,9 +61,18 @@ static int LoadGdiPlus(void)
     pGetCellAscent = dlsym(lib, "GdipGetCellAscent");
     pGetCellDescent = dlsym(lib, "GdipGetCellDescent");
     pGetLineSpacing = dlsym(lib, "GdipGetLineSpacing");
+    pCreateBitmap = dlsym(lib, "GdipCreateBitmapFromScan0");
+    pGetImageGraphics = dlsym(lib, "GdipGetImageGraphicsContext");
+    pGraphicsClear = dlsym(lib, "GdipGraphicsClear");
+    pCreateSolidFill = dlsym(lib, "GdipCreateSolidFill");
+    pDrawString = dlsym(lib, "GdipDrawString");
+    pDeleteGraphics = dlsym(lib, "GdipDeleteGraphics");
+    pDisposeImage = dlsym(lib, "GdipDisposeImage");
+    pDeleteBrush = dlsym(lib, "GdipDeleteBrush");
     if (!pMeasureString || !pTypographic || !pCloneFormat || !pGetFormatFlags || !pSetFormatFlags
         || !pGetFontHeight || !pGetFamily || !pDeleteFamily || !pGetFontStyle || !pGetEmHeight
-        || !pGetCellAscent || !pGetCellDescent || !pGetLineSpacing)
+        || !pGetCellAscent || !pGetCellDescent || !pGetLineSpacing || !pCreateBitmap || !pGetImageGraphics
+        || !pGraphicsClear || !pCreateSolidFill || !pDrawString || !pDeleteGraphics || !pDisposeImage || !pDeleteBrush)
         return 0;
     {
         void *typographic = NULL, *format = NULL;
@@ -139,6 +157,43 @@ static int32_t Ceiling(float value)
     return (float)whole < value ? whole + 1 : whole;
 }
 
+/* The lowest pixel row below the top of the layout box that Graphics.DrawString(char, font, brush, x, y)
+   inks, over the characters 32..255 (Mono draws the glyphs lower than the font's cell ascent says). */
+#define PixelFormat32bppPARGB 0xE200B /* cairo's own format: drawn straight into the caller's pixels */
+static int DrawnBottom(void *font, int height)
+{
+    int width = height * 3, rows = height * 4, c, x, y, bottom = -1;
+    uint8_t *pixels = calloc((size_t)width * rows, 4);
+    void *image = NULL, *graphics = NULL, *brush = NULL;
+    RectF layout = { 0, 0, 0, 0 };
+    if (!pixels || pCreateBitmap(width, rows, width * 4, PixelFormat32bppPARGB, pixels, &image) != 0
+        || pGetImageGraphics(image, &graphics) != 0 || pCreateSolidFill(0xFFFFFFFF, &brush) != 0)
+        bottom = -2;
+    layout.X = (float)height;
+    layout.Y = (float)height;
+    for (c = 32; c < 256 && bottom > -2; c++)
+    {
+        uint16_t ch = (uint16_t)c;
+        pGraphicsClear(graphics, 0xFF000000);
+        pDrawString(graphics, &ch, 1, font, &layout, NULL, brush);
+        for (y = rows - 1; y > height + bottom; y--)
+            for (x = 0; x < width; x++)
+                if (pixels[((size_t)y * width + x) * 4] != 0)
+                {
+                    bottom = y - height;
+                    break;
+                }
+    }
+    if (brush)
+        pDeleteBrush(brush);
+    if (graphics)
+        pDeleteGraphics(graphics);
+    if (image)
+        pDisposeImage(image);
+    free(pixels);
+    return bottom;
+}
+
 /* The caller's TEXTMETRIC: only its leading LONG fields are written. */
 typedef struct
 {
@@ -149,7 +204,7 @@ typedef struct
 int GetTextMetrics(void *hdc, TextMetricLongs *tm)
 {
     void *font = SelectedFont(hdc), *family = NULL;
-    int style = 0, c, maxWidth = 0;
+    int style = 0, c, maxWidth = 0, bottom;
     uint16_t em = 0, ascent = 0, descent = 0, spacing = 0;
     float height = 0, perUnit;
     if (!font || !LoadGdiPlus())
@@ -170,6 +225,13 @@ int GetTextMetrics(void *hdc, TextMetricLongs *tm)
     tm->tmAscent = Ceiling(ascent * perUnit);
     tm->tmDescent = Ceiling(descent * perUnit);
     tm->tmHeight = tm->tmAscent + tm->tmDescent;
+    /* the atlas rows (OGLFont) are tmHeight apart: every drawn glyph stays inside its cell */
+    bottom = DrawnBottom(font, tm->tmHeight);
+    if (bottom >= tm->tmHeight)
+    {
+        tm->tmHeight = bottom + 1;
+        tm->tmDescent = tm->tmHeight - tm->tmAscent;
+    }
     tm->tmInternalLeading = tm->tmHeight - (int32_t)(em * perUnit + 0.5f);
     if (tm->tmInternalLeading < 0)
         tm->tmInternalLeading = 0;
