@@ -95,6 +95,150 @@ namespace BReminder.Tests
             Close(window);
         }
 
+        /// <summary>A context menu of one entry that records its menu's name when chosen.</summary>
+        static ContextMenu OneEntryMenu(string name, List<string> chosen)
+        {
+            ContextMenu menu = new ContextMenu();
+            MenuItem item = new MenuItem { Text = name };
+            item.Click += (s, e) => chosen.Add(name);
+            menu.Items.Add(item);
+            return menu;
+        }
+
+        [Fact]
+        public void LongPressMenusOfAFullWidthRowAndOfAButtonAtTheRightEdgeOpenOnTheScreenAtFullWidth()
+        {
+            Start();
+            List<string> chosen = new List<string>();
+            ContextMenu rowMenu = null, buttonMenu = null;
+            ListView list = null;
+            Button button = null;
+            Ui.Do(() =>
+            {
+                rowMenu = OneEntryMenu("row", chosen);
+                buttonMenu = OneEntryMenu("button", chosen);
+                list = new ListView { Color = Color.White, Bounds = new Rectangle(0, 0, 480, 480) };
+                for (int i = 0; i < 7; i++)
+                    list.Items.Add(new ListViewTextItem("Row " + i) { Height = 64, ContextMenu = rowMenu });
+                button = new Button { Bounds = new Rectangle(120, 500, 360, 60), ContextMenu = buttonMenu };
+            });
+            Window window = Host(list, button);
+
+            foreach (Tuple<ContextMenu, Point> press in new[] { Tuple.Create(rowMenu, new Point(240, 352)), Tuple.Create(buttonMenu, new Point(400, 530)) })
+            {
+                Ui.Press(press.Item2.X, press.Item2.Y);
+                Ui.Wait(1200);
+                Ui.Release(press.Item2.X, press.Item2.Y);
+                Ui.Wait(700);
+                Rectangle bounds = Ui.Do(() => press.Item1.Bounds);
+                Assert.Equal(240, bounds.Width);
+                Assert.True(new Rectangle(0, 0, 480, 640).Contains(bounds), bounds.ToString());
+                Ui.Click(bounds.Right - 40, bounds.Y + 20);
+                Ui.Wait(700);
+                Assert.Equal(Renderer.Controls.Classes.DialogResult.OK, Ui.Do(() => press.Item1.Result));
+            }
+            Assert.Equal(new[] { "row", "button" }, chosen);
+            Close(window);
+        }
+
+        [Fact]
+        public void ASoftKeyMenuItemOpensItsSubMenuWhoseItemClickComesBackAndClosesBothMenus()
+        {
+            Start();
+            int clicks = 0;
+            MainMenuToolbar toolbar = null;
+            Menu menu = null;
+            MenuItem more = null, sub = null;
+            Window window = Ui.Do(() =>
+            {
+                toolbar = new MainMenuToolbar(null);
+                toolbar.LeftButton.Text = "Menu";
+                menu = new Menu();
+                more = menu.AddItem("More");
+                sub = more.AddItem("Sub");
+                sub.Click += (s, e) => clicks++;
+                toolbar.LeftMenu = menu;
+                Window w = new Window { Toolbar = toolbar };
+                w.Show();
+                return w;
+            });
+            Ui.Wait(700);
+            Ui.Tap(toolbar.LeftButton);
+            Ui.Tap(more);
+            Menu subMenu = Ui.Top<Menu>();
+            Assert.NotSame(menu, subMenu);
+            Assert.Equal(new Size(240, 64), Ui.Do(() => subMenu.Bounds.Size));
+            Assert.Equal(Ui.Do(() => subMenu.Bounds), Ui.Do(() => sub.ToScreenBounds()));
+
+            Ui.Tap(sub);
+            Assert.Equal(1, clicks);
+            Assert.False(Ui.Do(() => menu.Visible || subMenu.Visible));
+            Close(window);
+        }
+
+        /// <summary>Whether the band of rows on the screen shows any dark (text) pixel.</summary>
+        static bool DrawsText(Bitmap screen, int top, int height)
+        {
+            for (int y = top; y < top + height; y++)
+                for (int x = 0; x < 200; x++)
+                    if (screen.GetPixel(x, y).GetBrightness() < 0.5f)
+                        return true;
+            return false;
+        }
+
+        [Fact]
+        public void ItemsAddedAndInsertedIntoAShownListAreDrawn()
+        {
+            Start();
+            ListView list = Ui.Do(() => new ListView { Color = Color.White, Bounds = new Rectangle(0, 0, 480, 640) });
+            Ui.Do(() => list.Items.Add(new ListViewTextItem("Row") { Height = 64 }));
+            Window window = Host(list);
+
+            Ui.Do(() =>
+            {
+                list.Items.Add(new ListViewTextItem("Added") { Height = 64 });
+                list.Items.Insert(0, new ListViewTextItem("Inserted") { Height = 64 });
+            });
+            Ui.Wait(1000);
+            using (Bitmap screen = Ui.Screenshot())
+                Assert.Equal(new[] { true, true, true }, new[] { DrawsText(screen, 0, 64), DrawsText(screen, 64, 64), DrawsText(screen, 128, 64) });
+            Close(window);
+        }
+
+        [Fact]
+        public void InsertsAndARemoveAboveAHeaderKeepItInPlaceAtTheTopAfterAFling()
+        {
+            Start();
+            ListView list = null;
+            ItemHeader second = null;
+            Ui.Do(() =>
+            {
+                list = new ListView { Color = Color.White, Bounds = new Rectangle(0, 0, 480, 640) };
+                list.Items.Add(new ItemHeader { Text = "First" });
+                for (int i = 0; i < 3; i++)
+                    list.Items.Add(new ListViewTextItem("Row " + i) { Height = 64 });
+                list.Items.Add(second = new ItemHeader { Text = "Second" });
+                for (int i = 0; i < 30; i++)
+                    list.Items.Add(new ListViewTextItem("Row " + i) { Height = 64 });
+            });
+            Window window = Host(list);
+
+            Ui.Do(() =>
+            {
+                list.Items.Insert(1, new ListViewTextItem("New") { Height = 64 });
+                list.Items.Insert(1, new ListViewTextItem("New") { Height = 64 });
+                list.Items.RemoveAt(1);
+            });
+            // the header the list keeps on top once scrolled past it (a wrong one ends the program on the next frame)
+            Assert.Equal(5, Ui.Do(() => list.Items.GetHeaderIndexAboveIndex(list.Items.IndexOf(second))));
+            Ui.Wait(600);
+            Ui.Drag(240, 600, 240, 200, 4);
+            Ui.Wait(1500);
+            Assert.True(Ui.Do(() => list.TopOffset) > 5 * 64);
+            Assert.Equal(new Rectangle(0, 0, 480, 32), Ui.Do(() => ViewArea.Current.ToScreenBounds(second)));
+            Close(window);
+        }
+
         [Fact]
         public void DropDownButtonReportsTheClickedItem()
         {

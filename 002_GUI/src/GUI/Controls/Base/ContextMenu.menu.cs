@@ -72,7 +72,7 @@ namespace Renderer.Controls
 
 				case MenuPosition.Left:
 					screenHalfSize = screenSize.Height / 2;
-					halfSize = bounds.Y - bounds.Height / 2;
+					halfSize = bounds.Y + bounds.Height / 2;
 					tempPoint = halfSize;
 					if (tempPoint >= screenHalfSize)
 						return MenuPosition.TopLeft;
@@ -80,7 +80,7 @@ namespace Renderer.Controls
 
 				case MenuPosition.Right:
 					screenHalfSize = screenSize.Height / 2;
-					halfSize = bounds.Y - bounds.Height / 2;
+					halfSize = bounds.Y + bounds.Height / 2;
 					tempPoint = halfSize;
 					if (tempPoint >= screenHalfSize)
 						return MenuPosition.TopRight;

@@ -20,13 +20,11 @@ namespace Renderer.Controls.Utils
 
 			if (position.Y < 0)
 			{
-				menuSize.Height += position.Y;
 				position.Y = 0;
 			}
 
 			if (position.X < 0)
 			{
-				menuSize.Width += position.X;
 				position.X = 0;
 			}
 
@@ -162,7 +160,7 @@ namespace Renderer.Controls.Utils
 
 				case MenuPosition.Left:
 					screenHalfSize = screenSize.Height / 2;
-					halfSize = bounds.Y - bounds.Height / 2;
+					halfSize = bounds.Y + bounds.Height / 2;
 					tempPoint = halfSize;
 					if (tempPoint >= screenHalfSize)
 						return MenuPosition.TopLeft;
@@ -170,7 +168,7 @@ namespace Renderer.Controls.Utils
 
 				case MenuPosition.Right:
 					screenHalfSize = screenSize.Height / 2;
-					halfSize = bounds.Y - bounds.Height / 2;
+					halfSize = bounds.Y + bounds.Height / 2;
 					tempPoint = halfSize;
 					if (tempPoint >= screenHalfSize)
 						return MenuPosition.TopRight;

@@ -49,8 +49,10 @@ namespace Renderer.Controls.Classes
 			else
 			{
 				item.ListView = this.listView;
+				for (int i = 0; i < this.headers.Count; i++)
+					if (this.headers[i] >= index) this.headers[i]++;
 				if (item is ItemHeader)
-					this.AddHeader(count);
+					this.AddHeader(index);
 
 				if (this.count <= this.Capacity)
 				{
@@ -79,6 +81,8 @@ namespace Renderer.Controls.Classes
 			item.Removing();
 			if (item is ItemHeader)
 				this.headers.Remove(index);
+			for (int i = 0; i < this.headers.Count; i++)
+				if (this.headers[i] > index) this.headers[i]--;
 			this.listView.ItemRemoved(index, item);
 
 			// update count

@@ -70,12 +70,11 @@ namespace Renderer.Controls.Classes
 
         protected override void OnProgress(int time)
         {
-            item.Alpha = 255 - Value;
-
             base.OnProgress(time);
 
             // Inverted below if performing remove instead of insert
             int v = !performRemove ? Value : 255 - Value;
+            item.Alpha = v;
 
             ActualHeight = v * item.Height / 255;
             item.ListView.Invalidate(InvalidationFlag.LayoutAppearance);

@@ -264,7 +264,7 @@ namespace Renderer.Controls
 
             SubMenu.PreLoad();
 
-            Size newSize = SubMenu.Size;
+            Size newSize = new Size(SubMenu.Width, Math.Min(SubMenu.TotalHeight, screen.Height));
             if (newSize.Width < 240) newSize.Width = 240;
 
             // Attempt to calculate the position where to place submenu
