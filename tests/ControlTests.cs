@@ -240,6 +240,44 @@ namespace BReminder.Tests
         }
 
         [Fact]
+        public void AHeaderInsertedIntoAShownListIsLaidOutInItsPlaceWithoutATouch()
+        {
+            Start();
+            ListView list = Ui.Do(() => new ListView { Color = Color.White, Bounds = new Rectangle(0, 0, 480, 640) });
+            ListViewTextItem row = Ui.Do(() => new ListViewTextItem("Row") { Height = 64 });
+            Ui.Do(() => list.Items.Add(row));
+            Window window = Host(list);
+
+            ItemHeader header = Ui.Do(() => new ItemHeader { Text = "Header" });
+            Ui.Do(() => list.Items.Insert(0, header));
+            Ui.Wait(500);
+            Assert.Equal(new Rectangle(0, 0, 480, 32), Ui.Do(() => ViewArea.Current.ToScreenBounds(header)));
+            Assert.Equal(32, Ui.Do(() => ViewArea.Current.ToScreenBounds(row).Y));
+            Close(window);
+        }
+
+        [Fact]
+        public void ARowInsertedIntoAShownListOpensAndClosesWithTheRowsBelowFollowingItsHeight()
+        {
+            Start();
+            ListView list = Ui.Do(() => new ListView { Color = Color.White, Bounds = new Rectangle(0, 0, 480, 640) });
+            ListViewTextItem below = Ui.Do(() => new ListViewTextItem("Below") { Height = 56 });
+            Ui.Do(() => list.Items.Add(below));
+            Window window = Host(list);
+
+            ListViewTextItem row = Ui.Do(() => new ListViewTextItem("Inserted") { Height = 56 });
+            Ui.Do(() => list.Items.Insert(0, row));
+            Ui.Wait(800);
+            Ui.Do(() => row.Height = 140);
+            Ui.Wait(500);
+            Assert.Equal(140, Ui.Do(() => ViewArea.Current.ToScreenBounds(below).Y));
+            Ui.Do(() => row.Height = 56);
+            Ui.Wait(500);
+            Assert.Equal(56, Ui.Do(() => ViewArea.Current.ToScreenBounds(below).Y));
+            Close(window);
+        }
+
+        [Fact]
         public void DropDownButtonReportsTheClickedItem()
         {
             Start();

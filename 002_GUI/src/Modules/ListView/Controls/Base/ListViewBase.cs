@@ -648,6 +648,7 @@ namespace Renderer.Controls.Base
                 args.Item = Items[index];
                 ItemWasAddedHandler(this, args);
             }
+            Invalidate(InvalidationFlag.LayoutAppearance);
         }
 
         protected virtual void OnItemsChanged()

@@ -58,7 +58,7 @@ namespace Renderer.Controls
         {
             get
             {
-                if (animation != null)
+                if (animation != null && animation.IsRunning)
                     return animation.ActualHeight;
                 return Height;
             }
