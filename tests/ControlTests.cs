@@ -20,7 +20,7 @@ namespace BReminder.Tests
         static UniversalSkinContainer skins;
 
         /// <summary>A fresh ViewArea on the test form and the test skin: default looks, and a number input and a key panel whose buttons have a 48x48 image.</summary>
-        static void Start()
+        internal static void Start()
         {
             Ui.Do(() =>
             {
@@ -42,7 +42,7 @@ namespace BReminder.Tests
         }
 
         /// <summary>Puts the controls on the screen in a full-screen window and lets it settle.</summary>
-        static Window Host(params Control[] controls)
+        internal static Window Host(params Control[] controls)
         {
             Window window = Ui.Do(() =>
             {
@@ -56,7 +56,7 @@ namespace BReminder.Tests
             return window;
         }
 
-        static void Close(Window window)
+        internal static void Close(Window window)
         {
             Ui.Do(() => window.Hide());
             Ui.Wait(500);
