@@ -92,6 +92,29 @@ namespace BReminder.Tests
             Assert.Empty(AppState.Items[3].Owner.Events);
         }
 
+        [Fact]
+        public void AContactsAnniversaryAndSpecialEventOnOneDayComeInOneOrderWhicheverIsComparedFirst()
+        {
+            Open(Store("<events><event contact='Cid Wed' date='" + Day(20, -3) + "' title='Name day' /></events>"));
+            List<CalendarItem> cid = AppState.Items.Where(i => i.GetName() == "Cid Wed").ToList();
+            Assert.Equal("Cid Wed:Anniversary,Cid Wed:SpecialLinked", Names(cid));
+            Assert.Equal(-Math.Sign(cid[0].CompareTo(cid[1])), Math.Sign(cid[1].CompareTo(cid[0])));
+        }
+
+        [Fact]
+        public void ASpecialEventOfAContactRenamedInTheStoreSurvivesASaveAndComesBackWithTheName()
+        {
+            string dir = Store(string.Format(TwoEvents, Day(10, -5), Day(1, -1)));
+            string store = Path.Combine(dir, "outlook.xml");
+            File.WriteAllText(store, File.ReadAllText(store).Replace("lastname='Later'", "lastname='Married'"));
+            EventRepository repository = Open(dir);
+            Assert.DoesNotContain(AppState.Items, i => i.Kind == Kind.SpecialLinked);
+            repository.AddUnlinked(new UnlinkedEvent { Date = Today.AddDays(3), Title = "Party" });
+            File.WriteAllText(store, File.ReadAllText(store).Replace("lastname='Married'", "lastname='Later'"));
+            Open(dir);
+            Assert.Equal("Name day", AppState.Items.Single(i => i.Kind == Kind.SpecialLinked).Special.Title);
+        }
+
         [Theory]
         [InlineData(null)]
         [InlineData("")]

@@ -111,11 +111,13 @@ namespace Reminders
                     OGLImage picture = null;
                     if (item.Owner.sourceContact.Picture != null)
                     {
-                        MemoryStream m = new MemoryStream();
-                        item.Owner.sourceContact.Picture.Save(m, ImageFormat.Png);
-                        m.Seek(0L, SeekOrigin.Begin);
-                        picture = new OGLImage();
-                        picture.LoadFromStream(m);
+                        using (MemoryStream m = new MemoryStream())
+                        {
+                            item.Owner.sourceContact.Picture.Save(m, ImageFormat.Png);
+                            m.Seek(0L, SeekOrigin.Begin);
+                            picture = new OGLImage();
+                            picture.LoadFromStream(m);
+                        }
                     }
                     item.Owner.SetPicture(picture); // the contact's rows take its new name and picture
                     AppState.Repository.Save(); // its special events name the contact

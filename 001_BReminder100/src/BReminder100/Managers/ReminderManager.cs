@@ -22,6 +22,8 @@ namespace Reminders
 		private OutlookSession session = new OutlookSession();
 		private List<CalendarItem> items = new List<CalendarItem>();
 		private List<ContactEntry> contacts = new List<ContactEntry>();
+		/// <summary>Special events whose contact (by name) is not in Pocket Outlook now: kept, and written back by Save.</summary>
+		private List<KeyValuePair<string, SpecialEvent>> unmatched = new List<KeyValuePair<string, SpecialEvent>>();
 
 		public EventRepository(string path)
 		{
@@ -60,6 +62,7 @@ namespace Reminders
 			AppState.IsLoading = true;
 			this.items.Clear();
 			this.contacts.Clear();
+			this.unmatched.Clear();
 			foreach (Contact contact in this.session.Contacts.Items)
 			{
 				ContactEntry entry = new ContactEntry(contact);
@@ -98,6 +101,10 @@ namespace Reminders
 							if (owner != null)
 							{
 								this.items.Add(new CalendarItem(owner, special));
+							}
+							else
+							{
+								this.unmatched.Add(new KeyValuePair<string, SpecialEvent>(reader.GetAttribute(ContactAttribute), special));
 							}
 						}
 						else if (reader.Name == UnlinkedEvent.ElementName)
@@ -175,6 +182,13 @@ namespace Reminders
 						item.Unlinked2.WriteXml(writer);
 						writer.WriteEndElement();
 					}
+				}
+				foreach (KeyValuePair<string, SpecialEvent> pair in this.unmatched)
+				{
+					writer.WriteStartElement(SpecialEvent.ElementName);
+					writer.WriteAttributeString(ContactAttribute, pair.Key);
+					pair.Value.WriteXml(writer);
+					writer.WriteEndElement();
 				}
 				writer.WriteEndElement();
 			}

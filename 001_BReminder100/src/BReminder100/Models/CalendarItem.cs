@@ -101,7 +101,7 @@ namespace Reminders
 				{
 					return 1;
 				}
-				return -1;
+				return other.Kind == CalendarItemKind.Birthday ? -1 : this.Kind.CompareTo(other.Kind);
 			}
 			return 0;
 		}
