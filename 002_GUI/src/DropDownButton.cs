@@ -198,7 +198,6 @@ namespace Renderer.Controls
 				this.downImage.Bounds=ScaledRect(width-32+2,(height-16)/2,16,16);
 				this.separatorLine.Bounds=ScaledRect(width-40,12,2,height-24);
 				visualText.Bounds=ScaledRect(16,topMargin+2,width-40-16,height-4);
-				visualText.Color=this.Enabled?this.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
 			}  
 			if(this.CheckFlag(InvalidationFlag.Appearance|InvalidationFlag.Text))
 			{
@@ -208,6 +207,7 @@ namespace Renderer.Controls
 			if(this.CheckFlag(InvalidationFlag.Color|InvalidationFlag.Enabled))
 			{
 				Color text=Enabled?Skin.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
+				visualText.Color=this.Enabled?this.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
 				separatorLine.Color=text;  
 				background.Colors=ColorUtil.CreatePlasticColors(this.color);
 				downImage.Alpha=Enabled?128:48;

@@ -269,7 +269,7 @@ namespace Renderer.Controls
                     valueLeft = spacing;
                     valueTop = spacing;
                     valueHeight = Height - 2 * spacing;
-                    valueWidth = rightOffset - textLeft - spacing;
+                    valueWidth = textLeft - valueLeft - spacing;
                     break;
 
                 case Alignment.Center:
@@ -304,6 +304,8 @@ namespace Renderer.Controls
         protected override void OnEnabledChanged()
         {
             base.OnEnabledChanged();
+            if (Skin == null)
+                return;
             if (Enabled)
                 text.Color = Skin.TextColor;
             else
@@ -346,6 +348,8 @@ namespace Renderer.Controls
 
         protected void ApplySkin()
         {
+            if (Skin == null)
+                return;
             this.Bounds = Skin.RefreshBounds(this.Bounds, true);
             Skin.ApplyBackground(this.background);
             TextFont = skin.Font;

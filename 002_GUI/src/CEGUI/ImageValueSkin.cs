@@ -112,9 +112,13 @@ namespace Renderer.Controls
         {
             if (base.CopyTo(Dest))
             {
-                ValueFontName = FontName;
-                ValueFontSize = FontSize;
-                ValueFontStyle = FontStyle;
+                ImageValueSkin dest = Dest as ImageValueSkin;
+                if (dest != null)
+                {
+                    dest.ValueFontName = ValueFontName;
+                    dest.ValueFontSize = ValueFontSize;
+                    dest.ValueFontStyle = ValueFontStyle;
+                }
                 return true;
             }
             else

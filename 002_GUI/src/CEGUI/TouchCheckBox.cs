@@ -226,7 +226,7 @@ namespace Renderer.Controls
                     t = (Height - th) / 2 + t;
                     break;
             }
-            checkBoxImage.Location = ScaledPoint(l, t); int tl = checkBoxImage.Location.X+checkBoxImage.Width+spacing;
+            checkBoxImage.Location = ScaledPoint(l, t); int tl = l+UnscaleX(checkBoxImage.Width)+spacing;
             int ttop = t + (checkBoxImage.Height - stringVisual.TextSize.Height) / 2;
             stringVisual.Bounds = ScaledRect(tl, ttop, Width - tl, stringVisual.Height);
             this.background.Bounds = new Rectangle(0, 0, Width, Height);
@@ -236,6 +236,8 @@ namespace Renderer.Controls
         protected override void OnEnabledChanged()
         {
             base.OnEnabledChanged();
+            if (Skin == null)
+                return;
             if (Enabled)
                 stringVisual.Color = Skin.TextColor;
             else
@@ -326,6 +328,8 @@ namespace Renderer.Controls
 
         protected void ApplySkin()
         {
+            if (Skin == null)
+                return;
             this.Bounds = Skin.RefreshBounds(this.Bounds, true);
             this.Skin.ApplyBackground(this.background);
             Font = skin.Font;

@@ -147,6 +147,8 @@ namespace Renderer.Controls
         protected override void OnEnabledChanged()
         {
             base.OnEnabledChanged();
+            if (Skin == null)
+                return;
             if (Enabled)
                 text.Color = Skin.TextColor;
             else
@@ -189,6 +191,8 @@ namespace Renderer.Controls
 
         protected void ApplySkin()
         {
+            if (Skin == null)
+                return;
             this.Bounds = Skin.RefreshBounds(this.Bounds, true);
             Skin.ApplyBackground(this.background);
             this.text.Font = skin.Font;

@@ -49,8 +49,8 @@ namespace Renderer.Controls
 			visuals		= new List<Visual>();
 			buttons		= new List<Control>();
 			glowTexture = new Renderer.OGL1Engine.OGLImage();
-			System.IO.Stream texturestream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Renderer.Images.GlowButton.png");
-			glowTexture.LoadFromStream(texturestream);
+			using (System.IO.Stream texturestream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("Renderer.Images.GlowButton.png"))
+				glowTexture.LoadFromStream(texturestream);
 			color = Skin.BackgroundColor;
 
 			background	= new BackgroundVisual 
@@ -110,7 +110,7 @@ namespace Renderer.Controls
 				if (keys != value)
 				{
 					keys = value;
-					BuildKeys(keys);
+					BuildKeys(Keys);
 				}
 			}
 		}

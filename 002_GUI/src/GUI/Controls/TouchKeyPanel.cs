@@ -109,6 +109,8 @@ namespace Renderer.Controls
 			newBtn.Text = Text;
 			Buttons.Add(Key, newBtn);
 			newBtn.Click += new EventHandler(btn_Click);
+			if (this.Skin != null)
+				this.ApplySkinForButton(Key, newBtn);
 		}
 
 		void btn_Click(object sender, EventArgs e)
@@ -143,6 +145,8 @@ namespace Renderer.Controls
 
 		protected void ApplySkin()
 		{
+			if (this.Skin == null)
+				return;
 			this.Bounds = Skin.RefreshBounds(Bounds, true);
 
 			this.Skin.ApplyBackground(this.background);

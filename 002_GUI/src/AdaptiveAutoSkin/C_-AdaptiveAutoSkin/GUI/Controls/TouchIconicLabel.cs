@@ -186,6 +186,7 @@ namespace Renderer.Controls
         protected override void OnEnabledChanged()
         {
             base.OnEnabledChanged();
+            if (Skin == null) return;
             if (Enabled) text.Color = Skin.TextColor;
             else text.Color = Converter.GetDisabledFontColor(Skin.TextColor);
         }
@@ -218,6 +219,7 @@ namespace Renderer.Controls
 
         protected void ApplySkin()
         {
+            if (Skin == null) return;
             Bounds = Skin.RefreshBounds(this.Bounds, true);
             Skin.ApplyBackground(background);
 
