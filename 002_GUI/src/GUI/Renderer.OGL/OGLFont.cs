@@ -88,13 +88,14 @@ namespace Renderer.OGL1Engine
 
 			IntPtr hFont = font.ToHfont();
 			IntPtr hdc = fontGraphics.GetHdc();
+			IntPtr oldFont = IntPtr.Zero;
 
 			tagTextMetric metric = new tagTextMetric();
 			int[] charWidthsBuffer = new int[EndCharIndex + 1];
 			int[] buffer = new int[4];
 			try
 			{
-				SelectObject(hdc, hFont);
+				oldFont = SelectObject(hdc, hFont);
 
 				if (!GetCharWidth32(hdc, StartCharIndex, EndCharIndex, charWidthsBuffer))
 					throw new SystemException("Failure while measuring character widths.");
@@ -118,6 +119,7 @@ namespace Renderer.OGL1Engine
 			}
 			finally
 			{
+				SelectObject(hdc, oldFont);
 				fontGraphics.ReleaseHdc(hdc);
 			}
 
@@ -288,7 +290,7 @@ namespace Renderer.OGL1Engine
 				currX += glyphWidth + trailLead;
 			}
 
-			return OGLImage.ConvertToValidTextureDimension(currY);
+			return OGLImage.ConvertToValidTextureDimension(currY + fontHeight);
 		}
 
 		/// <summary>
@@ -374,6 +376,7 @@ namespace Renderer.OGL1Engine
 		/// <summary>
 		/// http://msdn.microsoft.com/en-us/library/bb210426.aspx
 		/// </summary>
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
 		struct tagTextMetric
 		{
 			public int tmHeight;
@@ -387,10 +390,10 @@ namespace Renderer.OGL1Engine
 			public int tmOverhang;
 			public int tmDigitizedAspectX;
 			public int tmDigitizedAspectY;
-			public byte tmFirstChar;
-			public byte tmLastChar;
-			public byte tmDefaultChar;
-			public byte tmBreakChar;
+			public char tmFirstChar;
+			public char tmLastChar;
+			public char tmDefaultChar;
+			public char tmBreakChar;
 			public byte tmItalic;
 			public byte tmUnderlined;
 			public byte tmStruckOut;

@@ -137,9 +137,9 @@ namespace Renderer.OGL1Engine
     }
     public enum HintMode : uint
     {
-        DontCare = 0x1102,
-        Fastest = 0x1102,
-        Nicest = 0x1101
+        DontCare = 0x1100,
+        Fastest = 0x1101,
+        Nicest = 0x1102
     }
 
     public enum HintTarget : uint
@@ -166,8 +166,8 @@ namespace Renderer.OGL1Engine
         AlphaTestFunc = 0x0BC1,
         AlphaTestRef = 0x0BC2,
         Blend = 0x0BE2,
-        BlendSrc = 0x0BE0,
-        BlendDst = 0x0BE1,
+        BlendSrc = 0x0BE1,
+        BlendDst = 0x0BE0,
         MaxTextureUnits = 0x84E2,
         StencilBits = 0x0D57,
         MaxClipPlanes = 0x0D32,

@@ -168,7 +168,11 @@ namespace Renderer.OGL1Engine
             }
             set
             {
-                this.scaleFactor = value;
+                if (this.scaleFactor != value)
+                {
+                    this.scaleFactor = value;
+                    InvalidateData();
+                }
             }
         }
 
@@ -364,7 +368,7 @@ namespace Renderer.OGL1Engine
                 max = int.MaxValue;
             }
             int height = 0;
-            int lineHeight = this.Font.CharHeight;
+            int lineHeight = (int)(this.Font.CharHeight * this.scaleFactor);
             string[] texts = this.Text.Split('\n');
             bool elipsis = EndEllipsis;
             foreach (string t in texts)
@@ -390,13 +394,13 @@ namespace Renderer.OGL1Engine
                 max = int.MaxValue;
             }
 
-            int bounds = elipsis ? max - this.Font.ElipsisWidth : max;
+            int bounds = elipsis ? max - this.Font.MeasureString("...", this.characterSpace, int.MaxValue).Width : max;
             int width = 0;
             int p = 0;
             for (int i = 0; i < s.Length; i++)
             {
                 char c = s[i];
-                int cWidth = this.Font.CharacterWidth(c);
+                int cWidth = this.Font.CharacterWidth(c) + this.characterSpace;
                 width += cWidth;
                 if (width < bounds)
                 {
@@ -407,7 +411,7 @@ namespace Renderer.OGL1Engine
                 {
                     width -= cWidth;
                     s = elipsis ? s.Substring(0, p) + "..." : s.Substring(0, p);
-                    return elipsis ? width + this.Font.ElipsisWidth : width;
+                    return elipsis ? width + this.Font.MeasureString("...", this.characterSpace, int.MaxValue).Width : width;
                 }
             }
 
@@ -425,8 +429,12 @@ namespace Renderer.OGL1Engine
                 maxHeight = int.MaxValue;
             }
             int height = 0;
-            int lineHeight = this.Font.CharHeight;
-            int maxWidth = this.clipSize.Width;
+            int lineHeight = (int)(this.Font.CharHeight * this.scaleFactor);
+            int maxWidth = (int)(this.clipSize.Width / this.scaleFactor);
+            if (maxWidth == 0)
+            {
+                maxWidth = int.MaxValue;
+            }
 
 
             while (!String.IsNullOrEmpty(rest))
@@ -437,7 +445,7 @@ namespace Renderer.OGL1Engine
                 }
 
                 int p = WordWrapLine(rest, maxWidth);
-                lines.Add(rest.Substring(0, p).TrimEnd(' ', '\t', '\r'));
+                lines.Add(rest.Substring(0, p).TrimEnd(' ', '\t', '\r', '\n'));
                 rest = rest.Remove(0, p).TrimStart(' ', '\t', '\r');
                 height += lineHeight;
             }
@@ -459,7 +467,7 @@ namespace Renderer.OGL1Engine
                 maxHeight = int.MaxValue;
             }
 
-            int lineHeight = this.Font.CharHeight;
+            int lineHeight = (int)(this.Font.CharHeight * this.scaleFactor);
             int currentHeight = 0;
 
             foreach (char c in text)

@@ -83,8 +83,8 @@ namespace Renderer.OGL1Engine
 
         public bool Lightening
         {
-            get { return this.GetEnabled(Capability.ColorLogicOp); }
-            set { this.Change(Capability.ColorLogicOp, value); }
+            get { return this.GetEnabled(Capability.Lightening); }
+            set { this.Change(Capability.Lightening, value); }
         }
 
         public bool LineSmooth
