@@ -42,7 +42,7 @@ namespace Renderer.Controls
                 return parentItem.Items[index];
                 }
             ItemBase item = owner.OnAttachItem(index, parentItem);
-            if (item != null)
+            if (item != null && owner.ItemHeight > 0)
                 {
                 item.Height = owner.ItemHeight;
                 }

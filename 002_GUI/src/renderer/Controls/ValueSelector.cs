@@ -216,7 +216,7 @@ namespace Renderer.Controls
                 }
             set
                 {
-                if (scroller.SelectedValue != value)
+                if (!object.Equals(scroller.SelectedValue, value))
                     {
                     scroller.SelectedValue = value;
 

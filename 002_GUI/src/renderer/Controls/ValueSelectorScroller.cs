@@ -147,7 +147,7 @@ namespace Renderer.Controls
         /// </summary>
         public object SelectedValue
             {
-            get { return visValues[selectedValue].Value; }
+            get { return visValues.Count > 0 ? visValues[selectedValue].Value : null; }
             set
                 {
                 for (int i = 0; i < visValues.Count; i++)
@@ -293,7 +293,7 @@ namespace Renderer.Controls
                 visuals.Add(sv);
                 visValues.Add(new ValueEntry(sv, v, Format));
                 }
-            if (selectedValue >= visValues.Count) selectedValue = visValues.Count - 1;
+            if (selectedValue >= visValues.Count) selectedValue = Math.Max(0, visValues.Count - 1);
 
             Invalidate(InvalidationFlag.Size | InvalidationFlag.Appearance | InvalidationFlag.Layout);
             }
@@ -317,7 +317,7 @@ namespace Renderer.Controls
                 visuals.Add(sv);
                 visValues.Add(new ValueEntry(sv, v, Format));
                 }
-            if (selectedValue >= visValues.Count) selectedValue = visValues.Count - 1;
+            if (selectedValue >= visValues.Count) selectedValue = Math.Max(0, visValues.Count - 1);
             Invalidate(InvalidationFlag.Size | InvalidationFlag.Appearance | InvalidationFlag.Layout);
             }
 

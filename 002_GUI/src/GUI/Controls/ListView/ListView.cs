@@ -53,12 +53,10 @@ namespace Renderer.Controls
 			{
 				if (this.background == null)
 				{
-					this.background = new BackgroundVisual
-						{
-							Colors = ColorUtil.SingleColor(Color),
-						};
+					this.background = new BackgroundVisual();
 					this.visuals[0] = this.background;
 				}
+				this.background.Colors = ColorUtil.SingleColor(Color);
 				Visuals = this.visuals;
 				this.background.Size = Size;
 			}

@@ -83,7 +83,6 @@ namespace Renderer.Controls.Classes
 				this.headers.Remove(index);
 			for (int i = 0; i < this.headers.Count; i++)
 				if (this.headers[i] > index) this.headers[i]--;
-			this.listView.ItemRemoved(index, item);
 
 			// update count
 			this.count--;
@@ -96,6 +95,7 @@ namespace Renderer.Controls.Classes
 			this.items[this.count] = null;
 			// set the offsets
 			this.SetOffsets(index);
+			this.listView.ItemRemoved(index, item);
 
 			this.listView.OnDetachItem(index, item);
 			item.ListView = null;
@@ -199,7 +199,7 @@ namespace Renderer.Controls.Classes
 		{
 			this.count = 0;
 			headers.Clear();
-			if (this.Capacity > 24)
+			if (this.Capacity >= 24)
 			{
 				this.items = new ItemBase[24];
 				this.offsets = new int[24];
@@ -369,7 +369,11 @@ namespace Renderer.Controls.Classes
 
 		public void Sort()
 		{
-			Array.Sort(items);
+			Array.Sort(items, 0, this.count);
+			this.headers.Clear();
+			for (int i = 0; i < this.count; i++)
+				if (this.items[i] is ItemHeader) this.headers.Add(i);
+			this.SetOffsets(0);
 		}
 		private int min;
 	}

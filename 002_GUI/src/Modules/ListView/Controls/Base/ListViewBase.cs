@@ -172,7 +172,7 @@ namespace Renderer.Controls.Base
             get { return selectedItem; }
             set
             {
-                if (selectedItem != value && value is Interfaces.ISelectable)
+                if (selectedItem != value && (value == null || value is Interfaces.ISelectable))
                 {
                     OnSelectedItemChanged(selectedItem, value);
                 }
@@ -193,7 +193,7 @@ namespace Renderer.Controls.Base
                 if (top != value)
                 {
                     Invalidate(InvalidationFlag.LayoutAppearance);
-                    int oldOffset = value;
+                    int oldOffset = top;
                     top = value;
                     OnTopOffsetChanged(oldOffset, value);
                     vScrollBar.Value = value;
@@ -561,7 +561,8 @@ namespace Renderer.Controls.Base
             {
                 item = (ItemCount > 0 ? GetItem(0) : null);
             }
-            EnsureVisible(item);
+            if (item != null)
+                EnsureVisible(item);
             if (item != null && item is Interfaces.ISelectable)
             {
                 item.Focus();

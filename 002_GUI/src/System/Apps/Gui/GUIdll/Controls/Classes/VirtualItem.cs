@@ -42,7 +42,6 @@ namespace Renderer.Controls.Classes
         public void Reset()
         {
             index = -1;
-            MoveNext();
         }
     }
 }
