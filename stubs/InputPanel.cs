@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace Microsoft.WindowsCE.Forms
 {
-    public class InputPanel
+    public class InputPanel : System.ComponentModel.Component
     {
         private bool enabled;
 

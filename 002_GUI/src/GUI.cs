@@ -1080,7 +1080,7 @@ namespace Renderer.Controls
 
         void INotifyControlCollection.ControlAdded(Control c)
         {
-            int totalHeight = this.totalHeight ?? 0;
+            int totalHeight = this.TotalHeight;
             c.SizeChanged += OnControlBoundsChanged;
             c.LocationChanged += OnControlBoundsChanged;
             this.TotalHeight = Math.Max(totalHeight, c.Bottom);
@@ -1088,9 +1088,7 @@ namespace Renderer.Controls
 
         private void OnControlBoundsChanged(object sender, EventArgs e)
         {
-            var c = (Control)sender;
-            int totalHeight = this.totalHeight ?? 0;
-            this.TotalHeight = Math.Max(totalHeight, c.Bottom);
+            this.TotalHeight = GetTotalHeight();
         }
 
         void INotifyControlCollection.CollectionCleared()
@@ -1100,6 +1098,8 @@ namespace Renderer.Controls
 
         void INotifyControlCollection.ControlRemoved(Control c)
         {
+            c.SizeChanged -= OnControlBoundsChanged;
+            c.LocationChanged -= OnControlBoundsChanged;
             if (c.Bottom == this.TotalHeight)
             {
                 //need to be recalculated     

@@ -297,7 +297,7 @@ namespace Renderer.Controls {
                         break;
 
                     default:
-                        break;
+                        return;
                 }
 
                 e.Handled = true;

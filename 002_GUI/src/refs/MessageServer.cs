@@ -359,7 +359,7 @@ namespace Renderer.Core
 		private void UpdateStatistics(MouseEventArgs e, bool mouseDown)
 		{
 			int tick = Environment.TickCount;
-			lastDuration = tick - lastMoveTick;
+			lastDuration = Math.Max(tick - lastMoveTick, 1);
 			lastMoveTick = tick;
 			if (mouseDown)
 			{
@@ -382,8 +382,8 @@ namespace Renderer.Core
 		private bool ScrollDetected(MouseEventArgs e, out int dx, out int dy, out double speed)
 		{
 			Point delta = GetLastDeltaMove();
-			dx = Control.UnscaleX(delta.X);
-			dy = Control.UnscaleY(delta.Y);
+			dx = delta.X;
+			dy = delta.Y;
 			int duration = lastDuration;
 			speed = Math.Sqrt(dx * dx + dy * dy) / duration;
 
@@ -864,12 +864,14 @@ namespace Renderer.Core
 			else if (InputFocusControl != control)
 			{
 				// find new focus stack
-				bool found = Focus(Controls, control, focusParentStack);
+				List<Control> focusedControls = new List<Control>();
+				bool found = Focus(Controls, control, focusedControls);
 
 				if (found)
 				{
 					MouseFocusControl = null;
 					InputFocusControl = control;
+					focusParentStack = focusedControls;
 				}
 
 				return found;

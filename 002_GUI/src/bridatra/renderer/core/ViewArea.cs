@@ -119,6 +119,8 @@ namespace Renderer.Core
                 messageServer.Dispose();
             messageServer = null;
 
+            inputPanel.Dispose();
+
             Renderer = null;
 
             AppDomain.CurrentDomain.UnhandledException -= OnGlobalException;

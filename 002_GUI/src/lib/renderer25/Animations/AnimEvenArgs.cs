@@ -17,7 +17,7 @@ namespace Renderer.Animations
             {
                 if (acceleration != value)
                 {
-                    if (acceleration <= 0)
+                    if (value <= 0)
                         throw new ArgumentOutOfRangeException("Acceleration", "Value must be positive.");
 
                     acceleration = value;
@@ -106,6 +106,7 @@ namespace Renderer.Animations
         /// </remarks>
         public void Invoke()
         {
+            IsCompleted = false;
             IsRunning = true;
             ViewArea.Current.Tick += OnTimerTick;
 

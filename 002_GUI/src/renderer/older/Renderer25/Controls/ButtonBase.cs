@@ -89,7 +89,6 @@ namespace Renderer.Controls.Base
         {
             if (!e.Handled)
             {
-                e.Handled = true;
                 if (this.Enabled)
                     IsPressed = true;
             }
@@ -109,7 +108,6 @@ namespace Renderer.Controls.Base
             }
             
             IsPressed = false;
-            e.Handled = true;
             base.OnMouseUp(e);
         }
 
