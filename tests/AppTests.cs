@@ -336,6 +336,9 @@ namespace BReminder.Tests
             this.OpenFromMenu<SnoozeOptionsWindow>("Snooze options", true);
             this.OpenFromMenu<AboutWindow>("About", false);
             Assert.Equal(5, this.Rows().Length);
+            Ui.Key(System.Windows.Forms.Keys.F2); // a closed screen gives the keys back to the list
+            Until(() => ViewArea.Current.MessageServer.Controls.OfType<Menu>().Any(m => m.Visible));
+            Assert.True(Ui.Do(() => ViewArea.Current.MessageServer.Controls.OfType<Menu>().Any(m => m.Visible)));
         }
     }
 }

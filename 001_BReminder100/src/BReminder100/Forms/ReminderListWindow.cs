@@ -217,6 +217,7 @@ namespace Reminders
             SpecialEventEditorWindow editor = new SpecialEventEditorWindow();
             editor.Model = contact;
             editor.Options = special;
+            editor.Parent = this; // the keys come back to the list when the editor closes
             editor.Hiding += delegate
             {
                 if (editor.Result == DialogResult.OK)
@@ -240,6 +241,7 @@ namespace Reminders
         {
             EventEditorWindow editor = new EventEditorWindow();
             editor.EditedEvent = unlinked;
+            editor.Parent = this;
             editor.Hiding += delegate
             {
                 if (editor.Result == DialogResult.OK)
@@ -272,17 +274,17 @@ namespace Reminders
             new SettingsForm((FormBaseSkin)AppState.Skins["form"], delegate(SettingsForm sender)
             {
                 this.FillList();
-            }).Show();
+            }) { Parent = this }.Show();
         }
 
         private void OnSnoozeOptionsClick(object sender, EventArgs e)
         {
-            new SnoozeOptionsWindow((FormBaseSkin)AppState.Skins["form"]).Show();
+            new SnoozeOptionsWindow((FormBaseSkin)AppState.Skins["form"]) { Parent = this }.Show();
         }
 
         private void OnAboutClick(object sender, EventArgs e)
         {
-            new AboutWindow((FormBaseSkin)AppState.Skins["form"]).Show();
+            new AboutWindow((FormBaseSkin)AppState.Skins["form"]) { Parent = this }.Show();
         }
 
         private void OnExitClick(object sender, EventArgs e)
