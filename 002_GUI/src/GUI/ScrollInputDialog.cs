@@ -255,9 +255,7 @@ namespace Renderer.Controls
 
 			vs1.Skin = TimeScrollSkin;
 			vs2.Skin = TimeScrollSkin;
-			vs2.ValueChanged += new ValueSelector.ValueChangedDelegate(vs2_ValueChanged);
 			vs3.Skin = TimeScrollSkin;
-			vs3.ValueChanged += new ValueSelector.ValueChangedDelegate(vs3_ValueChanged);
 			dateLine1.Font = vs1.Font;
 			dateLine2.Font = vs1.Font;
 		    dateLine1.TextColor = Skin.LabelSkin.TextColor;
@@ -467,9 +465,9 @@ namespace Renderer.Controls
 						break;
 					case ValueTypeEnum.Date:
 						DateTime dt = (DateTime)value;
-						vs1.SelectedValue = dt.Day;
-						vs2.SelectedValue = dt.Month;
 						vs3.SelectedValue = dt.Year;
+						vs2.SelectedValue = dt.Month;
+						vs1.SelectedValue = dt.Day;
 						lblValue.Text = ((DateTime)value).ToString(dateformat);
 						break;
 					case ValueTypeEnum.Integer:

@@ -285,7 +285,7 @@ namespace Renderer.Controls
                     caption.Bounds = new Rectangle(Width - spacing - CaptionWidth, spacing, CaptionWidth, Height - spacing * 2);
                     barx = 0;
                     bary = 0;
-                    barw = Width - (caption.Width == 0 ? 0 : caption.Width - spacing * 2);
+                    barw = Width - (caption.Width == 0 ? 0 : caption.Width + spacing * 2);
                     barh = Height;
                     break;
 
@@ -449,7 +449,7 @@ namespace Renderer.Controls
 
         private void FocusChangedLocalHandler(Object sender, EventArgs e)
         {
-            if (!this.Enabled) return;
+            if (!this.Enabled || Skin == null) return;
 
             bool hasfocus = this.HasFocus;
             if (LeftButton != null) hasfocus |= LeftButton.HasFocus;
@@ -480,6 +480,7 @@ namespace Renderer.Controls
             if (iLeftButton != null) iLeftButton.Enabled = this.Enabled;
             if (iRightButton != null) iRightButton.Enabled = this.Enabled;
             if (this.SelectedTab != null) this.SelectedTab.Caption.Enabled = this.Enabled;
+            if (Skin == null) return;
 
             if (Enabled) caption.Color = Skin.TextColor;
             else caption.Color = Converter.GetDisabledFontColor(Skin.TextColor);

@@ -47,6 +47,9 @@ namespace Renderer.Controls.Classes
 		/// <param name="item">The object to insert into the <see cref="T:System.Collections.Generic.IList`1" />.</param>
 		public void Insert(int index, Control item)
 		{
+			Interfaces.IDialogControl control = item as Interfaces.IDialogControl;
+			if (control != null)
+				control.Dialog = this.owner;
 			this.collection.Insert(index, item);
 		}
 
@@ -76,6 +79,9 @@ namespace Renderer.Controls.Classes
 			}
 			set
 			{
+				Interfaces.IDialogControl control = value as Interfaces.IDialogControl;
+				if (control != null)
+					control.Dialog = this.owner;
 				this.collection[index] = value;
 			}
 		}

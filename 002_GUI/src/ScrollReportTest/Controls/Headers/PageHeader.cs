@@ -192,7 +192,8 @@ namespace Renderer.Controls
                 if (page != value)
                 {
                     Select(value);
-                    OnPageChanged();
+                    if (page == value)
+                        OnPageChanged();
                 }
             }
         }

@@ -37,5 +37,33 @@ namespace Renderer.Controls.Classes
 			}
 			base.RemoveItem(index);
 		}
+
+		protected override void SetItem(int index, ItemBase item)
+		{
+			TreeViewItem old = this[index] as TreeViewItem;
+			if (old != null)
+			{
+				old.ParentItem = null;
+			}
+			TreeViewItem child = item as TreeViewItem;
+			if (child != null)
+			{
+				child.ParentItem = owner;
+			}
+			base.SetItem(index, item);
+		}
+
+		protected override void ClearItems()
+		{
+			foreach (ItemBase item in this)
+			{
+				TreeViewItem child = item as TreeViewItem;
+				if (child != null)
+				{
+					child.ParentItem = null;
+				}
+			}
+			base.ClearItems();
+		}
 	}
 }

@@ -110,8 +110,8 @@ namespace Renderer.Controls
 					pageTransition.TransitionControl = e.TransitionPage.Control;
 					pageTransition.CurrentControl = e.Page.Control;
 
-					IPage newPage = oldPage;
-					this.OnPageLoading(newPage, oldPage);
+					IPage newPage = e.Page;
+					this.OnPageLoading(oldPage, newPage);
 					break;
 				case PageTransitionState.End:
 					pageTransition.IsAnimating = false;

@@ -98,6 +98,8 @@ namespace Renderer.Controls.Base
         /// <param name="mode">Display mode</param>
         public virtual void Show(TransitionMode mode)
         {
+            if (transition != null && transition.IsRunning)
+                transition.Finish();
             OnShowing();
             ViewArea.Current.Attach(this);
             StartTransition(mode, OnShowComplete);

@@ -234,11 +234,6 @@ namespace Renderer.Controls
                 list.Items.Add(new ListViewIconicLabel("\\", ".dir", "Root", canSelectDirectory));
             else
             {
-                string[] subDirs = System.IO.Directory.GetDirectories(path);
-
-                Array.Sort(subDirs);
-
-                
                     if (Path != "\\" || canSelectDirectory)
                     {
                         ListViewIconicLabel ll = new ListViewIconicLabel(null, ".up", "..", true);
@@ -246,6 +241,11 @@ namespace Renderer.Controls
                         ll.IconicLabel.Vibrator = Vibrator;
                         list.Items.Add(ll);
                     }
+                string[] subDirs = System.IO.Directory.GetDirectories(path);
+
+                Array.Sort(subDirs);
+
+                
                 for (int i = 0; i < subDirs.Length; i++)
                 {
                     ListViewIconicLabel l = new ListViewIconicLabel(subDirs[i], ".dir", System.IO.Path.GetFileName(subDirs[i]), true);
@@ -281,6 +281,8 @@ namespace Renderer.Controls
 
         private void FillList(string path)
         {
+            if (path == "" && !canSelectDirectory)
+                path = Path = "\\";
             this.path = path;
             Screen.IsBusy = true;
             System.Threading.ManualResetEvent resetEvent = new System.Threading.ManualResetEvent(false);
@@ -289,7 +291,18 @@ namespace Renderer.Controls
             {
                 Thread Worker = new Thread(delegate()
                 {
-                    filllist();
+                    try
+                    {
+                        filllist();
+                    }
+                    catch (IOException)
+                    {
+                        list.EndInit();
+                    }
+                    catch (UnauthorizedAccessException)
+                    {
+                        list.EndInit();
+                    }
                     resetEvent.Set();
                 });
 

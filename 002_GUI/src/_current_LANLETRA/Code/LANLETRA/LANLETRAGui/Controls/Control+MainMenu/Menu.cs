@@ -141,6 +141,8 @@ namespace Renderer.Controls
         /// </summary>
         public void Show(TransitionMode mode)
         {
+            if (transition != null && transition.IsRunning)
+                transition.Finish();
             if (Showing != null)
                 Showing(this, EventArgs.Empty);
 
