@@ -396,6 +396,10 @@ namespace Renderer.Controls
                 if (maxValue != value)
                 {
                     maxValue = value;
+                    if (currentValue > maxValue)
+                    {
+                        Value = maxValue;
+                    }
                     DeterminemaxRightValueWidth();
                     Invalidate(InvalidationFlag.Appearance);
                 }
@@ -413,6 +417,10 @@ namespace Renderer.Controls
                 if (minValue != value)
                 {
                     minValue = value;
+                    if (currentValue < minValue)
+                    {
+                        Value = minValue;
+                    }
                     DeterminemaxRightValueWidth();
                     Invalidate(InvalidationFlag.Appearance);
                 }
@@ -636,7 +644,7 @@ namespace Renderer.Controls
                     break;
                 case Alignment.Far:                                                                                         // caption is placed below the line-slider element
                     captionYadjustment = captionLineMaxHeight - caption.TextSize.Height - spacing;                          // y adjustment
-                    slideXadjustment = spacing;                                                                             // x adjustment
+                    slideXadjustment = spacing + leftRealWidth + spacing;                                                   // x adjustment
                     slideYadjustment = captionYadjustment - (slidebkg.Height + spacing);                                    // y adjustment
                     break;
                 case Alignment.Center:                                                                                      // caption is placed next to the line-slider element
@@ -690,7 +698,7 @@ namespace Renderer.Controls
             int slideValueCurrentWidth = Convert.ToInt32(realLenghtLine * currentValueDifference / totalValueDifference);     // check width of the slider-line with value
             if (slideval.Texture != null)
             {
-                if (slideValueCurrentWidth < slideValueCurrentWidth % slideval.Texture.SourceImageInfo.Width)
+                if (slideValueCurrentWidth < slideval.Texture.SourceImageInfo.Width)
                 {
                     slideValueCurrentWidth = slideval.Texture.SourceImageInfo.Width;
                 }
@@ -861,7 +869,10 @@ namespace Renderer.Controls
         {
             if (Enabled)
             {
-                caption.Font = Skin.FocusedFont;
+                if (skin != null)
+                {
+                    caption.Font = Skin.FocusedFont;
+                }
                 base.OnGotFocus();
             }
         }
@@ -873,7 +884,10 @@ namespace Renderer.Controls
         {
             if (Enabled)
             {
-                caption.Font = Skin.Font;
+                if (skin != null)
+                {
+                    caption.Font = Skin.Font;
+                }
                 base.OnLostFocus();
             }
         }
@@ -884,6 +898,10 @@ namespace Renderer.Controls
         protected override void OnEnabledChanged()
         {
             base.OnEnabledChanged();            // first, call the original method
+            if (skin == null)                   // no skin yet: ApplySkin sets the state when one is assigned
+            {
+                return;
+            }
             if (Enabled)                        // set all subordinated labels to the enabled state
             {
                 caption.Color = Skin.TextColor;

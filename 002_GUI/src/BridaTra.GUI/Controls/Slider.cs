@@ -98,6 +98,8 @@ namespace Renderer.Controls
         private int ValidateOffset(int offset)
         {
             int length = this.Chunks.Count * this.Width;
+            if (length == 0)
+                return 0;
             while (offset > length) offset -= length;
             while (offset < -length) offset += length;
             return offset;
@@ -118,6 +120,11 @@ namespace Renderer.Controls
 
                 int chunks = this.Chunks.Count;
                 int length = this.Width * chunks;
+                if (length == 0)
+                {
+                    base.OnLayout();
+                    return;
+                }
                 int pos = this.offset % length;
                 if (pos < 0) pos += length;
                 int first = pos / this.Width;
@@ -173,7 +180,9 @@ namespace Renderer.Controls
             // and that this.Offset depending on the Animation is an offset
             // (actually the offset from right border of the chunk at the left)
             int chunks = this.Chunks.Count;
-            if (offset % this.Width != 0)
+            if (chunks == 0)
+                return 0;
+            if (offset % width != 0)
             {
                 // Interpolate the offset to valid position
                 int chunkWidth = width;

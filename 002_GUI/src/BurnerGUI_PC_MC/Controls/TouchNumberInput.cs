@@ -58,7 +58,7 @@ namespace Renderer.Controls
         }
         private void FocusChangedLocalHandler(object sender, EventArgs e)
         {
-            if (!Enabled) return;
+            if (!Enabled || skin == null) return;
             bool hasFocus = HasFocus || inputBox.HasFocus;
             if (!hasFocus)
             {
@@ -436,7 +436,7 @@ namespace Renderer.Controls
         }
         public int AsInteger
         {
-            get { return Convert.ToInt32(inputBox.Text); }
+            get { return Convert.ToInt32(AsDouble); }
             set
             {
                 string val = string.Format(valueFormat, value);
@@ -457,6 +457,7 @@ namespace Renderer.Controls
             }
             set
             {
+                value = Math.Min(Math.Max(value, fMinValue), fMaxValue);
                 string val = string.Format(valueFormat, Math.Round((double)value, 8));
                 if (val.ToString() != inputBox.Text)
                 {
@@ -470,7 +471,7 @@ namespace Renderer.Controls
         {
             get
             {
-                return (decimal)(Math.Round(Convert.ToDouble(inputBox.Text), Precision));
+                return (decimal)(Math.Round(AsDouble, Precision));
             }
         }
         public string ValueFormat
@@ -480,7 +481,7 @@ namespace Renderer.Controls
                 if (value != valueFormat)
                 {
                     valueFormat = value;
-                    inputBox.Text = string.Format(valueFormat, Convert.ToDouble(inputBox.Text));
+                    inputBox.Text = string.Format(valueFormat, AsDouble);
                 }
             }
         }
@@ -727,16 +728,19 @@ namespace Renderer.Controls
             {
                 case Alignment.Near:
                     iVerticalPos += spacing;
+                    iInputVPos += spacing;
                     iButtonVPos += spacing;
                     iBtnVCenter += spacing;
                     break;
                 case Alignment.Far:
                     iVerticalPos += Height - controlHeight - spacing;
+                    iInputVPos += Height - controlHeight - spacing;
                     iButtonVPos += Height - controlHeight - spacing;
                     iBtnVCenter += Height - controlHeight - spacing;
                     break;
                 case Alignment.Center:
                     iVerticalPos += (Height - controlHeight) / 2;
+                    iInputVPos += (Height - controlHeight) / 2;
                     iButtonVPos += (Height - controlHeight) / 2;
                     iBtnVCenter += (Height - controlHeight) / 2;
                     break;
@@ -838,13 +842,15 @@ namespace Renderer.Controls
             }
             if (Enabled)
             {
-                caption.Color = Skin.TextColor;
+                if (skin != null)
+                    caption.Color = Skin.TextColor;
                 if (skin != null && skin.Value != null)
                     bkgValue.Visible = true;
             }
             else
             {
-                caption.Color=Converter.GetDisabledFontColor(Skin.TextColor);
+                if (skin != null)
+                    caption.Color=Converter.GetDisabledFontColor(Skin.TextColor);
                 bkgValue.Visible = false;
             }
         }
