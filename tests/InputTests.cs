@@ -49,10 +49,18 @@ namespace BReminder.Tests
                 button.MouseUp += (s, e) => events.Add("up");
                 button.Click += (s, e) => events.Add("click");
             });
-            Window window = ControlTests.Host(button);
+            Renderer.Controls.Base.TextBox text = Ui.Do(() => new Renderer.Controls.Base.TextBox { Bounds = new Rectangle(100, 100, 200, 60) });
+            PageHeader header = Ui.Do(() => new PageHeader { Bounds = new Rectangle(0, 0, 480, 60) });
+            Ui.Do(() => text.MouseDown += (s, e) => events.Add("text down"));
+            Ui.Do(() => header.MouseDown += (s, e) => events.Add("header down"));
+            Window window = ControlTests.Host(button, text, header);
             Ui.Click(200, 340);
             Ui.Wait(400);
             Assert.Equal(new[] { "down", "up", "click" }, events);
+            Ui.Click(200, 130);
+            Ui.Click(20, 30);
+            Ui.Wait(400);
+            Assert.Equal(new[] { "down", "up", "click", "text down", "header down" }, events);
             ControlTests.Close(window);
         }
 

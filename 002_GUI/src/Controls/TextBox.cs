@@ -246,7 +246,6 @@ namespace Renderer.Controls.Base
 
         public override void OnMouseDown(MouseDownEventArgs e)
         {
-            e.Handled = true;
             base.OnMouseDown(e);
         }
 

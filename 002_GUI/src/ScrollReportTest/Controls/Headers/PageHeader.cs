@@ -546,7 +546,6 @@ namespace Renderer.Controls
         public override void OnMouseDown(MouseDownEventArgs e)
         {
             p = e.ScreenToClient(e.Position);
-            e.Handled = true;
             base.OnMouseDown(e);
         }
 
