@@ -18,15 +18,17 @@ namespace BReminder.Tests
         {
             ControlTests.Start();
             Slider empty = null, narrow = null;
+            TouchTabBar tabs = null;
             Ui.Do(() =>
             {
                 empty = new Slider { Bounds = new Rectangle(0, 0, 480, 400) };
                 narrow = new Slider();
                 narrow.Chunks.Add(new Panel());
                 narrow.Chunks.Add(new Panel());
+                tabs = new TouchTabBar();
             });
             // an offset given before there is anything to slide over (off the UI thread, so that a hang only fails this test)
-            Thread setter = new Thread(() => { empty.Offset = 100; narrow.Offset = 100; }) { IsBackground = true };
+            Thread setter = new Thread(() => { empty.Offset = 100; narrow.Offset = 100; tabs.Offset = 100; }) { IsBackground = true };
             setter.Start();
             Assert.True(setter.Join(3000), "setting the offset hangs");
             Ui.Do(() => { empty.PreLoad(); narrow.PreLoad(); }); // layout

@@ -353,6 +353,8 @@ namespace Renderer.Controls
         private int ValidateOffset(int offset)
         {
             int n = chunks.Count * barw;
+            if (n == 0)
+                return 0;
 
             while (offset > n) offset -= n;
             while (offset < -n) offset += n;
