@@ -42,6 +42,12 @@ namespace BReminder.Tests
                 check("TouchIconicLabel skin null", () => { iconic.Skin = new TouchIconicLabelSkin(); iconic.Skin = null; });
                 check("TouchCheckBox skin null", () => { box.Skin = new TouchCheckBoxSkin(); box.Skin = null; });
                 check("TouchKeyPanel skin null", () => { keys.Skin = new TouchKeyPanelSkin(); keys.Skin = null; });
+                TouchTabBar tabs = new TouchTabBar();
+                TouchSlider slider = new TouchSlider();
+                TouchNumberInput number = new TouchNumberInput();
+                check("TouchTabBar skin null", () => { tabs.Skin = new TouchTabBarSkin(); tabs.Skin = null; });
+                check("TouchSlider skin null", () => { slider.Skin = new TouchSliderSkin(); slider.Skin = null; });
+                check("TouchNumberInput skin null", () => { number.Skin = new TouchNumberInputSkin(); number.Skin = null; });
                 return failed;
             });
             Assert.True(failures.Count == 0, string.Join("; ", failures.ToArray()));

@@ -772,6 +772,8 @@ namespace Renderer.Controls
         /// </summary>
         protected void ApplySkin()
         {
+            if (Skin == null)
+                return;
             Bounds = Skin.RefreshBounds(this.Bounds, true);
             Skin.ApplyBackground(background);
             caption.Font = skin.Font;

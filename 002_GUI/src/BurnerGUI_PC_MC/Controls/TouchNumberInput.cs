@@ -539,6 +539,8 @@ namespace Renderer.Controls
         }
         protected void ApplySkin()
         {
+            if (Skin == null)
+                return;
             Bounds = Skin.RefreshBounds(Bounds, true);
             Skin.ApplyBackground(background);
             caption.Font = skin.Font;

@@ -577,6 +577,8 @@ namespace Renderer.Controls
 
         protected void ApplySkin()
         {
+            if (Skin == null)
+                return;
             Bounds = Skin.RefreshBounds(Bounds, true);
             Skin.ApplyBackground(background);
 
