@@ -47,7 +47,7 @@ namespace Renderer.Controls
 		public override void Dispose()
 		{
 			AbortAnimation();
-			if(stringVisual!=null && this.displayValue)
+			if(stringVisual!=null)
 			{
 				stringVisual.Dispose();
 				stringVisual=null;

@@ -24,6 +24,7 @@ namespace Renderer.OGL1Engine
 		// pixels waiting for the rendering thread (the one with the GL context) to upload them at first use
 		private byte[] pendingPixels;
 		private GlesPixelFormat pendingFormat;
+		private Size pendingSize;
 
 		/// <summary>
 		/// Gets the GL texture name.
@@ -276,6 +277,7 @@ namespace Renderer.OGL1Engine
 			lock (this)
 			{
 				pendingFormat = format;
+				pendingSize = textureSize;
 				pendingPixels = pixels;
 			}
 		}
@@ -288,15 +290,17 @@ namespace Renderer.OGL1Engine
 		{
 			byte[] pixels;
 			GlesPixelFormat format;
+			Size size;
 			lock (this)
 			{
 				pixels = pendingPixels;
 				format = pendingFormat;
+				size = pendingSize;
 				pendingPixels = null;
 			}
 			if (pixels == null)
 				return;
-			int width = TextureSize.Width, height = TextureSize.Height;
+			int width = size.Width, height = size.Height;
 			if (name == 0)
 			{
 				uint[] names = new uint[1];

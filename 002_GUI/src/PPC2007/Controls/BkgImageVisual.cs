@@ -172,7 +172,10 @@ namespace Renderer.Controls
         private void CreateColorArray()
         {
             if (colors == null || colors.Length < 4)
+            {
+                colorArray = null;
                 return;
+            }
 
             if (style == RenderStyle.Plastic)
                 CreatePlasticColorArray();
@@ -247,7 +250,7 @@ namespace Renderer.Controls
 
         protected override Color GetPrimitiveColor()
         {
-            if (!Colors[0].IsEmpty) return Colors[0];
+            if (Colors != null && !Colors[0].IsEmpty) return Colors[0];
             return UseTextColor ? ViewArea.Current.Renderer.TextColor : Color.Empty;
         }
 
@@ -296,7 +299,7 @@ namespace Renderer.Controls
                 gl.ColorPointer(4, glValueType.UnsignedByte, 0, colorArray);
             }
             //We know we only have FLAT colors.
-            if (colors.Length == 1)
+            if (colors != null && colors.Length == 1)
             {
                 Color c = colors[0];
                 gl.Color4x(c.R << 8, c.G << 8, c.B << 8, c.A * globalAlpha);

@@ -290,7 +290,7 @@ namespace Renderer.Core {
 
           if (!control.Clipping.IsEmpty) {
             var bounds = control.ClientBounds;
-            bounds.Offset(control.X, control.Y);
+            bounds.Offset(x + control.X, y + control.Y);
             if (this.scale) {
               bounds = Control.Scale(bounds);
             }
@@ -316,7 +316,8 @@ namespace Renderer.Core {
 
       this.TextColor = this.textColorStack[--this.textColorDepth];
 
-      gl.Enable(Capability.ScissorTest);
+      if (this.EnableScissor)
+        gl.Enable(Capability.ScissorTest);
     }
 
     private Point GetTransformationPoint(IList<Transformation> transformations) {

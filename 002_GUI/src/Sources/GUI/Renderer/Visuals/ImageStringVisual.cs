@@ -50,6 +50,7 @@ namespace Renderer.Visuals
                 if (textureFont == value)
                     return;
                 textureFont = value;
+                textSize = Size.Empty;
                 Invalidate();
             }
         }
@@ -89,8 +90,23 @@ namespace Renderer.Visuals
                 using (var brush = new SolidBrush(Color.White))
                     g.DrawString(text, Font.Font, brush, 0, 0);
             }
+            image.ReleaseGraphics();
             texture = image;
             base.CreateElements();
+        }
+        /// <summary>
+        /// Called to render the text texture on the rectangle
+        /// </summary>
+        public override void Render(OGLRenderer renderer)
+        {
+            if (texture == null)
+                return;
+            Size size = Size;
+            short width = (short)size.Width, height = (short)size.Height;
+            short[] rectangleVertex = new short[] { width, height, width, 0, 0, height, 0, 0 };
+            texture.Render();
+            gl.VertexPointer(2, glValueType.Short, 0, rectangleVertex);
+            gl.DrawArrays(PrimitiveType.TriangleStrip, 0, rectangleVertex.Length / 2);
         }
         public override void Invalidate()
         {

@@ -85,6 +85,15 @@ namespace Renderer.Visuals
                 gl.VertexPointer(2, glValueType.Short, 0, rectangleVertex);
                 gl.DrawArrays(PrimitiveType.TriangleStrip, 0, rectangleVertex.Length / 2);
             }   
+            else if (!PrimitiveColor.IsEmpty)
+            {
+                gl.DisableClientState(ClientStateArray.TextureCoord);
+                gl.Disable(Capability.Texture2D);
+                gl.VertexPointer(2, glValueType.Short, 0, rectangleVertex);
+                gl.DrawArrays(PrimitiveType.TriangleStrip, 0, rectangleVertex.Length / 2);
+                gl.EnableClientState(ClientStateArray.TextureCoord);
+                gl.Enable(Capability.Texture2D);
+            }
         }
     }
 }

@@ -272,7 +272,8 @@ namespace Renderer.Images
             if (s == null)
                 throw new SystemException("Resource " + resource + " not found.");
             OGLImage img = new OGLImage();
-            img.LoadFromStream(s);
+            using (s)
+                img.LoadFromStream(s);
             return img;
         }
     }

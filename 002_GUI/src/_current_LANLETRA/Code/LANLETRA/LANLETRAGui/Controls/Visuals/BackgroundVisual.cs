@@ -218,7 +218,11 @@ namespace Renderer.Visuals
 
         private void CreateColorArray()
         {
-            if (colors == null || colors.Length < 4) return;
+            if (colors == null || colors.Length < 4)
+            {
+                colorArray = null;
+                return;
+            }
 
             if (style == RenderStyle.Plastic)
             {
