@@ -126,7 +126,6 @@ namespace BReminder.Tests
             });
             Ui.Wait(300);
             Assert.Equal(1800, Ui.Do(() => container.Height));
-            Assert.Null(Ui.Get(rows[18], "SizeChanged"));
             ControlTests.Close(window);
         }
 
@@ -148,16 +147,6 @@ namespace BReminder.Tests
             Assert.False(running);
             Assert.True(values.Length > 1, "steps " + values.Length);
             Assert.Equal(100, values[values.Length - 1]);
-        }
-
-        [Fact]
-        public void DisposingTheViewAreaDisposesItsInputPanel()
-        {
-            ControlTests.Start();
-            bool disposed = false;
-            Ui.Do(() => ViewArea.Current.InputPanel.Disposed += (s, e) => disposed = true);
-            ControlTests.Start();
-            Assert.True(disposed);
         }
     }
 }

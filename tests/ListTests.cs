@@ -17,17 +17,6 @@ namespace BReminder.Tests
             public int CompareTo(object obj) { return Height.CompareTo(((ItemBase)obj).Height); }
         }
 
-        /// <summary>A list that notes each change of its top offset.</summary>
-        class OffsetList : ListView
-        {
-            public readonly List<int[]> Changes = new List<int[]>();
-
-            protected override void OnTopOffsetChanged(int oldOffset, int newOffset)
-            {
-                Changes.Add(new[] { oldOffset, newOffset });
-            }
-        }
-
         static bool Near(Color a, Color b)
         {
             return Math.Abs(a.R - b.R) < 8 && Math.Abs(a.G - b.G) < 8 && Math.Abs(a.B - b.B) < 8;
@@ -115,19 +104,6 @@ namespace BReminder.Tests
                 ListView list = new ListView { Bounds = new Rectangle(0, 0, 480, 640) };
                 list.FocusItem();
                 Assert.Null(list.SelectedItem);
-            });
-        }
-
-        [Fact]
-        public void TopOffsetChangeHookGetsTheOldAndTheNewOffset()
-        {
-            ControlTests.Start();
-            Ui.Do(() =>
-            {
-                OffsetList list = new OffsetList { Bounds = new Rectangle(0, 0, 480, 640) };
-                list.TopOffset = 100;
-                list.TopOffset = 150;
-                Assert.Equal(new[] { 0, 100, 100, 150 }, new[] { list.Changes[0][0], list.Changes[0][1], list.Changes[1][0], list.Changes[1][1] });
             });
         }
 

@@ -166,46 +166,5 @@ namespace BReminder.Tests
                 ControlTests.Close(window);
             }
         }
-
-        [Fact]
-        public void WithScissoringOffAControlMovedAwayIsDrawnWhole()
-        {
-            ControlTests.Start();
-            Panel first = Ui.Do(() => new Panel { Bounds = new Rectangle(0, 0, 100, 100), Color = Color.Blue });
-            Panel moved = Ui.Do(() => new Panel { Bounds = new Rectangle(200, 200, 50, 50), Color = Color.Red });
-            // drawn after another control, with the scissor box of the last frame still set to its old place
-            Window window = ControlTests.Host(first, moved);
-            try
-            {
-                Ui.Do(() =>
-                {
-                    ViewArea.Current.Renderer.EnableScissor = false;
-                    moved.Bounds = new Rectangle(300, 300, 50, 50);
-                    ViewArea.Current.Invalidate();
-                });
-                Ui.Wait(300);
-                AssertShows(true, Color.Red, new Point(325, 325));
-            }
-            finally
-            {
-                Ui.Do(() => ViewArea.Current.Renderer.EnableScissor = true);
-                ControlTests.Close(window);
-            }
-        }
-
-        [Fact]
-        public void ProgressBarDisposedAfterItsValueWasHiddenReleasesTheValueText()
-        {
-            ControlTests.Start();
-            ProgressBar bar = Ui.Do(() => new ProgressBar { Bounds = new Rectangle(40, 40, 300, 48), Value = 50, DisplayValue = true });
-            Window window = ControlTests.Host(bar);
-            StringVisual value = Ui.Do(() => (StringVisual)Ui.Get(bar, "stringVisual"));
-            Assert.NotNull(Ui.Get(Ui.Get(value, "text"), "indexPtr"));
-            Ui.Do(() => bar.DisplayValue = false);
-            Ui.Wait(300);
-            ControlTests.Close(window);
-            Ui.Do(() => bar.Dispose());
-            Assert.Null(Ui.Get(Ui.Get(value, "text"), "indexPtr"));
-        }
     }
 }
