@@ -394,7 +394,8 @@ namespace Renderer.OGL1Engine
                 max = int.MaxValue;
             }
 
-            int bounds = elipsis ? max - this.Font.MeasureString("...", this.characterSpace, int.MaxValue).Width : max;
+            int elipsisWidth = elipsis ? this.Font.MeasureString("...", this.characterSpace, int.MaxValue).Width : 0;
+            int bounds = max - elipsisWidth;
             int width = 0;
             int p = 0;
             for (int i = 0; i < s.Length; i++)
@@ -411,7 +412,7 @@ namespace Renderer.OGL1Engine
                 {
                     width -= cWidth;
                     s = elipsis ? s.Substring(0, p) + "..." : s.Substring(0, p);
-                    return elipsis ? width + this.Font.MeasureString("...", this.characterSpace, int.MaxValue).Width : width;
+                    return width + elipsisWidth;
                 }
             }
 
