@@ -410,7 +410,7 @@ namespace Renderer.Controls
                         }
                     else
                         {
-                        visValues[i].visual.Color = Renderer.Utils.Converter.GetDisabledFontColor(Skin.TextColor);
+                        visValues[i].visual.Color = Converter.GetDisabledFontColor(Skin.TextColor);
                         }
                     }
                 }
@@ -589,7 +589,7 @@ namespace Renderer.Controls
                 }
             else
                 {
-                Color = Renderer.Utils.Converter.GetDisabledFontColor(Skin.TextColor);
+                Color = Converter.GetDisabledFontColor(Skin.TextColor);
                 }
             }
         #endregion
