@@ -176,8 +176,6 @@ namespace Renderer.OGL1Engine
             }
         }
 
-        public int MyProperty { get; set; }
-
         /// <summary>
         /// Gets/Sets the font used for this instance.
         /// </summary>
@@ -525,7 +523,7 @@ namespace Renderer.OGL1Engine
                 }
 
                 int max = this.clipSize.Width;
-                if ((int)this.alignment != 0 && max > 0)
+                if (this.alignment != Alignment.Near && max > 0)
                 {
                     short offset = (alignment == Alignment.Far) ? (short)(max - x) : (short)((max - x) / 2);
                     AddAlignment(start, index, offset);
@@ -536,14 +534,14 @@ namespace Renderer.OGL1Engine
 
         private void AddAlignment(int start, int index, short offset)
         {
-            short[] texts = this.vertexPtr;
+            short[] points = this.vertexPtr;
             for (int i = start; i < index; i++)
             {
                 int p = i * 8;
-                texts[p] += offset;
-                texts[p + 2] += offset;
-                texts[p + 4] += offset;
-                texts[p + 6] += offset;
+                points[p] += offset;
+                points[p + 2] += offset;
+                points[p + 4] += offset;
+                points[p + 6] += offset;
             }
         }
 
@@ -622,15 +620,15 @@ namespace Renderer.OGL1Engine
             float lBottom = (top + height) / texHeight;
 
             // fill font array
-            float[] fontPtr2 = this.fontPtr;
-            fontPtr2[pos] = lLeft;
-            fontPtr2[pos + 1] = lBottom;
-            fontPtr2[pos + 2] = lLeft;
-            fontPtr2[pos + 3] = lTop;
-            fontPtr2[pos + 4] = lright;
-            fontPtr2[pos + 5] = lBottom;
-            fontPtr2[pos + 6] = lright;
-            fontPtr2[pos + 7] = lTop;
+            float[] texCoords = this.fontPtr;
+            texCoords[pos] = lLeft;
+            texCoords[pos + 1] = lBottom;
+            texCoords[pos + 2] = lLeft;
+            texCoords[pos + 3] = lTop;
+            texCoords[pos + 4] = lright;
+            texCoords[pos + 5] = lBottom;
+            texCoords[pos + 6] = lright;
+            texCoords[pos + 7] = lTop;
         }
 
         private void AddCharacterArrayEntry(int index, short left, short top, short right, short bottom)
@@ -681,8 +679,7 @@ namespace Renderer.OGL1Engine
         {
             PreLoad();
 
-            Color color = this.Color;
-            if (!color.IsEmpty)
+            if (!this.Color.IsEmpty)
             {
                 gl.Color4x(this.Color.R << 8, Color.G << 8, Color.B << 8, Color.A << 8);
             }
