@@ -317,7 +317,7 @@ namespace Renderer.Controls
                 // Loop until the worker thread signals it is done.
                 while (!resetEvent.WaitOne(40, false))
                 {
-                    Screen.Progess();
+                    Screen.ProgressTimer();
                 }
                 // Wait until thread exits.
                 Worker.Join();

@@ -28,15 +28,13 @@ namespace Renderer.Core {
 
     public bool EnableScissor = true;
 
-    protected Device device { get; private set; }
+    public Device Device { get; private set; }
 
     public Color TextColor { get; private set; }
 
     public int Alpha { get; private set; }
 
     protected SizeF ScaleFactor { get; private set; }
-
-    public Device Device { get { return device; } }
 
     protected Capabilities capabilities { get; private set; }
 
@@ -56,7 +54,7 @@ namespace Renderer.Core {
       Perspective = true;
       ClientRectangle = clientRectangle;
       Invalidated = true;
-      this.device = device;
+      this.Device = device;
       this.capabilities = device.Capabilities;
       Init();
     }
@@ -65,7 +63,7 @@ namespace Renderer.Core {
       get { return this.backgroundColor; }
       set {
         this.backgroundColor = value;
-        device.ClearColor(value);
+        Device.ClearColor(value);
       }
     }
 
@@ -85,29 +83,29 @@ namespace Renderer.Core {
 
       var stencilBits = gl.GetIntegerValue(ParameterName.StencilBits);
 
-      device.ClearColor(this.BackgroundColor);
+      Device.ClearColor(this.BackgroundColor);
 
-      device.SetClearDepthf(9f);
+      Device.SetClearDepthf(9f);
 
       capabilities.DepthTest = false;
       capabilities.AlphaTest = false;
       capabilities.Normalize = false;
-      device.ClientState.ColorArray = false;
+      Device.ClientState.ColorArray = false;
 
       capabilities.Blend = true;
 
-      device.SetAlphaFunction(Comparison.Always, BlendFactor.SrcAlpha);
-      device.SetBlendFunction(BlendFactor.SrcAlpha, BlendFactor.OneMinusSrcAlpha);
-      device.DepthFunction = Comparison.Never;
+      Device.SetAlphaFunction(Comparison.Always, BlendFactor.SrcAlpha);
+      Device.SetBlendFunction(BlendFactor.SrcAlpha, BlendFactor.OneMinusSrcAlpha);
+      Device.DepthFunction = Comparison.Never;
 
-      device.SetHint(HintTarget.PerspectiveCorrection, HintMode.DontCare);
+      Device.SetHint(HintTarget.PerspectiveCorrection, HintMode.DontCare);
 
       capabilities.PointSmooth = false;
       capabilities.LineSmooth = true;
       capabilities.Dither = true;
 
       capabilities.CullFace = false;
-      device.ShadeModel = ShadeModel.Smoth;
+      Device.ShadeModel = ShadeModel.Smoth;
 
       capabilities.ScissorTest = EnableScissor;
     }
@@ -121,7 +119,7 @@ namespace Renderer.Core {
         if (controls != null) {
           RenderControls(controls, 0, 0, 255);
         }
-        device.Present();
+        Device.Present();
 
         Invalidated = false;
       }
@@ -151,8 +149,7 @@ namespace Renderer.Core {
 
     private void RenderControls(IEnumerable<Control> controls, int x, int y, int alpha) {
       foreach (Control control in controls) {
-        var visible = control.Visible && control.Alpha >= 4;
-        if (visible)
+        if (control.Visible && control.Alpha >= 4)
           RenderControl(control, x, y, alpha);
       }
     }
@@ -170,15 +167,15 @@ namespace Renderer.Core {
       if (EnableScissor)
         ScissorBox = new Rectangle(0, 0, bounds.Width, bounds.Height);
 
-      device.SetMatrixMode(MatrixMode.ModelView);
-      device.LoadIdentity();
+      Device.SetMatrixMode(MatrixMode.ModelView);
+      Device.LoadIdentity();
 
 
       if (!this.BackgroundColor.IsEmpty)
         gl.Clear(ColorBufferBit.Color);
 
 
-      device.SetColorMask(true, true, true, true);
+      Device.SetColorMask(true, true, true, true);
 
       gl.Color4f(1, 1, 1, 1);
 
@@ -194,8 +191,8 @@ namespace Renderer.Core {
     private void AdjustMatrix() {
       var bounds = this.ClientRectangle;
 
-      device.SetMatrixMode(MatrixMode.Projection);
-      device.LoadIdentity();
+      Device.SetMatrixMode(MatrixMode.Projection);
+      Device.LoadIdentity();
 
       if (Perspective) {
         gl.Frustumf(-bounds.Width / 20f, bounds.Width / 20f, bounds.Height / 20f, -bounds.Height / 20f, 1f, 100f);
@@ -203,22 +200,19 @@ namespace Renderer.Core {
         gl.Scalef(1, 1, 0.007f);
       }
       else {
-        device.Orthof(0, bounds.Width, bounds.Height, 0, -100, 100);
+        Device.Orthof(0, bounds.Width, bounds.Height, 0, -100, 100);
       }
     }
 
     private void RenderControl(Control control, int x, int y, int alpha) {
 
-      var textColorStack = this.textColorStack;
-
-      textColorStack[textColorDepth++] = this.TextColor;
+      this.textColorStack[textColorDepth++] = this.TextColor;
 
       if (control.Alpha < 255) {
         alpha = (control.Alpha * alpha) >> 8;
       }
 
-      var controlTextColor = control.TextColor;
-      if (!controlTextColor.IsEmpty) {
+      if (!control.TextColor.IsEmpty) {
 
         TextColor = control.TextColor.AlphaColor(control.TextColor.A * alpha >> 8);
       }
@@ -258,8 +252,7 @@ namespace Renderer.Core {
           Alpha = alpha
         };
         if (control.IsAnimated) {
-          var ani = (IControlAnimation)control;
-          this.ApplyTransformations(ani.AnimationTransformations, control.Bounds.Size, ref data);
+          this.ApplyTransformations(((IControlAnimation)control).AnimationTransformations, control.Bounds.Size, ref data);
         }
         if (control.HasTransformations) {
           this.ApplyTransformations(control.Transformations, control.Bounds.Size, ref data);
@@ -401,10 +394,8 @@ namespace Renderer.Core {
     }
 
     private void RenderVisual(Visual visual, int alpha) {
-      var loc = visual.X;
-      var loc1 = visual.Y;
       gl.PushMatrix();
-      gl.Translatef(loc, loc1, 0);
+      gl.Translatef(visual.X, visual.Y, 0);
 
       if (visual.Transformations != null) {
         var data = new TransformData { Alpha = alpha };
@@ -440,8 +431,7 @@ namespace Renderer.Core {
     }
 
     private void PushScissor(Rectangle bounds) {
-      var stack = this.scissorStack;
-      stack[scissorDepth++] = this.currentScissor;
+      this.scissorStack[scissorDepth++] = this.currentScissor;
       var result = bounds.Cut(this.currentScissor);
       currentScissor = result;
       ScissorBox = result;
@@ -496,7 +486,7 @@ namespace Renderer.Core {
       var loc = c.Location;
       TextColor = ViewArea.Current.GetTextColor(c);
       var alpha = c.Alpha;
-      var transformatons = c.Transformations;
+      var transformations = c.Transformations;
       c.Location = Point.Empty;
       c.Transformations = null;
       c.Alpha = 255;
@@ -505,7 +495,7 @@ namespace Renderer.Core {
       }
       finally {
         c.Alpha = alpha;
-        c.Transformations = transformatons;
+        c.Transformations = transformations;
         c.Location = loc;
       }
 

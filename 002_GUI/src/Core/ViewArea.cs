@@ -475,11 +475,6 @@ namespace Renderer.Core
             this.internalControls.Remove(control);
         }
 
-        public void Progess()
-        {
-            eventTimer.Progress();
-        }
-
         public void Close()
         {
             Window.Close();
@@ -535,8 +530,7 @@ namespace Renderer.Core
         public System.Drawing.Color GetTextColor(Control control)
         {
             Color color = Renderer.StartTextColor;
-            IEnumerable<Control> enu = GetAncestors(control);
-            foreach (Control c in enu)
+            foreach (Control c in GetAncestors(control))
             {
                 Color CurrentColor = c.TextColor;
                 if (!CurrentColor.IsEmpty)
