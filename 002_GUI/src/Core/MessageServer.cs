@@ -152,9 +152,8 @@ namespace Renderer.Core
 					Host.Invoke(new Action(
 						delegate
 						{
-							MouseUpEventArgs upEvent = mouseUpEventArgs;
 							clickCount = 0;
-							RaiseMouseEvent<MouseUpEventArgs>(upEvent, (c, evt) =>
+							RaiseMouseEvent<MouseUpEventArgs>(mouseUpEventArgs, (c, evt) =>
 							{
 								RaiseClickEvent(c, evt, MouseClickType.SingleClick);
 							});
@@ -194,7 +193,7 @@ namespace Renderer.Core
 				}
 
 				// send regardless to check for direction!
-				DetermineScrollOrBegingScrollEvents();
+				DetermineScrollOrBeginScrollEvents();
 			}
 		}
 
@@ -305,7 +304,7 @@ namespace Renderer.Core
 			}
 		}
 
-		private void DetermineScrollOrBegingScrollEvents()
+		private void DetermineScrollOrBeginScrollEvents()
 		{
 			if (isDraggingOrScrolling)
 			{
@@ -375,8 +374,7 @@ namespace Renderer.Core
 			int dx = startPosition.X - x;
 			int dy = startPosition.Y - y;
 
-			int uDistance = (int)Math.Sqrt(dx * dx + dy * dy);
-			distance += uDistance;
+			distance += (int)Math.Sqrt(dx * dx + dy * dy);
 		}
 
 		private bool ScrollDetected(MouseEventArgs e, out int dx, out int dy, out double speed)
@@ -480,8 +478,7 @@ namespace Renderer.Core
 						StopSingleClickTimer();
 						clickCount = 0;
 						// fire single click here.
-						MouseUpEventArgs localEvent = ev;
-						RaiseMouseEvent<MouseUpEventArgs>(localEvent, (c, evt) =>
+						RaiseMouseEvent<MouseUpEventArgs>(ev, (c, evt) =>
 						{
 							RaiseClickEvent(c, evt, MouseClickType.SingleClick);
 						});
@@ -497,8 +494,7 @@ namespace Renderer.Core
 					StopSingleClickTimer();
 					clickCount = 0;
 					// Double click detected!
-					MouseUpEventArgs localEvent = ev;
-					RaiseMouseEvent<MouseUpEventArgs>(localEvent, (c, evt) =>
+					RaiseMouseEvent<MouseUpEventArgs>(ev, (c, evt) =>
 					{
 						RaiseClickEvent(c, evt, ev.Duration < MaxDoubleClickPeriod ? MouseClickType.DoubleClick : MouseClickType.DelayedDoubleClick);
 					});
@@ -669,8 +665,7 @@ namespace Renderer.Core
 
 					if (bounds.Contains(x, y))
 					{
-						bool isMouse = control is IMouseEventBehavior;
-						if (isMouse)
+						if (control is IMouseEventBehavior)
 						{
 							mouseFocusControl = control;
 							mouseParentStack.Add(control);
@@ -706,7 +701,7 @@ namespace Renderer.Core
 		// Returns touched control!
 		private Control RaiseMouseEvent<T>(T e, RaiseMouseEventFunc<T> func) where T : Renderer.Controls.MouseEventArgs
 		{
-			Control tc = null;
+			Control touchedControl = null;
 			e.Cancel = false;
 			Control[] stack = mouseParentStack.ToArray();
 			for (int i = stack.Length - 1; i >= 0; i--)
@@ -720,9 +715,9 @@ namespace Renderer.Core
 						func((IMouseEventBehavior)c, e);
 					}
 
-					if (e.Handled && tc == null)
+					if (e.Handled && touchedControl == null)
 					{
-						tc = c;
+						touchedControl = c;
 					}
 
 					if (e.Cancel)
@@ -732,7 +727,7 @@ namespace Renderer.Core
 				}
 			}
 
-			return tc;
+			return touchedControl;
 		}
 
 		private void RaiseScrollEvent<T>(T e, RaiseScrollEventFunc<T> func) where T : HandledEventArgs
@@ -798,12 +793,11 @@ namespace Renderer.Core
 					return;
 				}
 
-				ScrollEventArgs ev = scrollEventArgs;
 				currentPosition.Y = scrollData.Y;
 				currentPosition.X = scrollData.X;
-				ev.IsMouseDown = false;
+				scrollEventArgs.IsMouseDown = false;
 
-				DetermineScrollOrBegingScrollEvents();
+				DetermineScrollOrBeginScrollEvents();
 			}
 			else
 			{
@@ -836,8 +830,7 @@ namespace Renderer.Core
 
 		public void KeyPress(char key)
 		{
-			KeyPressEventArgs e = new KeyPressEventArgs(key);
-			OnKeyPress(this, e);
+			OnKeyPress(this, new KeyPressEventArgs(key));
 		}
 
 		void RaiseInputEvent<T>(T e, RaiseInputEventFunc func) where T : EventArgs
@@ -885,8 +878,7 @@ namespace Renderer.Core
 		{
 			if (toolTipControl != null)
 			{
-				IToolTip tool = (IToolTip)toolTipControl;
-				tool.ToolTip.Visible = false;
+				((IToolTip)toolTipControl).ToolTip.Visible = false;
 				toolTipControl.VisibleChanged -= ToolTipVisibleOrEnabled;
 				toolTipControl.EnabledChanged -= ToolTipVisibleOrEnabled;
 				toolTipControl = null;
@@ -985,7 +977,6 @@ namespace Renderer.Core
 
 		delegate void RaiseMouseEventFunc<T>(IMouseEventBehavior c, T e) where T : Renderer.Controls.MouseEventArgs;
 		delegate void RaiseInputEventFunc(IInputEventBehavior c);
-		delegate void Action();
 		delegate void RaiseScrollEventFunc<T>(IScrollEventBehavior c, T e) where T : EventArgs;
 	}
 }
