@@ -110,16 +110,16 @@ namespace Renderer.Animations
             IsRunning = true;
             ViewArea.Current.Tick += OnTimerTick;
 
-            ViewArea vArea = ViewArea.Current;
+            ViewArea viewArea = ViewArea.Current;
 
             while (!IsCompleted)
             {
-                vArea.ProgressTimer();
+                viewArea.ProgressTimer();
 
                 if (!IsRunning) // Aborted, we're cancelled.
                     return;
                 
-                vArea.Render();
+                viewArea.Render();
 
                 Thread.Sleep(2);
             }
@@ -168,8 +168,7 @@ namespace Renderer.Animations
             Elapsed = elapsed;
             if (elapsed >= StartDelay)
             {
-                int t = elapsed - StartDelay;
-                OnProgress(t);
+                OnProgress(elapsed - StartDelay);
             }
         }
 

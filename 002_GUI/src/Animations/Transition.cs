@@ -94,7 +94,7 @@ namespace Renderer.Animations
                     transforms.TranslateTransform = (TranslateTransform)t;
 
                 if (t is ScaleTransform)
-                    transforms.ScaleTransfrom = (ScaleTransform)t;
+                    transforms.ScaleTransform = (ScaleTransform)t;
 
                 if (t is TransparentTransform)
                     transforms.TransparentTransform = (TransparentTransform)t;
@@ -114,13 +114,13 @@ namespace Renderer.Animations
         struct AnimTransforms
         {
             public TranslateTransform TranslateTransform;
-            public ScaleTransform ScaleTransfrom;
+            public ScaleTransform ScaleTransform;
             public TransparentTransform TransparentTransform;
         }
 
         static void ProgressControl(Control c, AnimTransforms transforms, ControlAnimEventArgs e)
         {
-            if (transforms.ScaleTransfrom != null)
+            if (transforms.ScaleTransform != null)
             {
                 ZoomTransform(c, transforms, e);
             }
@@ -145,7 +145,7 @@ namespace Renderer.Animations
             int endValue = e.EndValue;
 
             bool show = Check(mode, TransitionMode.Show);
-            ScaleTransform transform = transforms.ScaleTransfrom;
+            ScaleTransform transform = transforms.ScaleTransform;
             float w = Math.Max(1, c.Width);
             float h = Math.Max(1, c.Height);
 
@@ -202,28 +202,20 @@ namespace Renderer.Animations
 
             if (Check(mode, TransitionMode.SwipeToLeft))
             {
-                int width = c.Width;
-                int offset = -(value * width / endValue);
-                transform.OffsetX = offset;
+                transform.OffsetX = -(value * c.Width / endValue);
             }
             else if (Check(mode, TransitionMode.SwipeToRight))
             {
-                int width = c.Width;
-                int offset = value * width / endValue;
-                transform.OffsetX = offset;
+                transform.OffsetX = value * c.Width / endValue;
             }
 
             if (Check(mode, TransitionMode.SwipeUp))
             {
-                int height = c.Height;
-                int offset = -(value * height / endValue);
-                transform.OffsetY = offset;
+                transform.OffsetY = -(value * c.Height / endValue);
             }
             else if (Check(mode, TransitionMode.SwipeDown))
             {
-                int height = c.Height;
-                int offset = value * height / endValue;
-                transform.OffsetY = offset;
+                transform.OffsetY = value * c.Height / endValue;
             }
         }
 
