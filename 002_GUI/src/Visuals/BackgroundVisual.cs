@@ -209,7 +209,7 @@ namespace Renderer.Visuals
 
             if (style == RenderStyle.Chrome)
             {
-                CreateCromeVertexArray();
+                CreateChromeVertexArray();
                 return;
             }
 
@@ -303,10 +303,10 @@ namespace Renderer.Visuals
 
         }
 
-        private void CreateCromeVertexArray()
+        private void CreateChromeVertexArray()
         {
             short width, height
-                , upper, middle, bottom;
+                , right, lower, center;
 
             width = (short)this.Size.Width;
             height = (short)this.Size.Height;
@@ -314,40 +314,40 @@ namespace Renderer.Visuals
             short smallerWidth = texture == null ? (short)(width / 4) : (short)(texture.TextureSize.Width / 2);
             short smallerHeight = texture == null ? (short)(height / 4) : (short)(texture.TextureSize.Height / 2);
 
-            upper = (short)(width - smallerWidth);
-            middle = (short)(height - smallerHeight);
-            bottom = (short)((height / 2));
+            right = (short)(width - smallerWidth);
+            lower = (short)(height - smallerHeight);
+            center = (short)((height / 2));
 
             vertexArray = new short[48] 
             {
                 0, 0, 
                 smallerWidth, 0, 
-                upper, 0,
+                right, 0,
                 width, 0, 
 
                 0, smallerHeight, 
                 smallerWidth, smallerHeight, 
-                upper, smallerHeight,
+                right, smallerHeight,
                 width, smallerHeight,
 
-                0, bottom, 
-                smallerWidth, bottom,
-                upper, bottom, 
-                width, bottom,
+                0, center, 
+                smallerWidth, center,
+                right, center, 
+                width, center,
 
-                0, bottom, 
-                smallerWidth, bottom,
-                upper, bottom,
-                width, bottom,
+                0, center, 
+                smallerWidth, center,
+                right, center,
+                width, center,
 
-                0, middle,
-                smallerWidth, middle,
-                upper, middle,
-                width, middle,
+                0, lower,
+                smallerWidth, lower,
+                right, lower,
+                width, lower,
                 
                 0, height,
                 smallerWidth, height,
-                upper, height,
+                right, height,
                 width, height,
             };
 
