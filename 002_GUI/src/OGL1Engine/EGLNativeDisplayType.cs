@@ -35,7 +35,7 @@ namespace Renderer.OGL1Engine
             Pointer = EGLNativeDisplayType.GetDC(IntPtr.Zero);
         }
 
-        static IntPtr myHdc = GetDC(IntPtr.Zero);
-        public static readonly EGLNativeDisplayType Default = new EGLNativeDisplayType(myHdc);
+        static IntPtr defaultHdc = GetDC(IntPtr.Zero);
+        public static readonly EGLNativeDisplayType Default = new EGLNativeDisplayType(defaultHdc);
     }
 }

@@ -223,10 +223,10 @@ namespace Renderer.OGL1Engine
 		/// <summary>Returns character width in pixels</summary>
 		public int CharacterWidth(char c)
 		{
-			int metric;
-			if (!charWidths.TryGetValue(c, out metric))
+			int width;
+			if (!charWidths.TryGetValue(c, out width))
 				return 0;
-			return metric;
+			return width;
 		}
 
 		/// <summary>
@@ -308,7 +308,7 @@ namespace Renderer.OGL1Engine
 			using (Graphics g = texture.CreateGraphics(width, height, GlesPixelFormat.Alpha, Color.Black))
 			{				
 				g.Clear(Color.Black);
-				using (Brush bush = new SolidBrush(Color.White))
+				using (Brush brush = new SolidBrush(Color.White))
 				{
 					int currX = 0;
 					int currY = 0;
@@ -325,7 +325,7 @@ namespace Renderer.OGL1Engine
 								currX = 0;
 								currY += fontHeight;
 							}
-							g.DrawString(c.ToString(), Font, bush, currX, currY);
+							g.DrawString(c.ToString(), Font, brush, currX, currY);
 						}
 						AddCharacterArray(currCharIndex++, currX, currY, glyphWidth);
 						currX += glyphWidth + trailLead;
@@ -340,8 +340,7 @@ namespace Renderer.OGL1Engine
 		/// </summary>
 		private void CreateTextureArrayPointer()
 		{
-			int size = charWidths.Count * 3;
-			textureArrayPointer = new short[size];
+			textureArrayPointer = new short[charWidths.Count * 3];
 		}
 
 		private void AddCharacterArray(int charIndex, int x, int y, int width)
