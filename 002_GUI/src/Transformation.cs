@@ -88,8 +88,7 @@ namespace Renderer
 			get { return alpha; }
 			set
 			{
-				value = CheckRange(value);
-				alpha = value;
+				alpha = CheckRange(value);
 			}
 		}
 

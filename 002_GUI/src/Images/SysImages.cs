@@ -264,16 +264,16 @@ namespace Renderer.Images
         private static OGLImage CreateImage(string name)
         {
             String resource = String.Format("Renderer.Images.{0}.png", name);
-            Stream s;
+            Stream stream;
             Assembly assembly = Assembly.GetCallingAssembly();
 
-            s = assembly.GetManifestResourceStream(resource);
+            stream = assembly.GetManifestResourceStream(resource);
 
-            if (s == null)
+            if (stream == null)
                 throw new SystemException("Resource " + resource + " not found.");
             OGLImage img = new OGLImage();
-            using (s)
-                img.LoadFromStream(s);
+            using (stream)
+                img.LoadFromStream(stream);
             return img;
         }
     }

@@ -18,8 +18,7 @@ namespace Renderer.Utils
         static int Blend(int value1, int value2, int alpha)
         {
             
-            int mx = value1 - value2;
-            return ((mx * alpha) / 255) + value2;
+            return (((value1 - value2) * alpha) / 255) + value2;
 
         }
 

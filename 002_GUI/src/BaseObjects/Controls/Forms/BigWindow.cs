@@ -75,7 +75,7 @@ namespace Renderer.BaseObjects.Controls.Forms
     {
         public delegate void EditDoneHandler(InputTextWindow sender);
 
-        private TouchInputBox txt;
+        private TouchInputBox inputBox;
         private EditDoneHandler onDone;
         public DialogResult Result = DialogResult.Cancel;
 
@@ -91,12 +91,12 @@ namespace Renderer.BaseObjects.Controls.Forms
             this.toolbar.LeftButton.Click += new System.EventHandler(this.OkButton_Click);
 
 
-            this.txt = new TouchInputBox();
-            this.txt.LineAligment = Alignment.Center;
-            this.txt.CaptionLineAligment = Alignment.Center;
-            this.txt.CaptionAligment = Alignment.Near;
-            this.txt.Skin = textskin;
-            this.Controls.Add(this.txt);
+            this.inputBox = new TouchInputBox();
+            this.inputBox.LineAligment = Alignment.Center;
+            this.inputBox.CaptionLineAligment = Alignment.Center;
+            this.inputBox.CaptionAligment = Alignment.Near;
+            this.inputBox.Skin = textskin;
+            this.Controls.Add(this.inputBox);
 
             this.Color = Skin.BackgroundColor;
 
@@ -125,7 +125,7 @@ namespace Renderer.BaseObjects.Controls.Forms
 
             if (CheckFlag(InvalidationFlag.Size))
             {
-                this.txt.Bounds = new System.Drawing.Rectangle(0, this.Caption.Bottom + 50, this.Width, txt.Height);
+                this.inputBox.Bounds = new System.Drawing.Rectangle(0, this.Caption.Bottom + 50, this.Width, inputBox.Height);
             }
 
             base.OnLayout();
@@ -135,22 +135,22 @@ namespace Renderer.BaseObjects.Controls.Forms
         {
             this.Caption.Value = Caption;
             this.Parent = Parent;
-            this.txt.Text = Text;
+            this.inputBox.Text = Text;
             this.onDone = OnDone;
             this.Show(mode);
         }
 
         public string Text
         {
-            get { return this.txt.Text; }
-            set { this.txt.Text = value; }
+            get { return this.inputBox.Text; }
+            set { this.inputBox.Text = value; }
         }
 
         protected override void OnShown()
         {
             base.OnShown();
-            this.txt.Focus();
-            this.txt.SelectAll();
+            this.inputBox.Focus();
+            this.inputBox.SelectAll();
         }
 
     }
