@@ -50,8 +50,6 @@ namespace Renderer.Controls.Base
         {
             base.OnLayout();
 
-            InvalidationFlag invalidation = InvalidationMask;
-
             if (CheckFlag(InvalidationFlag.Size))
             {
                 Control c = Control;

@@ -196,8 +196,7 @@ namespace Renderer.Controls.Base
         protected override void OnLayout()
         {
             bool focused = IsFocused;
-            OGLImage texture = focused && selectedBackgroundTexture != null ? selectedBackgroundTexture : backgroundTexture;
-            background.Texture = texture;
+            background.Texture = focused && selectedBackgroundTexture != null ? selectedBackgroundTexture : backgroundTexture;
             background.Bounds = new Rectangle(0, 0, Width, Height);
 
             visualText.Text = text;

@@ -102,18 +102,18 @@ namespace Renderer.Controls.Base
             {
                 Invalidate(InvalidationFlag.Appearance);
                 PreLoad();
-                Rectangle r = anchor.ToScreenBounds();
+                Rectangle anchorBounds = anchor.ToScreenBounds();
                 
-                if (r.Y >= Height + 3)
+                if (anchorBounds.Y >= Height + 3)
                 {
                     Position = ToolTipPosition.Above;
                     
-                    Location = new Point(r.X, r.Y - Height - 3);
+                    Location = new Point(anchorBounds.X, anchorBounds.Y - Height - 3);
                 }
                 else
                 {
                     Position = ToolTipPosition.Below;
-                    Location = new Point(r.X, r.Bottom);
+                    Location = new Point(anchorBounds.X, anchorBounds.Bottom);
                 }
                 Invalidate(InvalidationFlag.Appearance);
                 ShowTransition();

@@ -73,10 +73,10 @@ namespace Renderer.Controls.Classes
             base.OnProgress(time);
 
             // Inverted below if performing remove instead of insert
-            int v = !performRemove ? Value : 255 - Value;
-            item.Alpha = v;
+            int alpha = !performRemove ? Value : 255 - Value;
+            item.Alpha = alpha;
 
-            ActualHeight = v * item.Height / 255;
+            ActualHeight = alpha * item.Height / 255;
             item.ListView.Invalidate(InvalidationFlag.LayoutAppearance);
         }
 

@@ -116,7 +116,7 @@ namespace Renderer.Controls.Classes
 					if (!Initializing)
 						this.SetOffsets(index);
 					else
-						this.min = Math.Min(this.min, index);
+						this.firstUnsetOffset = Math.Min(this.firstUnsetOffset, index);
 
 					if ( item is ItemHeader)
 						if (!this.headers.Contains(index))
@@ -183,16 +183,16 @@ namespace Renderer.Controls.Classes
 
 		private void Extend(int size)
 		{
-			int i = ((size + 64) >> 6) << 6;
-			ItemBase[] iArr = new ItemBase[i];
-			int[] offArr = new int[i];
+			int newSize = ((size + 64) >> 6) << 6;
+			ItemBase[] newItems = new ItemBase[newSize];
+			int[] newOffsets = new int[newSize];
 			if ((this.items != null) && (this.count > 0))
 			{
-				Array.Copy(this.items, iArr, this.count);
-				Array.Copy(this.offsets, offArr, this.count);
+				Array.Copy(this.items, newItems, this.count);
+				Array.Copy(this.offsets, newOffsets, this.count);
 			}
-			this.items = iArr;
-			this.offsets = offArr;
+			this.items = newItems;
+			this.offsets = newOffsets;
 		}
 
 		public void Clear()
@@ -233,7 +233,7 @@ namespace Renderer.Controls.Classes
 
 				if (Initializing)
 				{
-					this.min = 0;
+					this.firstUnsetOffset = 0;
 				}
 				else
 				{
@@ -344,13 +344,13 @@ namespace Renderer.Controls.Classes
 					this.initializing = value;
 					if (value)
 					{
-						this.min = int.MaxValue;
+						this.firstUnsetOffset = int.MaxValue;
 					}
 					else
 					{
-						if (this.min < this.count)
+						if (this.firstUnsetOffset < this.count)
 						{
-							this.SetOffsets(this.min);
+							this.SetOffsets(this.firstUnsetOffset);
 						}
 					}
 				}
@@ -375,6 +375,6 @@ namespace Renderer.Controls.Classes
 				if (this.items[i] is ItemHeader) this.headers.Add(i);
 			this.SetOffsets(0);
 		}
-		private int min;
+		private int firstUnsetOffset;
 	}
 }

@@ -31,12 +31,12 @@ namespace Renderer.Controls.Classes
 
         public bool MoveNext()
         {
-            int c = list.ItemCount;
+            int count = list.ItemCount;
             do
             {
                 index++;
-            } while ((index < c) && (list[index] == null));
-            return index < c;
+            } while ((index < count) && (list[index] == null));
+            return index < count;
         }
 
         public void Reset()
