@@ -12,7 +12,7 @@ namespace Renderer.Controls.Sys
     /// </summary>
     public class KeyButton : Control, ISkinned<ImageSchema>
     {
-        static readonly Color[] selectedButton = Renderer.Utils.ColorUtil.CreatePlasticColors(Color.FromArgb(20, 172, 255));
+        static readonly Color[] selectedButtonColors = Renderer.Utils.ColorUtil.CreatePlasticColors(Color.FromArgb(20, 172, 255));
         static readonly Color[] normalButtonColors = Renderer.Utils.ColorUtil.CreatePlasticColors(Color.Black);
         static readonly Color[] sysButtonColors = Renderer.Utils.ColorUtil.CreatePlasticColors(Color.Blue);
 
@@ -110,11 +110,11 @@ namespace Renderer.Controls.Sys
                 background.Size = Control.Scale(this.size);
                 label.Bounds = Control.ScaledRect(1, 1, Width - 2, Height - 2);
             }
-            string s = characters;
-            int i = ShiftState;
-            if (i >= s.Length) i = s.Length - 1;
-            if (!IsSystem) s = s[i].ToString();
-            label.Text = s;
+            string text = characters;
+            int index = ShiftState;
+            if (index >= text.Length) index = text.Length - 1;
+            if (!IsSystem) text = text[index].ToString();
+            label.Text = text;
             if (!isSelected)
             {
                 background.Colors = IsSystem ? sysButtonColors : normalButtonColors;
@@ -122,7 +122,7 @@ namespace Renderer.Controls.Sys
             }
             else
             {
-                background.Colors = selectedButton;
+                background.Colors = selectedButtonColors;
                 background.Texture = Skin.FocusedBitmap;
             }
             base.OnLayout();

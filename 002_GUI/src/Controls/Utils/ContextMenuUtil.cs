@@ -44,15 +44,13 @@ namespace Renderer.Controls.Utils
 
 			if (menuBounds.Bottom > screenSize.Height)
 			{
-				int hDelta = menuBounds.Bottom - screenSize.Height;
-				menuBounds.Y -= hDelta;
+				menuBounds.Y -= menuBounds.Bottom - screenSize.Height;
 				menuBounds.Height = screenSize.Height - menuBounds.Top;
 			}
 
 			if (menuBounds.Right > screenSize.Width)
 			{
-				int wDelta = menuBounds.Right - screenSize.Width;
-				menuBounds.X -= wDelta;
+				menuBounds.X -= menuBounds.Right - screenSize.Width;
 				menuBounds.Width = screenSize.Width - menuBounds.Left;
 			}
 
@@ -131,46 +129,41 @@ namespace Renderer.Controls.Utils
 		/// <param name="menu">Context menu.</param>
 		/// <param name="bounds">Bounds of of drop down button.</param>
 		/// <returns>Optimal position for menu.</returns>
-		private static MenuPosition GetOptimalPosition(ContextMenu menu, Rectangle bounds)
+		internal static MenuPosition GetOptimalPosition(ContextMenu menu, Rectangle bounds)
 		{
 			#region X axis positioning
 			MenuPosition menuPosition = menu.MenuPosition;
 			Size screenSize = ViewArea.Current.Size;
 			int screenHalfSize;
 			int halfSize;
-			int tempPoint;
 			switch (menuPosition)
 			{
 				case MenuPosition.Top:
 					screenHalfSize = screenSize.Width / 2;
 					halfSize = bounds.X + bounds.Width / 2;
 
-					tempPoint = halfSize;
-					if (tempPoint >= screenHalfSize)
+					if (halfSize >= screenHalfSize)
 						return MenuPosition.LeftTop;
 					return MenuPosition.RightTop;
 
 				case MenuPosition.Bottom:
 					screenHalfSize = screenSize.Width / 2;
 					halfSize = bounds.X + bounds.Width / 2;
-					tempPoint = halfSize;
-					if (tempPoint >= screenHalfSize)
+					if (halfSize >= screenHalfSize)
 						return MenuPosition.LeftBottom;
 					return MenuPosition.RightBottom;
 
 				case MenuPosition.Left:
 					screenHalfSize = screenSize.Height / 2;
 					halfSize = bounds.Y + bounds.Height / 2;
-					tempPoint = halfSize;
-					if (tempPoint >= screenHalfSize)
+					if (halfSize >= screenHalfSize)
 						return MenuPosition.TopLeft;
 					return MenuPosition.BottomLeft;
 
 				case MenuPosition.Right:
 					screenHalfSize = screenSize.Height / 2;
 					halfSize = bounds.Y + bounds.Height / 2;
-					tempPoint = halfSize;
-					if (tempPoint >= screenHalfSize)
+					if (halfSize >= screenHalfSize)
 						return MenuPosition.TopRight;
 					return MenuPosition.BottomRight;
 
