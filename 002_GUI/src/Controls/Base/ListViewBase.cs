@@ -40,7 +40,7 @@ namespace Renderer.Controls.Base
         private EventHandler<ItemEventArgs> ItemWasAddedHandler;
         #endregion
 
-        bool notifyScoll;
+        bool notifyScroll;
         public ListViewBase()
         {
             subControls = new Classes.ControlCollection(this);
@@ -292,8 +292,7 @@ namespace Renderer.Controls.Base
             {
                 ItemEventArgs e = new ItemEventArgs(index);
                 AttachItemHandler(this, e);
-                ItemBase item = e.Item;
-                return item;
+                return e.Item;
             }
             return null;
         }
@@ -393,8 +392,7 @@ namespace Renderer.Controls.Base
 
         public int GetItemAt(int TopOffset)
         {
-            int itemIndex = Items.GetItemIndexFromTop(TopOffset);
-            return itemIndex;
+            return Items.GetItemIndexFromTop(TopOffset);
         }
         #endregion
 
@@ -439,11 +437,11 @@ namespace Renderer.Controls.Base
                 }
                 else if (TopOffset + max + min > TotalHeight)
                 {
-                    int Y = TotalHeight - max - min;
+                    int maxTop = TotalHeight - max - min;
                     if (animate)
-                        ScrollTo(Y);
+                        ScrollTo(maxTop);
                     else
-                        TopOffset = Y;
+                        TopOffset = maxTop;
                 }
             }
             else if (TopOffset != 0)
@@ -579,14 +577,14 @@ namespace Renderer.Controls.Base
             if (tickDif > HideScrollbarDelayValue)
             {
                 tickDif -= HideScrollbarDelayValue;
-                int val = 255 - (tickDif / 2);
-                if (val < 0)
-                    val = 0;
-                if (val > 220)
-                    val = 220;
-                vScrollBar.Alpha = val;
+                int alpha = 255 - (tickDif / 2);
+                if (alpha < 0)
+                    alpha = 0;
+                if (alpha > HeaderAlpha)
+                    alpha = HeaderAlpha;
+                vScrollBar.Alpha = alpha;
 
-                if (val <= 0)
+                if (alpha <= 0)
                 {
                     Screen.Tick -= HideScrollbarDelay;
                     vScrollBar.Visible = false;
@@ -727,14 +725,13 @@ namespace Renderer.Controls.Base
         {
             if (!e.Handled)
             {
-                if (notifyScoll)
+                if (notifyScroll)
                 {
                     ShowScrollbar = true;
 
                     e.Handled = true;
                     int diff, actual;
-                    Point temp = e.Position;
-                    diff = temp.Y - e.StartPosition.Y;
+                    diff = e.Position.Y - e.StartPosition.Y;
                     TopOffset = mouseTop - diff;
                     actual = TopOffset;
 
@@ -754,7 +751,7 @@ namespace Renderer.Controls.Base
             {
                 if (e.Ay > e.Ax)
                 {
-                    notifyScoll = true;
+                    notifyScroll = true;
                     ShowScrollbar = true;
 
                     mouseTop = TopOffset;
@@ -766,12 +763,12 @@ namespace Renderer.Controls.Base
                     }
                 }
                 else
-                    notifyScoll = false;
+                    notifyScroll = false;
             }
         }
         public virtual void OnEndScrollData(EndScrollEventArgs e)
         {
-            notifyScoll = false;
+            notifyScroll = false;
             ShowScrollbar = false;
 
             e.Handled = true;
