@@ -158,10 +158,8 @@ namespace Renderer.Core {
 
       var bounds = this.ScreenBounds;
 
-      Capabilities data = capabilities;
-
-      data.Normalize = false;
-      data.DepthTest = false;
+      capabilities.Normalize = false;
+      capabilities.DepthTest = false;
 
       capabilities.ScissorTest = EnableScissor;
       if (EnableScissor)
