@@ -14,7 +14,6 @@ using Renderer.Visuals;
 
 namespace Renderer.Controls
 {
-#line 27 "..\..\..\Source\Renderer\Controls\Control.cs"
     public abstract partial class Control : IDisposable, IVisualControl, IControlAnimation
     {
         private ControlFlags flags;
@@ -689,10 +688,7 @@ namespace Renderer.Controls
 
 #endregion
     }
-#line default
-#line hidden
 
-#line 26 "..\..\..\Source\Renderer\Controls\EventControl.cs"
     public abstract class EventControl : Control, IMouseEventBehavior
     {
         public virtual void OnMouseDown(MouseDownEventArgs e)
@@ -723,10 +719,7 @@ namespace Renderer.Controls
 
         public bool IsFocused { get; private set; }
     }
-#line default
-#line hidden
 
-#line 16 "..\..\..\Source\Renderer\Controls\ScrollPanel.cs"
     public class ScrollPanel : EventControl, ICompositeControl, IScrollEventBehavior, INotifyControlCollection
     {
         private const int HideScrollbarDelayValue = 1200;
@@ -1107,10 +1100,7 @@ namespace Renderer.Controls
             }
         }
     }
-#line default
-#line hidden
 
-#line 23 "..\..\..\Source\Renderer\Controls\Label.cs"
     public class Label : Control, ISkinned<UniversalSkin>
     {
         private StringVisual stringVisual;
@@ -1278,8 +1268,6 @@ namespace Renderer.Controls
 
 #endregion
     }
-#line default
-#line hidden
 
 }
 #endregion
