@@ -78,8 +78,8 @@ namespace Renderer.Controls {
         }
 
         private void InputPanel_EnabledChanged(object sender, EventArgs e) {
-            if (en != null) {
-                en(sender, e);
+            if (keyboardClick != null) {
+                keyboardClick(sender, e);
             }
 
             KeyboardCheck = true;
@@ -176,7 +176,7 @@ namespace Renderer.Controls {
             Button btn = (Button)sender;
         }
 
-        event EventHandler en;
+        event EventHandler keyboardClick;
         private void OnKeyboardBtnDownChanged(object sender, EventArgs e) {
             if (KeyboardCheck) {
                 KeyboardCheck = false;
@@ -186,14 +186,14 @@ namespace Renderer.Controls {
             if (btn != null) {
                 Screen.InputPanel.Enabled = btn.IsDown;
             }
-            if (en != null) {
-                en(sender, e);
+            if (keyboardClick != null) {
+                keyboardClick(sender, e);
             }
         }
 
         public event EventHandler KeyboardClick {
-            add { en += value; }
-            remove { en -= value; }
+            add { keyboardClick += value; }
+            remove { keyboardClick -= value; }
         }
 
         public bool KeyboardButtonState {
