@@ -201,11 +201,11 @@ namespace Renderer.Controls
             add { heightChanged += value; }
             remove { heightChanged -= value; }
         }
-        EventHandler changeEventHandler;
+        EventHandler clickHandler;
         public event EventHandler Click
         {
-            add { changeEventHandler += value; }
-            remove { changeEventHandler -= value; }
+            add { clickHandler += value; }
+            remove { clickHandler -= value; }
         }
         #region Mouse
         /// <summary>
@@ -268,8 +268,8 @@ namespace Renderer.Controls
                 return;
             if (ListView != null)
                 ListView.OnItemClick(this);
-            if (changeEventHandler != null)
-                changeEventHandler(this, EventArgs.Empty);
+            if (clickHandler != null)
+                clickHandler(this, EventArgs.Empty);
         }
         /// <summary>
         /// Called when ever mouse move started, this functions shouldn't
