@@ -541,11 +541,11 @@ namespace Renderer.Controls
             transitionTextVisual.Visible = true;
         }
 
-        Point p;
+        Point downPoint;
 
         public override void OnMouseDown(MouseDownEventArgs e)
         {
-            p = e.ScreenToClient(e.Position);
+            downPoint = e.ScreenToClient(e.Position);
             base.OnMouseDown(e);
         }
 
@@ -563,7 +563,7 @@ namespace Renderer.Controls
             if (!e.Handled)
             {
                 Rectangle r = new Rectangle(0, 0, Width / 4, Height);
-                e.Handled = r.Contains(p);
+                e.Handled = r.Contains(downPoint);
                 if (e.Handled)
                 {
                     GoBack();
