@@ -58,12 +58,12 @@ namespace Renderer.Controls
         /// </summary>
         public int ShowDelay { get; set; }
 
-        private int t0;
+        private int enabledTick;
         protected override void OnEnabledChanged()
             {
             if (Enabled)
                 {
-                t0 = Environment.TickCount;
+                enabledTick = Environment.TickCount;
                 ViewArea.Current.Tick += new EventHandler<TimeEventArgs>(OnTick);
                 }
             else
@@ -84,7 +84,7 @@ namespace Renderer.Controls
 
         void OnTick(object sender, TimeEventArgs e)
             {
-            if (e.Tick - t0 > ShowDelay)
+            if (e.Tick - enabledTick > ShowDelay)
                 {
                 visual.Visible = true;
                 }
