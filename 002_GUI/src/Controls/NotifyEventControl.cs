@@ -206,14 +206,14 @@ namespace Renderer.Controls
         /// </summary>
         public bool NotifyLongMouseDown
         {
-            get { return enableLMD; }
-            set { enableLMD = value; }
+            get { return notifyLongMouseDown; }
+            set { notifyLongMouseDown = value; }
         }
 
         /// <summary>
         /// Enable or disable LongMouseDown event
         /// </summary>
-        protected bool enableLMD = true;
+        protected bool notifyLongMouseDown = true;
     }
 
 }
