@@ -370,15 +370,15 @@ namespace Renderer.Controls
 
         protected virtual void ProgressTransition(object sender, AnimEventArgs e)
         {
-            PageTransitionState transitionMode = PageTransitionState.Progress;
+            PageTransitionState state = PageTransitionState.Progress;
             int progress = e.Value;
             if (e.IsCompleted)
             {
-                transitionMode = PageTransitionState.End;
+                state = PageTransitionState.End;
             }
 
             transitionState = progress;
-            OnTransition(progress, transitionMode);
+            OnTransition(progress, state);
 
             if (e.IsCompleted)
             {
