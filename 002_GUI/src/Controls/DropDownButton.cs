@@ -206,9 +206,9 @@ namespace Renderer.Controls
 			
 			if(this.CheckFlag(InvalidationFlag.Color|InvalidationFlag.Enabled))
 			{
-				Color text=Enabled?Skin.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
+				Color lineColor=Enabled?Skin.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
 				visualText.Color=this.Enabled?this.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
-				separatorLine.Color=text;  
+				separatorLine.Color=lineColor;  
 				background.Colors=ColorUtil.CreatePlasticColors(this.color);
 				downImage.Alpha=Enabled?128:48;
 			} 
