@@ -63,15 +63,15 @@ namespace Renderer.Controls
         {
             get
             {
-                List<string> list2 = new List<string>();
+                List<string> selectedItems = new List<string>();
                 foreach (ListViewIconicLabel label in this.list.Items)
                 {
                     if (label.IconicLabel.Selected)
                     {
-                        list2.Add(label.IconicLabel.Id.ToString());
+                        selectedItems.Add(label.IconicLabel.Id.ToString());
                     }
                 }
-                return list2;
+                return selectedItems;
             }
         }
 
@@ -216,7 +216,7 @@ namespace Renderer.Controls
         }
 
 
-        private void filllist()
+        private void FillListItems()
         {
             list.BeginInit();
             list.Items.Clear();
@@ -293,7 +293,7 @@ namespace Renderer.Controls
                 {
                     try
                     {
-                        filllist();
+                        FillListItems();
                     }
                     catch (IOException)
                     {
@@ -548,11 +548,11 @@ namespace Renderer.Controls
                 height = Height - top - ToolbarHeight;
 
 
-            Rectangle newSize = new System.Drawing.Rectangle(0, top, Width, height);
+            Rectangle listBounds = new System.Drawing.Rectangle(0, top, Width, height);
             if (listdecorator != null)
-                listdecorator.Bounds = newSize;
+                listdecorator.Bounds = listBounds;
             else
-                list.Bounds = newSize;
+                list.Bounds = listBounds;
         }
 
         void SIP_EnabledChanged(object sender, EventArgs e)
