@@ -99,22 +99,6 @@ namespace Renderer.Controls
             }
         }
 
-        public OGLImage Image
-        {
-            get
-            {
-                return texture;
-            }
-            set
-            {
-                if (texture != value)
-                {
-                    texture = value;
-                    Invalidate();
-                }
-            }
-        }
-
 
         public Color[] Colors
         {

@@ -75,12 +75,12 @@ namespace Renderer.Controls
         /// </summary>
         public OGLImage Background
         {
-            get { return background.Image; }
+            get { return background.Texture; }
             set
             {
-                if (background.Image != value)
+                if (background.Texture != value)
                 {
-                    background.Image = value;
+                    background.Texture = value;
                     Invalidate(InvalidationFlag.Texture);
                 }
             }
