@@ -24,15 +24,6 @@ namespace Renderer.Controls
         }
 
         /// <summary>
-        /// Gets or sets the text color of the control (<see cref="TextColor"/>).
-        /// </summary>
-        public Color ForeColor
-        {
-            get { return this.TextColor; }
-            set { this.TextColor = value; }
-        }
-
-        /// <summary>
         /// Gets or sets the font of the control.
         /// </summary>
         public Font Font

@@ -336,7 +336,7 @@ namespace Renderer.Controls
             C.Width = Width;
             C.Height = Height;
             C.BackColor = this.BackgroundColor;
-            C.ForeColor = this.TextColor;
+            C.TextColor = this.TextColor;
             C.Font = new Font(FontName, FontSize, FontStyle);
 
         }
