@@ -119,8 +119,6 @@ namespace Renderer.Controls
             Visuals = visuals;
         }
 
-        protected string GrandParentTitle { get { return GetGrandparentTitle(); } }
-
         public Color TitleColor
         {
             get { return titleColor; }
@@ -156,8 +154,6 @@ namespace Renderer.Controls
                 return page.Title;
             }
         }
-
-        public string ParentTitle { get { return GetParentTitle(); } }
 
         public Renderer.Controls.Base.ButtonBase Button { get { return page == null ? null : page.Button; } }
 
@@ -250,9 +246,9 @@ namespace Renderer.Controls
             }
             background.Alpha = Alpha;
             int left = Width / 4;
-            parentTextVisual.Text = ParentTitle;
+            parentTextVisual.Text = GetParentTitle();
             titleTextVisual.Text = Title;
-            transitionTextVisual.Text = GrandParentTitle;
+            transitionTextVisual.Text = GetGrandparentTitle();
             button = Button;
             arrowLeft.Bounds = ScaledRect(left - 8, (Height - 16) / 2, 16, 16);
 
