@@ -89,8 +89,7 @@ namespace Renderer.Controls
                 visual.Visible = true;
                 }
 
-            int angle = e.Tick / 4 % 360;
-            Angle = angle;
+            Angle = e.Tick / 4 % 360;
             }
 
 

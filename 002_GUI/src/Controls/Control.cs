@@ -539,8 +539,7 @@ namespace Renderer.Controls
             if (!ViewArea.IsScaled)
                 return x;
 
-            var scale = ViewArea.ControlScaleFactor.Width;
-            return (int)(scale * x);
+            return (int)(ViewArea.ControlScaleFactor.Width * x);
         }
 
         public static int ScaleY(int y)
@@ -548,8 +547,7 @@ namespace Renderer.Controls
             if (!ViewArea.IsScaled)
                 return y;
 
-            var scale = ViewArea.ControlScaleFactor.Height;
-            return (int)(scale * y);
+            return (int)(ViewArea.ControlScaleFactor.Height * y);
         }
 
         public static int Scale(int xy)
@@ -557,8 +555,7 @@ namespace Renderer.Controls
             if (!ViewArea.IsScaled)
                 return xy;
 
-            SizeF scale = ViewArea.ControlScaleFactor;
-            return (int)(xy * scale.Width);
+            return (int)(xy * ViewArea.ControlScaleFactor.Width);
         }
 
         public static System.Drawing.Size Scale(System.Drawing.Size size)
@@ -964,8 +961,7 @@ namespace Renderer.Controls
                         }
                         
                         //For Case 2:
-                        int cs = TopOffset + Height;
-                        if (b.Bottom <= cs)
+                        if (b.Bottom <= TopOffset + Height)
                         {
                             break;
                         }

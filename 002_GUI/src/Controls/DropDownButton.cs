@@ -225,8 +225,7 @@ namespace Renderer.Controls
 		}
 		private void SetBgColor()
 		{
-			Color color=this.color;
-			this.background.Colors=ColorUtil.CreatePlasticColors(color);
+			this.background.Colors=ColorUtil.CreatePlasticColors(this.color);
 			 
 			this.background.Transformations=(IsDownOrPressed|| !this.Enabled)?flipTransformation:null;
 			background.Invalidate();

@@ -170,8 +170,7 @@ namespace Renderer.Controls
 			{
 				ViewArea.Current.Attach(toolTip);
 
-				string s = button.GetKey();
-				toolTip.Text = s;
+				toolTip.Text = button.GetKey();
 			}
 			else
 			{

@@ -60,22 +60,19 @@ namespace Renderer.Controls
 
         public Point GetDeltaPos()
         {
-            Point p = Position;
-            return new Point(p.X - StartPosition.X, Position.Y - StartPosition.Y);
+            return new Point(Position.X - StartPosition.X, Position.Y - StartPosition.Y);
         }
 
         public Point GetAbsDeltaPos()
         {
-            Point p = Position;
-            return new Point(Math.Abs(p.X - StartPosition.X), Math.Abs(Position.Y - StartPosition.Y));
+            return new Point(Math.Abs(Position.X - StartPosition.X), Math.Abs(Position.Y - StartPosition.Y));
         }
 
         public int Dx
         {
             get
             {
-                Point p = Position;
-                return p.X - StartPosition.X;
+                return Position.X - StartPosition.X;
             }
         }
 
@@ -83,9 +80,7 @@ namespace Renderer.Controls
         {
             get
             {
-                Point p = Position;
-                int delta = p.Y - StartPosition.Y;
-                return delta;
+                return Position.Y - StartPosition.Y;
             }
         }
 

@@ -259,8 +259,7 @@ namespace Renderer.Controls
 
                     for (int i = 0; i < Filter.Extensions.Length; i++)
                     {
-                        string[] files = System.IO.Directory.GetFiles(path, Filter.Extensions[i]);
-                        elements.AddRange(files);
+                        elements.AddRange(System.IO.Directory.GetFiles(path, Filter.Extensions[i]));
                     }
                     elements.Sort();
                     for (int i = 0; i < elements.Count; i++)

@@ -194,8 +194,7 @@ namespace Renderer.Controls
 			{
 				Rectangle rc=this.ClientBounds;
 				background.Bounds=ScaledRect(0,0,Width, Height);
-				int position=value;
-				int pos=(maximum>minimum)? (position-minimum)*rc.Width/(maximum-minimum):0;
+				int pos=(maximum>minimum)? (value-minimum)*rc.Width/(maximum-minimum):0;
 				progressVisual.Visible=(pos>0);
 				if(pos>0)
 				{
@@ -226,8 +225,7 @@ namespace Renderer.Controls
 		{
 			if(!this.ReadOnly)
 			{
-				Point pos=e.ScreenToClient(e.Position);
-				this.SetValue(pos); 
+				this.SetValue(e.ScreenToClient(e.Position)); 
 			}
 			base.OnMouseMove (e);
 		}
