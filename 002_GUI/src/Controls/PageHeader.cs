@@ -503,7 +503,7 @@ namespace Renderer.Controls
 
             const float diff = 1 - shrinkFactor;
 
-            float scale = diff * transitionLevel / 1000f + shrinkFactor;
+            float scale = diff * transitionLevel / maxTransitionValue + shrinkFactor;
             transform.X = scale;
             transform.Y = scale;
         }
@@ -531,7 +531,7 @@ namespace Renderer.Controls
             int charHeight = (int)(sv.Font.CharHeight * shrinkFactor + 0.5f);
             sv.Bounds = ScaledRect(6, (Height - charHeight) / 2, Width / 2 - 12, charHeight);
             const float diff = shrinkFactor - 0.01f;
-            float scale = diff * transitionLevel / 1000f + 0.01f;
+            float scale = diff * transitionLevel / maxTransitionValue + 0.01f;
             transitionTextTransform.X = transitionTextTransform.Y = scale;
             transitionTextVisual.Color = ColorUtil.AlphaColor(titleColor, 255 - alpha);
             transitionTextVisual.Visible = true;
