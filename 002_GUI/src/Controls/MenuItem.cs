@@ -269,27 +269,27 @@ namespace Renderer.Controls
 
             // Attempt to calculate the position where to place submenu
             Rectangle bound = ToScreenBounds();
-            Rectangle subdounds = new Rectangle(bound.Right, bound.Top, newSize.Width, newSize.Height);
+            Rectangle subBounds = new Rectangle(bound.Right, bound.Top, newSize.Width, newSize.Height);
             Rectangle parentMenu = this.Menu.ToScreenBounds();
 
             // check if menu will be visible
-            if (subdounds.Right > screen.Width)
-                subdounds.X = screen.Width - subdounds.Width;
+            if (subBounds.Right > screen.Width)
+                subBounds.X = screen.Width - subBounds.Width;
 
             // check if submenus doesn't overlaps old menu
-            if (parentMenu.Left >= subdounds.Left)
-                subdounds.X = parentMenu.Left - subdounds.Width + (bound.Left - parentMenu.Left);
+            if (parentMenu.Left >= subBounds.Left)
+                subBounds.X = parentMenu.Left - subBounds.Width + (bound.Left - parentMenu.Left);
 
-            if (subdounds.Bottom > screen.Height)
-                subdounds.Y = screen.Height - subdounds.Height;
+            if (subBounds.Bottom > screen.Height)
+                subBounds.Y = screen.Height - subBounds.Height;
 
             // check if indeces outofrange
-            if (subdounds.X < 0) subdounds.X = 0;
-            if (subdounds.Y < 0) subdounds.Y = 0;
+            if (subBounds.X < 0) subBounds.X = 0;
+            if (subBounds.Y < 0) subBounds.Y = 0;
 
             TransitionMode mode = TransitionMode.FadeIn;
 
-            SubMenu.Bounds = subdounds;
+            SubMenu.Bounds = subBounds;
             SubMenu.Invalidate(InvalidationFlag.LayoutAppearance);
 
             SubMenu.Show(mode | TransitionMode.FadeIn);
