@@ -14,7 +14,6 @@ using Renderer.Visuals;
 
 namespace Renderer.Controls
 {
-#line 27 "..\..\..\Source\Renderer\Controls\Control.cs"
     public abstract partial class Control : IDisposable, IVisualControl, IControlAnimation
     {
         private ControlFlags flags;
@@ -540,8 +539,7 @@ namespace Renderer.Controls
             if (!ViewArea.IsScaled)
                 return x;
 
-            var scale = ViewArea.ControlScaleFactor.Width;
-            return (int)(scale * x);
+            return (int)(ViewArea.ControlScaleFactor.Width * x);
         }
 
         public static int ScaleY(int y)
@@ -549,8 +547,7 @@ namespace Renderer.Controls
             if (!ViewArea.IsScaled)
                 return y;
 
-            var scale = ViewArea.ControlScaleFactor.Height;
-            return (int)(scale * y);
+            return (int)(ViewArea.ControlScaleFactor.Height * y);
         }
 
         public static int Scale(int xy)
@@ -558,8 +555,7 @@ namespace Renderer.Controls
             if (!ViewArea.IsScaled)
                 return xy;
 
-            SizeF scale = ViewArea.ControlScaleFactor;
-            return (int)(xy * scale.Width);
+            return (int)(xy * ViewArea.ControlScaleFactor.Width);
         }
 
         public static System.Drawing.Size Scale(System.Drawing.Size size)
@@ -689,10 +685,7 @@ namespace Renderer.Controls
 
 #endregion
     }
-#line default
-#line hidden
 
-#line 26 "..\..\..\Source\Renderer\Controls\EventControl.cs"
     public abstract class EventControl : Control, IMouseEventBehavior
     {
         public virtual void OnMouseDown(MouseDownEventArgs e)
@@ -723,10 +716,7 @@ namespace Renderer.Controls
 
         public bool IsFocused { get; private set; }
     }
-#line default
-#line hidden
 
-#line 16 "..\..\..\Source\Renderer\Controls\ScrollPanel.cs"
     public class ScrollPanel : EventControl, ICompositeControl, IScrollEventBehavior, INotifyControlCollection
     {
         private const int HideScrollbarDelayValue = 1200;
@@ -971,8 +961,7 @@ namespace Renderer.Controls
                         }
                         
                         //For Case 2:
-                        int cs = TopOffset + Height;
-                        if (b.Bottom <= cs)
+                        if (b.Bottom <= TopOffset + Height)
                         {
                             break;
                         }
@@ -1107,10 +1096,7 @@ namespace Renderer.Controls
             }
         }
     }
-#line default
-#line hidden
 
-#line 23 "..\..\..\Source\Renderer\Controls\Label.cs"
     public class Label : Control, ISkinned<UniversalSkin>
     {
         private StringVisual stringVisual;
@@ -1278,8 +1264,6 @@ namespace Renderer.Controls
 
 #endregion
     }
-#line default
-#line hidden
 
 }
 #endregion

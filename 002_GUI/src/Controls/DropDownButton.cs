@@ -206,9 +206,9 @@ namespace Renderer.Controls
 			
 			if(this.CheckFlag(InvalidationFlag.Color|InvalidationFlag.Enabled))
 			{
-				Color text=Enabled?Skin.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
+				Color lineColor=Enabled?Skin.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
 				visualText.Color=this.Enabled?this.TextColor:ColorUtil.AlphaBlendColor(color, Skin.TextColor, 128);
-				separatorLine.Color=text;  
+				separatorLine.Color=lineColor;  
 				background.Colors=ColorUtil.CreatePlasticColors(this.color);
 				downImage.Alpha=Enabled?128:48;
 			} 
@@ -225,8 +225,7 @@ namespace Renderer.Controls
 		}
 		private void SetBgColor()
 		{
-			Color color=this.color;
-			this.background.Colors=ColorUtil.CreatePlasticColors(color);
+			this.background.Colors=ColorUtil.CreatePlasticColors(this.color);
 			 
 			this.background.Transformations=(IsDownOrPressed|| !this.Enabled)?flipTransformation:null;
 			background.Invalidate();

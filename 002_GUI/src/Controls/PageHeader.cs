@@ -119,8 +119,6 @@ namespace Renderer.Controls
             Visuals = visuals;
         }
 
-        protected string GrandParentTitle { get { return GetGrandparentTitle(); } }
-
         public Color TitleColor
         {
             get { return titleColor; }
@@ -156,8 +154,6 @@ namespace Renderer.Controls
                 return page.Title;
             }
         }
-
-        public string ParentTitle { get { return GetParentTitle(); } }
 
         public Renderer.Controls.Base.ButtonBase Button { get { return page == null ? null : page.Button; } }
 
@@ -250,9 +246,9 @@ namespace Renderer.Controls
             }
             background.Alpha = Alpha;
             int left = Width / 4;
-            parentTextVisual.Text = ParentTitle;
+            parentTextVisual.Text = GetParentTitle();
             titleTextVisual.Text = Title;
-            transitionTextVisual.Text = GrandParentTitle;
+            transitionTextVisual.Text = GetGrandparentTitle();
             button = Button;
             arrowLeft.Bounds = ScaledRect(left - 8, (Height - 16) / 2, 16, 16);
 
@@ -370,15 +366,15 @@ namespace Renderer.Controls
 
         protected virtual void ProgressTransition(object sender, AnimEventArgs e)
         {
-            PageTransitionState transitionMode = PageTransitionState.Progress;
+            PageTransitionState state = PageTransitionState.Progress;
             int progress = e.Value;
             if (e.IsCompleted)
             {
-                transitionMode = PageTransitionState.End;
+                state = PageTransitionState.End;
             }
 
             transitionState = progress;
-            OnTransition(progress, transitionMode);
+            OnTransition(progress, state);
 
             if (e.IsCompleted)
             {
@@ -507,7 +503,7 @@ namespace Renderer.Controls
 
             const float diff = 1 - shrinkFactor;
 
-            float scale = diff * transitionLevel / 1000f + shrinkFactor;
+            float scale = diff * transitionLevel / maxTransitionValue + shrinkFactor;
             transform.X = scale;
             transform.Y = scale;
         }
@@ -535,17 +531,17 @@ namespace Renderer.Controls
             int charHeight = (int)(sv.Font.CharHeight * shrinkFactor + 0.5f);
             sv.Bounds = ScaledRect(6, (Height - charHeight) / 2, Width / 2 - 12, charHeight);
             const float diff = shrinkFactor - 0.01f;
-            float scale = diff * transitionLevel / 1000f + 0.01f;
+            float scale = diff * transitionLevel / maxTransitionValue + 0.01f;
             transitionTextTransform.X = transitionTextTransform.Y = scale;
             transitionTextVisual.Color = ColorUtil.AlphaColor(titleColor, 255 - alpha);
             transitionTextVisual.Visible = true;
         }
 
-        Point p;
+        Point downPoint;
 
         public override void OnMouseDown(MouseDownEventArgs e)
         {
-            p = e.ScreenToClient(e.Position);
+            downPoint = e.ScreenToClient(e.Position);
             base.OnMouseDown(e);
         }
 
@@ -563,7 +559,7 @@ namespace Renderer.Controls
             if (!e.Handled)
             {
                 Rectangle r = new Rectangle(0, 0, Width / 4, Height);
-                e.Handled = r.Contains(p);
+                e.Handled = r.Contains(downPoint);
                 if (e.Handled)
                 {
                     GoBack();
