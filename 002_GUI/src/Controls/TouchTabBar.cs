@@ -39,7 +39,7 @@ namespace Renderer.Controls
         private BkgImageVisual background;
         private StringVisual caption;
 
-        private EventHandler eo;
+        private EventHandler tabChanged;
 
         protected int captionWidth;
         protected int barx, bary, barw, barh;
@@ -167,8 +167,8 @@ namespace Renderer.Controls
         #region Events
         public event EventHandler TabChanged
         {
-            add { lock (this) eo += value; }
-            remove { lock (this) eo -= value; }
+            add { lock (this) tabChanged += value; }
+            remove { lock (this) tabChanged -= value; }
         }
         #endregion
 
@@ -364,8 +364,8 @@ namespace Renderer.Controls
 
         protected virtual void OnChunkChanged()
         {
-            if (eo != null)
-                eo(this, new EventArgs());
+            if (tabChanged != null)
+                tabChanged(this, new EventArgs());
         }
 
         protected virtual void OnOffsetChange(int offset)
