@@ -24,7 +24,7 @@ namespace Renderer.Controls
 		private TouchKeyPanelSkin skin;
 		private string skinName;
 
-		private TouchPanelButtonClickEventHandler es;
+		private TouchPanelButtonClickEventHandler buttonClick;
 
 		public TouchKeyPanel()
 		{
@@ -201,12 +201,12 @@ namespace Renderer.Controls
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			add
 			{
-				es += value;
+				buttonClick += value;
 			}
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 			remove
 			{
-				es -= value;
+				buttonClick -= value;
 			}
 		}
 
@@ -223,8 +223,8 @@ namespace Renderer.Controls
 
 		private void FireButtonClicked(String BtnKey)
 		{
-			if (es != null)
-				es(this, BtnKey);
+			if (buttonClick != null)
+				buttonClick(this, BtnKey);
 		}
 	}
 }
