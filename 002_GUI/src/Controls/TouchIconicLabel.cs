@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
 using Renderer.OGL1Engine;
-using OGLEngine = Renderer.OGL1Engine;
 using Renderer.Utils;
 using Renderer.Visuals;
 
@@ -50,9 +49,9 @@ namespace Renderer.Controls
             background.Colors = ColorUtil.SingleColor(Color.White);
 
             text = new StringVisual();
-            text.LineMode = OGLEngine.LineMode.MultiLine;
-            text.Alignment = OGLEngine.Alignment.Near;
-            text.LineAlignment = OGLEngine.Alignment.Center;
+            text.LineMode = OGL1Engine.LineMode.MultiLine;
+            text.Alignment = OGL1Engine.Alignment.Near;
+            text.LineAlignment = OGL1Engine.Alignment.Center;
 
             icon = new ImageVisual();
             icon.Color = Color.White;
