@@ -105,7 +105,7 @@ namespace Renderer.Controls
             Invalidate(InvalidationFlag.LayoutAppearance);
             }
         
-        int selectedValue;
+        int selectedIndex;
 
         /// <summary>
         /// Gets or sets the offset.
@@ -147,14 +147,14 @@ namespace Renderer.Controls
         /// </summary>
         public object SelectedValue
             {
-            get { return visValues.Count > 0 ? visValues[selectedValue].Value : null; }
+            get { return visValues.Count > 0 ? visValues[selectedIndex].Value : null; }
             set
                 {
                 for (int i = 0; i < visValues.Count; i++)
                     {
                     if (visValues[i].Value.Equals(value))
                         {
-                        selectedValue = i;
+                        selectedIndex = i;
                         SelectedChunk = i;
                         break;
                         }
@@ -293,7 +293,7 @@ namespace Renderer.Controls
                 visuals.Add(sv);
                 visValues.Add(new ValueEntry(sv, v, Format));
                 }
-            if (selectedValue >= visValues.Count) selectedValue = Math.Max(0, visValues.Count - 1);
+            if (selectedIndex >= visValues.Count) selectedIndex = Math.Max(0, visValues.Count - 1);
 
             Invalidate(InvalidationFlag.Size | InvalidationFlag.Appearance | InvalidationFlag.Layout);
             }
@@ -317,7 +317,7 @@ namespace Renderer.Controls
                 visuals.Add(sv);
                 visValues.Add(new ValueEntry(sv, v, Format));
                 }
-            if (selectedValue >= visValues.Count) selectedValue = Math.Max(0, visValues.Count - 1);
+            if (selectedIndex >= visValues.Count) selectedIndex = Math.Max(0, visValues.Count - 1);
             Invalidate(InvalidationFlag.Size | InvalidationFlag.Appearance | InvalidationFlag.Layout);
             }
 
@@ -381,7 +381,7 @@ namespace Renderer.Controls
             {
             if (CheckFlag(InvalidationFlag.Size))
                 {
-                SelectedChunk = selectedValue;
+                SelectedChunk = selectedIndex;
                 }
             if (CheckFlag(InvalidationFlag.Size | InvalidationFlag.Appearance | InvalidationFlag.Layout))
                 {
@@ -443,7 +443,7 @@ namespace Renderer.Controls
                 }
             else
                 {
-                selectedValue = GetSelectedChunk();
+                selectedIndex = GetSelectedChunk();
                 if (ValueChanged != null)
                     {
                     ValueChanged(SelectedValue);
@@ -453,7 +453,7 @@ namespace Renderer.Controls
 
         void gotoDefaultAnim_Complete(object sender, AnimEventArgs e)
             {
-            selectedValue = GetSelectedChunk();
+            selectedIndex = GetSelectedChunk();
             if (ValueChanged != null)
                 {
                 ValueChanged(SelectedValue);
