@@ -522,24 +522,24 @@ namespace Renderer.Controls
         {
             Offset = Offset;  // valid offset
 
-            int offse = Offset;
+            int currentOffset = Offset;
             StopOffsetAnim();
 
-            if (offse % barw != 0)
+            if (currentOffset % barw != 0)
             {
                 int barw = this.barw;
                 int n = chunks.Count;
                 int tw = barw * n;
 
-                if (offse < 0) offse += tw;
-                offse %= barw * n;
+                if (currentOffset < 0) currentOffset += tw;
+                currentOffset %= barw * n;
 
-                int index = (offse + barw / 2) / barw;
+                int index = (currentOffset + barw / 2) / barw;
                 int offset0 = index * barw;
 
-                if (offse - offset0 > barw) offse -= tw;
+                if (currentOffset - offset0 > barw) currentOffset -= tw;
 
-                gotoDefaultAnim = new Animation(Animation.DefaultDuration, offse, offset0, 0);
+                gotoDefaultAnim = new Animation(Animation.DefaultDuration, currentOffset, offset0, 0);
                 gotoDefaultAnim.Progress += OnOffsetAnimProgress;
                 gotoDefaultAnim.InvokeAsync();
 
