@@ -59,9 +59,9 @@ namespace Renderer.Controls
             : base(DialogSkin)
 		{
 			if (Screen.Height > 600)
-				DialogHeight = Convert.ToInt32((double)Screen.Height * 0.625);
+				DialogHeight = Convert.ToInt32(Screen.Height * 0.625);
 			else
-				DialogHeight = Convert.ToInt32((double)Screen.Height * 0.75);
+				DialogHeight = Convert.ToInt32(Screen.Height * 0.75);
 			this.Margin = new Margin(10, Screen.Height / 8, 10, Screen.Height / 8);
 			this.Alpha = 220;
 			this.HideTransition = TransitionMode.Hide | TransitionMode.Fade | TransitionMode.StretchHorizontal |

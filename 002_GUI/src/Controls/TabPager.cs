@@ -128,7 +128,7 @@ namespace Renderer.Controls
 					break;
 				case PageTransitionState.Progress:
 					// progress from this to transition page
-					int status = ((int)e.Progess) * 10;
+					int status = e.Progess * 10;
 					pageTransition.Level = status;
 					break;
 			}

@@ -158,7 +158,7 @@ namespace Renderer.Controls
 
 			foreach (string key in this.Buttons.Keys)
 			{
-				Button ib = this.Buttons[key] as Button;
+				Button ib = this.Buttons[key];
 				if (ib != null)
 				{
 					this.ApplySkinForButton(key, ib);

@@ -121,7 +121,7 @@ namespace Renderer.Controls
             {
                 if (fValueFont == null)
                 {
-                    fValueFont = Container.GetFontSprite(new Font(ValueFontName, (float)ValueFontSize, ValueFontStyle));
+                    fValueFont = Container.GetFontSprite(new Font(ValueFontName, ValueFontSize, ValueFontStyle));
                 }
                 return fValueFont;
             }

@@ -458,7 +458,7 @@ namespace Renderer.Controls
             set
             {
                 value = Math.Min(Math.Max(value, fMinValue), fMaxValue);
-                string val = string.Format(valueFormat, Math.Round((double)value, 8));
+                string val = string.Format(valueFormat, Math.Round(value, 8));
                 if (val.ToString() != inputBox.Text)
                 {
                     inputBox.Text = val;
@@ -762,50 +762,50 @@ namespace Renderer.Controls
             ButtonBase b=null;
             if( Add3 )
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.Add3];
+                b = buttons[TouchNumberInputSkin.Add3];
                 b.Location = new Point(x, iBtnVCenter);
                 x += b.Width;
             }
             if (Add2)
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.Add2];
+                b = buttons[TouchNumberInputSkin.Add2];
                 b.Location = new Point(x, iBtnVCenter);
                 x += b.Width;
             }
             if (Add1)
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.Add1];
+                b = buttons[TouchNumberInputSkin.Add1];
                 b.Location = new Point(x, iBtnVCenter);
                 x += b.Width;
             }
             if (AddConnector)
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.AddConnector];
+                b = buttons[TouchNumberInputSkin.AddConnector];
                 b.Location = new Point(x, iBtnVCenter);
             }
             x = iInputHPos + inputBox.Width;
 
             if (MinConnector)
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.MinusConnector];
+                b = buttons[TouchNumberInputSkin.MinusConnector];
                 b.Location = new Point(x, iBtnVCenter);
                 x += b.Width;
             }
             if (Min1)
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.Min1];
+                b = buttons[TouchNumberInputSkin.Min1];
                 b.Location = new Point(x, iBtnVCenter);
                 x += b.Width;
             }
             if (Min2)
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.Min2];
+                b = buttons[TouchNumberInputSkin.Min2];
                 b.Location = new Point(x, iBtnVCenter);
                 x += b.Width;
             }
             if (Min3)
             {
-                b = (ButtonBase)buttons[TouchNumberInputSkin.Min3];
+                b = buttons[TouchNumberInputSkin.Min3];
                 b.Location = new Point(x, iBtnVCenter);
                 x += b.Width;
             }

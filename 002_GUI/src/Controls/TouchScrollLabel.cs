@@ -43,7 +43,7 @@ namespace Renderer.Controls
             get { return subControls; }
         }
         public string Text { get { return titem.Text; } set { titem.Text = value; } }
-        public OGLFont Font { get { return titem.Font as OGLFont; } set { titem.Font = value as OGLFont; } }
+        public OGLFont Font { get { return titem.Font; } set { titem.Font = value; } }
 
         protected override void OnLayout()
         {
