@@ -213,8 +213,7 @@ namespace Renderer.Controls
                     e.Cancel = true;
                 }
                 e.Handled = true;
-                int dx = e.Dx;
-                Offset = offset0 - dx;
+                Offset = offset0 - e.Dx;
             }
         }
 

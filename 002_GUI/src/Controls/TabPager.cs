@@ -110,8 +110,7 @@ namespace Renderer.Controls
 					pageTransition.TransitionControl = e.TransitionPage.Control;
 					pageTransition.CurrentControl = e.Page.Control;
 
-					IPage newPage = e.Page;
-					this.OnPageLoading(oldPage, newPage);
+					this.OnPageLoading(oldPage, e.Page);
 					break;
 				case PageTransitionState.End:
 					pageTransition.IsAnimating = false;
@@ -128,8 +127,7 @@ namespace Renderer.Controls
 					break;
 				case PageTransitionState.Progress:
 					// progress from this to transition page
-					int status = e.Progess * 10;
-					pageTransition.Level = status;
+					pageTransition.Level = e.Progess * 10;
 					break;
 			}
 		}

@@ -638,8 +638,7 @@ namespace Renderer.Controls
                 controlHeight = buttonHeight + inputBox.Height + spacing;
             if (CaptionLineAligment == Alignment.Center)
             {
-                Size textSize = caption.TextSize;
-                controlHeight = Math.Max(textSize.Height, controlHeight);
+                controlHeight = Math.Max(caption.TextSize.Height, controlHeight);
             }
             else
             {
@@ -654,8 +653,7 @@ namespace Renderer.Controls
                     wBtns += bb.Width;
                 }
             }
-            Size size = caption.TextSize;
-            int captionW = size.Width;
+            int captionW = caption.TextSize.Width;
             if (captionLineAligment != Alignment.Center)
                 captionW = Width;
             if (captionWidth > 0 )

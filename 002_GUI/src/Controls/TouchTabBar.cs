@@ -494,8 +494,7 @@ namespace Renderer.Controls
         {
             if (e.Handled || !scroll) return;
             e.Handled = true;
-            int delta = e.Dx;
-            this.Offset = offset0 - delta;
+            this.Offset = offset0 - e.Dx;
         }
 
         public virtual void OnBeginScrollData(BeginScrollEventArgs e)
