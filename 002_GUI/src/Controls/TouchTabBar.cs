@@ -39,7 +39,7 @@ namespace Renderer.Controls
         private BkgImageVisual background;
         private StringVisual caption;
 
-        private EventHandler eo;
+        private EventHandler tabChanged;
 
         protected int captionWidth;
         protected int barx, bary, barw, barh;
@@ -167,8 +167,8 @@ namespace Renderer.Controls
         #region Events
         public event EventHandler TabChanged
         {
-            add { lock (this) eo += value; }
-            remove { lock (this) eo -= value; }
+            add { lock (this) tabChanged += value; }
+            remove { lock (this) tabChanged -= value; }
         }
         #endregion
 
@@ -364,8 +364,8 @@ namespace Renderer.Controls
 
         protected virtual void OnChunkChanged()
         {
-            if (eo != null)
-                eo(this, new EventArgs());
+            if (tabChanged != null)
+                tabChanged(this, new EventArgs());
         }
 
         protected virtual void OnOffsetChange(int offset)
@@ -494,8 +494,7 @@ namespace Renderer.Controls
         {
             if (e.Handled || !scroll) return;
             e.Handled = true;
-            int delta = e.Dx;
-            this.Offset = offset0 - delta;
+            this.Offset = offset0 - e.Dx;
         }
 
         public virtual void OnBeginScrollData(BeginScrollEventArgs e)
@@ -522,24 +521,24 @@ namespace Renderer.Controls
         {
             Offset = Offset;  // valid offset
 
-            int offse = Offset;
+            int currentOffset = Offset;
             StopOffsetAnim();
 
-            if (offse % barw != 0)
+            if (currentOffset % barw != 0)
             {
                 int barw = this.barw;
                 int n = chunks.Count;
                 int tw = barw * n;
 
-                if (offse < 0) offse += tw;
-                offse %= barw * n;
+                if (currentOffset < 0) currentOffset += tw;
+                currentOffset %= barw * n;
 
-                int index = (offse + barw / 2) / barw;
+                int index = (currentOffset + barw / 2) / barw;
                 int offset0 = index * barw;
 
-                if (offse - offset0 > barw) offse -= tw;
+                if (currentOffset - offset0 > barw) currentOffset -= tw;
 
-                gotoDefaultAnim = new Animation(Animation.DefaultDuration, offse, offset0, 0);
+                gotoDefaultAnim = new Animation(Animation.DefaultDuration, currentOffset, offset0, 0);
                 gotoDefaultAnim.Progress += OnOffsetAnimProgress;
                 gotoDefaultAnim.InvokeAsync();
 
