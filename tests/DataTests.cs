@@ -158,7 +158,7 @@ namespace BReminder.Tests
             try
             {
                 RenderContext context = SharedRenderState.Context;
-                Assert.Equal("Special event", context.gu("Common.SpecialEvent", new object[0]));
+                Assert.Equal("Special event", context.GetString("Common.SpecialEvent"));
                 Assert.Equal("Sun, 20 Dec 2026 (30)", context.GetString("Item.DateCounter", new DateTime(2026, 12, 20), 30));
                 Assert.Equal("No.Such.Key", context.GetString("No.Such.Key"));
             }

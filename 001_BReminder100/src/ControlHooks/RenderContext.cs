@@ -42,10 +42,5 @@ namespace ControlHooks
             }
             return string.Format(CultureInfo.CurrentCulture, text, args);
         }
-
-        public string gu(string key, object[] args)
-        {
-            return this.GetString(key, args);
-        }
     }
 }

@@ -286,11 +286,6 @@ namespace Reminders
         {
             return base.Container.GetTexture(this.ListBorder);
         }
-
-        public Renderer.OGL1Engine.OGLImage rl()
-        {
-            return this.GetBorder();
-        }
     }
     public class ZodiacSkin : UniversalSkin, IXMLLoadedSkin
     {

@@ -40,7 +40,7 @@ namespace Reminders
 				this.captionLabel = new TouchLabelValue();
 				this.captionLabel.SetSkinInfo(AppState.Skins, "windowcaption");
 				this.captionLabel.ValueAligment = Alignment.MiddleCenter;
-				this.captionLabel.Value = SharedRenderState.Context.gu("Editor.SpecialUnlinkedEditor", new object[0]);
+				this.captionLabel.Value = SharedRenderState.Context.GetString("Editor.SpecialUnlinkedEditor");
 				if (touchLabelValueSkin.Border != null)
 				{
 					TextureDecorator textureDecorator = new TextureDecorator(touchLabelValueSkin.Border);
@@ -63,8 +63,8 @@ namespace Reminders
 				this.menuToolbar.Vibrator = AppState.Vibrator;
 				base.Toolbar = this.menuToolbar;
 				this.menuToolbar.SetSkinInfo(AppState.Skins, "mainmenutoolbar");
-				this.menuToolbar.LeftButton.Text = SharedRenderState.Context.gu("Common.Ok", new object[0]);
-				this.menuToolbar.RightButton.Text = SharedRenderState.Context.gu("Common.Cancel", new object[0]);
+				this.menuToolbar.LeftButton.Text = SharedRenderState.Context.GetString("Common.Ok");
+				this.menuToolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Cancel");
 				this.menuToolbar.RightButton.Click += new EventHandler(this.jq);
 				this.menuToolbar.LeftButton.Click += new EventHandler(this.jp);
 				ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
@@ -72,9 +72,9 @@ namespace Reminders
 				{
 					Color = listItemSkin.BackgroundColor
 				};
-				if (listItemSkin.rl() != null)
+				if (listItemSkin.GetBorder() != null)
 				{
-					global::Renderer.Controls.TextureDecorator textureDecorator = new global::Renderer.Controls.TextureDecorator(listItemSkin.rl());
+					global::Renderer.Controls.TextureDecorator textureDecorator = new global::Renderer.Controls.TextureDecorator(listItemSkin.GetBorder());
 					textureDecorator.Bounds = new Rectangle(0, this.captionLabel.Height, base.Screen.Width, base.Screen.Height - this.menuToolbar.Height - this.captionLabel.Height);
 					textureDecorator.Color = listItemSkin.BackgroundColor;
 
@@ -95,7 +95,7 @@ namespace Reminders
 					num = touchLabelValueSkin2.Height;
 				}
 				this.nameValue = new TouchLabelValue();
-				this.nameValue.Text = SharedRenderState.Context.gu("Editor.Name", new object[0]);
+				this.nameValue.Text = SharedRenderState.Context.GetString("Editor.Name");
 				this.nameValue.HorizontalMargin = 15;
 				this.nameValue.TextWidth = 140;
 				this.nameValue.Skin = touchLabelValueSkin2;
@@ -114,7 +114,7 @@ namespace Reminders
 					HighlightedColor = Color.Transparent
 				});
 				this.descriptionValue = new TouchLabelValue();
-				this.descriptionValue.Text = SharedRenderState.Context.gu("Editor.Description", new object[0]);
+				this.descriptionValue.Text = SharedRenderState.Context.GetString("Editor.Description");
 				this.descriptionValue.HorizontalMargin = 15;
 				this.descriptionValue.TextWidth = 140;
 				this.descriptionValue.Skin = touchLabelValueSkin2;
@@ -133,7 +133,7 @@ namespace Reminders
 					HighlightedColor = Color.Transparent
 				});
 				this.dateValue = new TouchLabelValue();
-				this.dateValue.Text = SharedRenderState.Context.gu("Editor.Date", new object[0]);
+				this.dateValue.Text = SharedRenderState.Context.GetString("Editor.Date");
 				this.dateValue.HorizontalMargin = 15;
 				this.dateValue.TextWidth = 140;
 				this.dateValue.Skin = touchLabelValueSkin2;
@@ -152,7 +152,7 @@ namespace Reminders
 					HighlightedColor = Color.Transparent
 				});
 				this.imageValue = new global::Renderer.Controls.ImageValue();
-				this.imageValue.Text = SharedRenderState.Context.gu("Editor.Image", new object[0]);
+				this.imageValue.Text = SharedRenderState.Context.GetString("Editor.Image");
 				this.imageValue.TextAligment = Alignment.MiddleLeft;
 				this.imageValue.HorizontalMargin = 15;
 				this.imageValue.TextWidth = 140;
@@ -177,7 +177,7 @@ namespace Reminders
 					HighlightedColor = Color.Transparent
 				});
 				this.iconValue = new global::Renderer.Controls.ImageValue();
-				this.iconValue.Text = SharedRenderState.Context.gu("Editor.Icon", new object[0]);
+				this.iconValue.Text = SharedRenderState.Context.GetString("Editor.Icon");
 				this.iconValue.HorizontalMargin = 15;
 				this.iconValue.TextWidth = 140;
 				ImageValueSkin imageValueSkin2 = new ImageValueSkin();
@@ -202,7 +202,7 @@ namespace Reminders
 				});
 				this.showCounterCheckBox = new TouchCheckBox();
 				this.showCounterCheckBox.Vibrator = AppState.Vibrator;
-				this.showCounterCheckBox.Text = SharedRenderState.Context.gu("Editor.ShowCounter", new object[0]);
+				this.showCounterCheckBox.Text = SharedRenderState.Context.GetString("Editor.ShowCounter");
 				this.showCounterCheckBox.HorizontalMargin = 15;
 				this.showCounterCheckBox.Spacing = 10;
 				this.showCounterCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
@@ -213,7 +213,7 @@ namespace Reminders
 				});
 				this.showZodiacCheckBox = new TouchCheckBox();
 				this.showZodiacCheckBox.Vibrator = AppState.Vibrator;
-				this.showZodiacCheckBox.Text = SharedRenderState.Context.gu("Editor.ShowZodiac", new object[0]);
+				this.showZodiacCheckBox.Text = SharedRenderState.Context.GetString("Editor.ShowZodiac");
 				this.showZodiacCheckBox.HorizontalMargin = 15;
 				this.showZodiacCheckBox.Spacing = 10;
 				this.showZodiacCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];

@@ -28,15 +28,15 @@ namespace Reminders
 			this.ShowValues(AppState.Config.SnoozeMinutes, AppState.Config.SnoozeRepeat);
 
 			this.menu = new Menu();
-			this.menu.AddItem(SharedRenderState.Context.gu("Snooze.Defaults", new object[0])).Click += new EventHandler(this.OnDefaults);
-			this.menu.AddItem(SharedRenderState.Context.gu("Common.Cancel", new object[0])).Click += new EventHandler(this.OnCancel);
+			this.menu.AddItem(SharedRenderState.Context.GetString("Snooze.Defaults")).Click += new EventHandler(this.OnDefaults);
+			this.menu.AddItem(SharedRenderState.Context.GetString("Common.Cancel")).Click += new EventHandler(this.OnCancel);
 			this.toolbar.RightMenu = this.menu;
 		}
 
 		private TouchLabelValue AddRow(TouchLabelValueSkin skin, int height, string key)
 		{
 			TouchLabelValue touchLabelValue = new TouchLabelValue();
-			touchLabelValue.Text = SharedRenderState.Context.gu(key, new object[0]);
+			touchLabelValue.Text = SharedRenderState.Context.GetString(key);
 			touchLabelValue.HorizontalMargin = 15;
 			touchLabelValue.TextWidth = 140;
 			touchLabelValue.Skin = skin;

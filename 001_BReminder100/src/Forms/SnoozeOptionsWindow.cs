@@ -18,10 +18,10 @@ namespace Reminders
 		private AppState.StreamReadHandler streamReadHandler;
 
 		public SnoozeOptionsWindow(FormBaseSkin skin)
-			: base(skin, SharedRenderState.Context.gu("Editor.SnoozeOptions", new object[0]))
+			: base(skin, SharedRenderState.Context.GetString("Editor.SnoozeOptions"))
 		{
-			this.toolbar.LeftButton.Text = SharedRenderState.Context.gu("Menu.Save", new object[0]);
-			this.toolbar.RightButton.Text = SharedRenderState.Context.gu("Menu.Menu", new object[0]);
+			this.toolbar.LeftButton.Text = SharedRenderState.Context.GetString("Menu.Save");
+			this.toolbar.RightButton.Text = SharedRenderState.Context.GetString("Menu.Menu");
 			this.toolbar.LeftButton.Click += new EventHandler(this.nt);
 			this.toolbar.Vibrator = AppState.Vibrator;
 			ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
@@ -29,9 +29,9 @@ namespace Reminders
 			{
 				Color = listItemSkin.BackgroundColor
 			};
-			if (listItemSkin.rl() != null)
+			if (listItemSkin.GetBorder() != null)
 			{
-				TextureDecorator textureDecorator = new TextureDecorator(listItemSkin.rl());
+				TextureDecorator textureDecorator = new TextureDecorator(listItemSkin.GetBorder());
 				textureDecorator.Bounds = new Rectangle(0, this.Caption.Height, base.Screen.Width, base.Screen.Height - this.toolbar.Height - this.Caption.Height);
 				textureDecorator.Color = listItemSkin.BackgroundColor;
 				this.listView.Margin = new Margin(listItemSkin.ListMargin);

@@ -19,7 +19,7 @@ namespace Reminders
 		public SpecialEvent()
 		{
 			this.Date = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-			this.Title = SharedRenderState.Context.gu("Common.SpecialEvent", new object[0]);
+			this.Title = SharedRenderState.Context.GetString("Common.SpecialEvent");
 			this.Notes = string.Empty;
 			this.IsRecurring = false;
 		}

@@ -23,7 +23,7 @@ namespace Reminders
 		public UnlinkedEvent()
 		{
 			this.Date = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-			this.Title = SharedRenderState.Context.gu("Common.UnlinkedEvent", new object[0]);
+			this.Title = SharedRenderState.Context.GetString("Common.UnlinkedEvent");
 			this.Detail = string.Empty;
 			this.Remarks = string.Empty;
 			this.Source = string.Empty;
