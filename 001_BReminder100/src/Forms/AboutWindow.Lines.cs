@@ -18,10 +18,10 @@ namespace Reminders
             TouchLabelValueSkin valueItemSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
 
             listView1.Items.Clear();
-            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Program", new object[0]), name.Name);
-            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Version", new object[0]), name.Version.ToString());
-            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Registration", new object[0]),
-                SharedRenderState.Context.GetString(AppState.IsRegistered ? "About.Registered" : "About.Unregistered", new object[0]));
+            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Program"), name.Name);
+            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Version"), name.Version.ToString());
+            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Registration"),
+                SharedRenderState.Context.GetString(AppState.IsRegistered ? "About.Registered" : "About.Unregistered"));
         }
 
         private void AddLine(TouchLabelValueSkin skin, string text, string value)

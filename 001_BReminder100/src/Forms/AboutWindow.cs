@@ -14,9 +14,9 @@ namespace Reminders
 	{
         private Renderer.Controls.ListView listView1;
 
-		public AboutWindow(FormBaseSkin skin) : base(skin, SharedRenderState.Context.GetString("About.Caption", new object[0]))
+		public AboutWindow(FormBaseSkin skin) : base(skin, SharedRenderState.Context.GetString("About.Caption"))
 		{
-            toolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Ok", new object[0]);
+            toolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Ok");
             toolbar.ShowKeyboardButton = false;
             toolbar.RightButton.Click += new EventHandler(ChangeTime);
             ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");

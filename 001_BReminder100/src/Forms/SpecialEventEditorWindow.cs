@@ -50,7 +50,7 @@ namespace Reminders
                 tlvCaption = new TouchLabelValue();
                 tlvCaption.SetSkinInfo(AppState.Skins, "windowcaption");
                 tlvCaption.ValueAligment = Alignment.Center;
-                tlvCaption.Value= SharedRenderState.Context.GetString("Editor.SpecialEventEditor", new object[0]);
+                tlvCaption.Value= SharedRenderState.Context.GetString("Editor.SpecialEventEditor");
 
                 if (touchlabelvalueskin.Border != null)
                 {
@@ -74,8 +74,8 @@ namespace Reminders
                 mainmenutoolbar.Vibrator = AppState.Vibrator;
                 Toolbar = mainmenutoolbar;
                 mainmenutoolbar.SetSkinInfo(AppState.Skins, "mainmenutoolbar");
-                mainmenutoolbar.LeftButton.Text = SharedRenderState.Context.GetString("Common.Ok", new object[0]);
-                mainmenutoolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Cancel", new object[0]);
+                mainmenutoolbar.LeftButton.Text = SharedRenderState.Context.GetString("Common.Ok");
+                mainmenutoolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Cancel");
                 mainmenutoolbar.RightButton.Click += new EventHandler(anuluj_Click);
                 mainmenutoolbar.LeftButton.Click += new EventHandler(zapisz_Click);
 
@@ -123,7 +123,7 @@ namespace Reminders
 
 
                     tlvName = new TouchLabelValue();
-                    tlvName.Text = SharedRenderState.Context.GetString("Editor.Name", new object[0]);
+                    tlvName.Text = SharedRenderState.Context.GetString("Editor.Name");
                     tlvName.HorizontalMargin = 15;
                     tlvName.TextWidth = SpecialEventEditorWindow.dLabelWidth;
                     tlvName.Skin = valueItemSkin;
@@ -140,7 +140,7 @@ namespace Reminders
                     listView1.Items.Add(new ListViewContainerItem(tlvName) { Height = iconHeight, HighlightedColor = Color.Transparent });
 
                     tlvDate = new TouchLabelValue();
-                    tlvDate.Text = SharedRenderState.Context.GetString("Editor.Date", new object[0]);
+                    tlvDate.Text = SharedRenderState.Context.GetString("Editor.Date");
                     tlvDate.HorizontalMargin = 15;
                     tlvDate.TextWidth = SpecialEventEditorWindow.dLabelWidth;
                     tlvDate.Skin = valueItemSkin;
@@ -157,7 +157,7 @@ namespace Reminders
                     listView1.Items.Add(new ListViewContainerItem(tlvDate) { Height = iconHeight, HighlightedColor = Color.Transparent });
 
                     ivPicture = new ImageValue();
-                    ivPicture.Text = SharedRenderState.Context.GetString("Editor.Icon", new object[0]);
+                    ivPicture.Text = SharedRenderState.Context.GetString("Editor.Icon");
                     ivPicture.HorizontalMargin = 15;
                     ivPicture.TextWidth = SpecialEventEditorWindow.dLabelWidth;
 
@@ -182,7 +182,7 @@ namespace Reminders
 
                     tcbShowCounter = new TouchCheckBox();
                     tcbShowCounter.Vibrator = AppState.Vibrator;
-                    tcbShowCounter.Text = SharedRenderState.Context.GetString("Editor.ShowCounter", new object[0]);
+                    tcbShowCounter.Text = SharedRenderState.Context.GetString("Editor.ShowCounter");
                     tcbShowCounter.HorizontalMargin = 15;
                     tcbShowCounter.Spacing = 10;
                     tcbShowCounter.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
@@ -190,7 +190,7 @@ namespace Reminders
 
                     tcbShowZodiac = new TouchCheckBox();
                     tcbShowZodiac.Vibrator = AppState.Vibrator;
-                    tcbShowZodiac.Text = SharedRenderState.Context.GetString("Editor.ShowZodiac", new object[0]);
+                    tcbShowZodiac.Text = SharedRenderState.Context.GetString("Editor.ShowZodiac");
                     tcbShowZodiac.HorizontalMargin = 15;
                     tcbShowZodiac.Spacing = 10;
                     tcbShowZodiac.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
