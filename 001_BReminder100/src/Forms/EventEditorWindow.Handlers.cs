@@ -8,7 +8,7 @@ namespace Reminders
 	internal partial class EventEditorWindow
 	{
 		// Shown: the rows show the event's values.
-		private void jl(object sender, EventArgs e)
+		private void ShowValues(object sender, EventArgs e)
 		{
 			this.eventData = new EventData();
 			this.eventData.Name = this.EditedEvent.Title;
@@ -25,14 +25,14 @@ namespace Reminders
 		}
 
 		// Cancel.
-		private void jq(object sender, EventArgs e)
+		private void anuluj_Click(object sender, EventArgs e)
 		{
 			this.Result = global::Renderer.Controls.Classes.DialogResult.Cancel;
 			EventData.Close(this);
 		}
 
 		// OK.
-		private void jp(object sender, EventArgs e)
+		private void zapisz_Click(object sender, EventArgs e)
 		{
 			this.eventData.Read(this.showCounterCheckBox, this.showZodiacCheckBox);
 			this.EditedEvent.Title = this.eventData.Name;
@@ -52,19 +52,19 @@ namespace Reminders
 		}
 
 		// Description row.
-		private void jp(object sender, string key)
+		private void EditDescription(object sender, string key)
 		{
 			this.eventData.EditText(this, this.descriptionValue, delegate(string text) { this.eventData.Description = text; });
 		}
 
 		// Name row.
-		private void jo(object sender, string key)
+		private void EditName(object sender, string key)
 		{
 			this.eventData.EditText(this, this.nameValue, delegate(string text) { this.eventData.Name = text; });
 		}
 
 		// Date row.
-		private void jn(object sender, string key)
+		private void EditDate(object sender, string key)
 		{
 			if (this.inputDialog == null)
 			{
@@ -74,25 +74,25 @@ namespace Reminders
 		}
 
 		// The image row's file changed.
-		private void jn(object sender, EventArgs e)
+		private void ImageChanged(object sender, EventArgs e)
 		{
 			EventData.ImageChanged(sender);
 		}
 
 		// Image row.
-		private void jl(object sender, string key)
+		private void SelectImage(object sender, string key)
 		{
 			this.eventData.SelectImage(this, this.imageValue, delegate(string path) { this.eventData.Image = path; });
 		}
 
 		// Icon row.
-		private void jm(object sender, string key)
+		private void SelectIcon(object sender, string key)
 		{
 			this.eventData.SelectImage(this, this.iconValue, delegate(string path) { this.eventData.Icon = path; });
 		}
 
 		// The icon row's file changed.
-		private void jm(object sender, EventArgs e)
+		private void IconChanged(object sender, EventArgs e)
 		{
 			EventData.ImageChanged(sender);
 		}

@@ -65,8 +65,8 @@ namespace Reminders
 				this.menuToolbar.SetSkinInfo(AppState.Skins, "mainmenutoolbar");
 				this.menuToolbar.LeftButton.Text = SharedRenderState.Context.GetString("Common.Ok");
 				this.menuToolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Cancel");
-				this.menuToolbar.RightButton.Click += new EventHandler(this.jq);
-				this.menuToolbar.LeftButton.Click += new EventHandler(this.jp);
+				this.menuToolbar.RightButton.Click += new EventHandler(this.anuluj_Click);
+				this.menuToolbar.LeftButton.Click += new EventHandler(this.zapisz_Click);
 				ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
 				this.listView = new global::Renderer.Controls.ListView
 				{
@@ -107,7 +107,7 @@ namespace Reminders
 				};
 				touchButton.Skin = (ButtonBaseSkin)AppState.Skins.Skin("KeyboardBtn");
 				this.nameValue.AddButton("keyboard", touchButton);
-				this.nameValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jo);
+				this.nameValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditName);
 				this.listView.Items.Add(new ListViewContainerItem(this.nameValue)
 				{
 					Height = num,
@@ -126,7 +126,7 @@ namespace Reminders
 				};
 				touchButton2.Skin = (ButtonBaseSkin)AppState.Skins.Skin("KeyboardBtn");
 				this.descriptionValue.AddButton("keyboard", touchButton2);
-				this.descriptionValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jp);
+				this.descriptionValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditDescription);
 				this.listView.Items.Add(new ListViewContainerItem(this.descriptionValue)
 				{
 					Height = num,
@@ -145,7 +145,7 @@ namespace Reminders
 				};
 				touchButton3.Skin = (ButtonBaseSkin)AppState.Skins.Skin("DateEditBtn");
 				this.dateValue.AddButton("keyboard", touchButton3);
-				this.dateValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jn);
+				this.dateValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditDate);
 				this.listView.Items.Add(new ListViewContainerItem(this.dateValue)
 				{
 					Height = num,
@@ -169,8 +169,8 @@ namespace Reminders
 				};
 				touchButton4.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
 				this.imageValue.AddButton("keyboard", touchButton4);
-				this.imageValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jl);
-				this.imageValue.ValueChanged += new EventHandler(this.jn);
+				this.imageValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.SelectImage);
+				this.imageValue.ValueChanged += new EventHandler(this.ImageChanged);
 				this.listView.Items.Add(new ListViewContainerItem(this.imageValue)
 				{
 					Height = num,
@@ -193,8 +193,8 @@ namespace Reminders
 				};
 				touchButton5.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
 				this.iconValue.AddButton("keyboard", touchButton5);
-				this.iconValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jm);
-				this.iconValue.ValueChanged += new EventHandler(this.jm);
+				this.iconValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.SelectIcon);
+				this.iconValue.ValueChanged += new EventHandler(this.IconChanged);
 				this.listView.Items.Add(new ListViewContainerItem(this.iconValue)
 				{
 					Height = num,
@@ -223,7 +223,7 @@ namespace Reminders
 					HighlightedColor = Color.Transparent
 				});
 				base.Color = ((UniversalSkin)this.menuToolbar.Skin).BackgroundColor;
-				base.Shown += new EventHandler(this.jl);
+				base.Shown += new EventHandler(this.ShowValues);
 			}
 			finally
 			{
