@@ -12,7 +12,7 @@ namespace Reminders
 	partial class AboutWindow
 	{
         // Fills the list: the program's name, its version and its registration state.
-        private void ChangeTime()
+        private void FillList()
         {
             AssemblyName name = Assembly.GetExecutingAssembly().GetName();
             TouchLabelValueSkin valueItemSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
@@ -36,7 +36,7 @@ namespace Reminders
         }
 
         // OK: closes the window.
-        private void ChangeTime(object sender, EventArgs e)
+        private void OnOk(object sender, EventArgs e)
         {
             Hide(TransitionMode.Hide | TransitionMode.Fade | TransitionMode.StretchHorizontal | TransitionMode.StretchVertical);
         }

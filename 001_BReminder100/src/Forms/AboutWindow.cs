@@ -18,7 +18,7 @@ namespace Reminders
 		{
             toolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Ok");
             toolbar.ShowKeyboardButton = false;
-            toolbar.RightButton.Click += new EventHandler(ChangeTime);
+            toolbar.RightButton.Click += new EventHandler(OnOk);
             ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
             Color = ((UniversalSkin)skin.MainMenuToolbarSkin).BackgroundColor;
 
@@ -40,7 +40,7 @@ namespace Reminders
                 Controls.Add(listView1);
             }
 
-            ChangeTime();
+            FillList();
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Reminders
 		private int snoozeRepeat;
 
 		// Fills the list with the snooze settings the reminders use; the right soft key opens the menu.
-		private void nr()
+		private void FillList()
 		{
 			TouchLabelValueSkin touchLabelValueSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
 			int num = (touchLabelValueSkin.Height > 0) ? touchLabelValueSkin.Height : 100;
@@ -116,7 +116,7 @@ namespace Reminders
 		}
 
 		// Save: the settings are stored and the reminders scheduled with them.
-		private void nt(object sender, EventArgs e)
+		private void OnSave(object sender, EventArgs e)
 		{
 			AppState.Config.SnoozeMinutes = this.snoozeMinutes;
 			AppState.Config.SnoozeRepeat = this.snoozeRepeat;

@@ -22,7 +22,7 @@ namespace Reminders
 		{
 			this.toolbar.LeftButton.Text = SharedRenderState.Context.GetString("Menu.Save");
 			this.toolbar.RightButton.Text = SharedRenderState.Context.GetString("Menu.Menu");
-			this.toolbar.LeftButton.Click += new EventHandler(this.nt);
+			this.toolbar.LeftButton.Click += new EventHandler(this.OnSave);
 			this.toolbar.Vibrator = AppState.Vibrator;
 			ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
 			this.listView = new ListView
@@ -43,7 +43,7 @@ namespace Reminders
 				this.listView.Bounds = new Rectangle(0, this.Caption.Height, base.Screen.Width, base.Screen.Height - this.toolbar.Height - this.Caption.Height);
 				base.Controls.Add(this.listView);
 			}
-			this.nr();
+			this.FillList();
 		}
 	}
 }

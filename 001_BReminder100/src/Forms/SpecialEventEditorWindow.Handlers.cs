@@ -7,8 +7,8 @@ namespace Reminders
 {
     partial class SpecialEventEditorWindow
     {
-        // Shown: the rows show the event's values (the Shown handler, named after the icon row by the obfuscator).
-        private void SelectIcon(object sender, EventArgs e)
+        // Shown: the rows show the event's values.
+        private void ShowValues(object sender, EventArgs e)
         {
             this.eventData = new EventData();
             this.eventData.Name = this.Options.Title;
@@ -37,7 +37,7 @@ namespace Reminders
         }
 
         // The icon row's file changed (ivPicture.ValueChanged).
-        private void EditDate(object sender, EventArgs e)
+        private void IconChanged(object sender, EventArgs e)
         {
             EventData.ImageChanged(sender);
         }

@@ -176,7 +176,7 @@ namespace Reminders
                     IconChangeButton.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
                     ivPicture.AddButton("keyboard", IconChangeButton);
                     ivPicture.ButtonClick += new TouchLabelValue.ButtonClickHandler(SelectIcon);
-                    ivPicture.ValueChanged += new EventHandler(EditDate);
+                    ivPicture.ValueChanged += new EventHandler(IconChanged);
 
                     listView1.Items.Add(new ListViewContainerItem(ivPicture) { Height = iconHeight, HighlightedColor = Color.Transparent });
 
@@ -203,7 +203,7 @@ namespace Reminders
                 Color = ((UniversalSkin)mainmenutoolbar.Skin).BackgroundColor;
 
 
-                Shown += new EventHandler(SelectIcon);
+                Shown += new EventHandler(ShowValues);
 
             }
             finally
