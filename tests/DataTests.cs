@@ -88,7 +88,7 @@ namespace BReminder.Tests
             repository.Remove(AppState.Items.Single(i => i.Kind == Kind.SpecialLinked));
             Open(dir);
             Assert.Equal("Club:Unlinked,Soon:Task,Party:Unlinked,Anna Later:Birthday,Cid Wed:Anniversary,Then:Task,Bob Earlier:Birthday", Names(AppState.Items));
-            Assert.True(AppState.Items[2].Unlinked2.ShowCounter);
+            Assert.True(AppState.Items[2].Unlinked.ShowCounter);
             Assert.Empty(AppState.Items[3].Owner.Events);
         }
 

@@ -89,7 +89,7 @@ namespace BReminder.Tests
         {
             string first = Capture(() => AppState.Scheduler = new ReminderScheduler());
             CalendarItem concert = AppState.Items.Find(i => i.GetName() == "Concert");
-            concert.Unlinked2.Date = Day(8);
+            concert.Unlinked.Date = Day(8);
             string output = Capture(() => AppState.Repository.Update(concert));
             foreach (Match set in Regex.Matches(first, @"notification (\d+):"))
             {

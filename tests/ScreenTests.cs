@@ -172,7 +172,7 @@ namespace BReminder.Tests
             TapCheck((TouchCheckBox)Get(editor, "showZodiacCheckBox"));
             TapSoftKey(editor, true);
 
-            UnlinkedEvent saved = Ui.Do(() => AppState.Items.First(i => i.Kind == CalendarItem.CalendarItemKind.Unlinked && i.Unlinked2.Title == "Concert").Unlinked2);
+            UnlinkedEvent saved = Ui.Do(() => AppState.Items.First(i => i.Kind == CalendarItem.CalendarItemKind.Unlinked && i.Unlinked.Title == "Concert").Unlinked);
             Assert.Equal("Opera", saved.Detail);
             Assert.Equal(new DateTime(2027, 3, 4), saved.Date);
             Assert.EndsWith("icon.png", saved.Source);
@@ -192,8 +192,8 @@ namespace BReminder.Tests
             TypeText((TouchLabelValue)Get(editor, "nameValue"), "Changed");
             TapCheck((TouchCheckBox)Get(editor, "showCounterCheckBox"));
             TapSoftKey(editor, false);
-            Assert.Equal("Trip", trip.Data.Unlinked2.Title);
-            Assert.False(trip.Data.Unlinked2.ShowCounter);
+            Assert.Equal("Trip", trip.Data.Unlinked.Title);
+            Assert.False(trip.Data.Unlinked.ShowCounter);
             Assert.Equal(file, File.ReadAllText(EventsPath));
         }
 

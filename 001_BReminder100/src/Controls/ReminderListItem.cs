@@ -78,7 +78,7 @@ namespace Reminders
                     this.StatusVisual.Visible = true;
                 }
 
-                if (this.Data.Kind == CalendarItem.CalendarItemKind.Unlinked && this.Data.Unlinked2.IsBirthday)
+                if (this.Data.Kind == CalendarItem.CalendarItemKind.Unlinked && this.Data.Unlinked.IsBirthday)
                 {
                     this.StatusVisual.Visible = true;
                 }
@@ -288,8 +288,8 @@ namespace Reminders
 
                     if (this.Data.Kind == CalendarItem.CalendarItemKind.Unlinked)
                     {
-                        mode = this.Data.Unlinked2.IsBirthday;
-                        this.IconVisual.Image = AppState.Skins.GetTexture(this.Data.Unlinked2.IconPath);
+                        mode = this.Data.Unlinked.IsBirthday;
+                        this.IconVisual.Image = AppState.Skins.GetTexture(this.Data.Unlinked.IconPath);
                     }
                     this.StatusVisual.Visible = mode;
 

@@ -156,10 +156,10 @@ namespace Reminders
                     });
                     break;
                 case ReminderListItem.ReminderAction.editUnlinked:
-                    this.EditUnlinked(item.Unlinked2, item);
+                    this.EditUnlinked(item.Unlinked, item);
                     break;
                 case ReminderListItem.ReminderAction.remUnlinked:
-                    this.ConfirmRemove(item.Unlinked2.Title, delegate
+                    this.ConfirmRemove(item.Unlinked.Title, delegate
                     {
                         AppState.Repository.Remove(item);
                     });

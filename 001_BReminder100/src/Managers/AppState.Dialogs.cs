@@ -50,7 +50,7 @@ namespace Reminders
 				case CalendarItem.CalendarItemKind.Anniversary:
 					return Config.ShowAnniversaries && item.Sequence <= Config.DaysAhead;
 				case CalendarItem.CalendarItemKind.Task:
-					if (EventRepository.lk(item.SortDate))
+					if (EventRepository.IsNoDate(item.SortDate))
 					{
 						return Config.ShowTasks && Config.ShowUndatedTasks;
 					}

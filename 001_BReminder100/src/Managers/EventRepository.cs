@@ -17,7 +17,7 @@ namespace Reminders
 	public partial class EventRepository
 	{
 		public const long CutoffTicks = 504911232000000000L;
-		public const long MinTicks = 1420062624000000000L;
+		public const long NoDateTicks = 1420062624000000000L;
 		public string FilePath;
 		private OutlookSession session = new OutlookSession();
 		private List<CalendarItem> items = new List<CalendarItem>();
@@ -37,7 +37,7 @@ namespace Reminders
 				path = directoryName + path;
 			}
 			this.FilePath = path;
-			this.ts();
+			this.Load();
 		}
 
 		private const string RootElementName = "events";
@@ -45,9 +45,9 @@ namespace Reminders
 		private const string DateFormat = "yyyy-MM-dd";
 
 		/// <summary>True when the date is Pocket Outlook's "no date" (at or before 1601-01-01, at or after 4501-01-01).</summary>
-		public static bool lk(DateTime date)
+		public static bool IsNoDate(DateTime date)
 		{
-			return date.Ticks <= CutoffTicks || date.Ticks >= MinTicks;
+			return date.Ticks <= CutoffTicks || date.Ticks >= NoDateTicks;
 		}
 
 		/// <summary>The name a contact's rows show and its special events name it by.</summary>
@@ -57,7 +57,7 @@ namespace Reminders
 		}
 
 		/// <summary>Reads the contacts and tasks of Pocket Outlook and the events file into the items, in next-date order.</summary>
-		private void ts()
+		private void Load()
 		{
 			AppState.IsLoading = true;
 			this.items.Clear();
@@ -68,11 +68,11 @@ namespace Reminders
 				ContactEntry entry = new ContactEntry(contact);
 				entry.DisplayName = EventRepository.NameOf(contact);
 				this.contacts.Add(entry);
-				if (!EventRepository.lk(contact.Birthday))
+				if (!EventRepository.IsNoDate(contact.Birthday))
 				{
 					this.items.Add(new CalendarItem(entry, CalendarItem.CalendarItemKind.Birthday));
 				}
-				if (!EventRepository.lk(contact.Anniversary))
+				if (!EventRepository.IsNoDate(contact.Anniversary))
 				{
 					this.items.Add(new CalendarItem(entry, CalendarItem.CalendarItemKind.Anniversary));
 				}
@@ -143,7 +143,7 @@ namespace Reminders
 		/// <summary>An item's event was edited: its next date is computed again and the events file saved.</summary>
 		public void Update(CalendarItem item)
 		{
-			item.kk(this, EventArgs.Empty);
+			item.OnDateChanged(this, EventArgs.Empty);
 			this.items.Sort();
 			this.Save();
 		}
@@ -179,7 +179,7 @@ namespace Reminders
 					else if (item.Kind == CalendarItem.CalendarItemKind.Unlinked)
 					{
 						writer.WriteStartElement(UnlinkedEvent.ElementName);
-						item.Unlinked2.WriteXml(writer);
+						item.Unlinked.WriteXml(writer);
 						writer.WriteEndElement();
 					}
 				}
@@ -202,7 +202,7 @@ namespace Reminders
 		{
 			if (string.IsNullOrEmpty(value))
 			{
-				return new DateTime(MinTicks);
+				return new DateTime(NoDateTicks);
 			}
 			return DateTime.ParseExact(value, DateFormat, CultureInfo.InvariantCulture);
 		}

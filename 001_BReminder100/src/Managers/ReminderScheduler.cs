@@ -66,7 +66,7 @@ namespace Reminders
 		/// <summary>What the settings and the item's own flags say: a dated item the list shows (upcoming), not hidden, enabled, or a task with its reminder set.</summary>
 		private static bool IsReminded(CalendarItem item, AppConfig config)
 		{
-			if (EventRepository.lk(item.SortDate) || !AppState.IsListed(item))
+			if (EventRepository.IsNoDate(item.SortDate) || !AppState.IsListed(item))
 			{
 				return false;
 			}
@@ -75,7 +75,7 @@ namespace Reminders
 				case CalendarItem.CalendarItemKind.SpecialLinked:
 					return config.RemindEvents && !item.Special.IsHidden;
 				case CalendarItem.CalendarItemKind.Unlinked:
-					return config.RemindEvents && item.Unlinked2.IsEnabled;
+					return config.RemindEvents && item.Unlinked.IsEnabled;
 				case CalendarItem.CalendarItemKind.Task:
 					return config.RemindTasks && item.LinkedTask.ReminderSet;
 				default:

@@ -13,7 +13,7 @@ namespace Reminders
 		public CalendarItemKind Kind;
 		public ContactEntry Owner;
 		public SpecialEvent Special;
-		public UnlinkedEvent Unlinked2;
+		public UnlinkedEvent Unlinked;
 		public Task LinkedTask;
 		public int Sequence;
 		public int Occurrence;
@@ -28,14 +28,14 @@ namespace Reminders
 			{
 				case CalendarItemKind.Anniversary:
 					this.ItemDate = owner.sourceContact.Anniversary;
-					owner.sourceContact.AnniversaryChanged += new EventHandler(this.kk);
+					owner.sourceContact.AnniversaryChanged += new EventHandler(this.OnDateChanged);
 					break;
 				case CalendarItemKind.Birthday:
 					this.ItemDate = owner.sourceContact.Birthday;
-					owner.sourceContact.BirthdayChanged += new EventHandler(this.kk);
+					owner.sourceContact.BirthdayChanged += new EventHandler(this.OnDateChanged);
 					break;
 			}
-			this.tr();
+			this.ComputeNextDate();
 		}
 
 		public CalendarItem(ContactEntry owner, SpecialEvent special)
@@ -44,17 +44,17 @@ namespace Reminders
 			this.Kind = CalendarItemKind.SpecialLinked;
 			this.Special = special;
 			this.ItemDate = special.Date;
-			this.tr();
-			this.Owner.jy(this);
+			this.ComputeNextDate();
+			this.Owner.AddEvent(this);
 		}
 
 		public CalendarItem(UnlinkedEvent unlinked)
 		{
 			this.Owner = null;
 			this.Kind = CalendarItemKind.Unlinked;
-			this.Unlinked2 = unlinked;
+			this.Unlinked = unlinked;
 			this.ItemDate = unlinked.Date;
-			this.tr();
+			this.ComputeNextDate();
 		}
 
 		public CalendarItem(Task task)
@@ -63,17 +63,17 @@ namespace Reminders
 			this.Kind = CalendarItemKind.Task;
 			this.LinkedTask = task;
 			this.ItemDate = task.DueDate;
-			this.tr();
+			this.ComputeNextDate();
 		}
 
 		public int CompareTo(object obj)
 		{
 			CalendarItem other = (CalendarItem)obj;
-			if (EventRepository.lk(this.SortDate))
+			if (EventRepository.IsNoDate(this.SortDate))
 			{
-				return EventRepository.lk(other.SortDate) ? 0 : -1;
+				return EventRepository.IsNoDate(other.SortDate) ? 0 : -1;
 			}
-			if (EventRepository.lk(other.SortDate))
+			if (EventRepository.IsNoDate(other.SortDate))
 			{
 				return 1;
 			}
@@ -110,11 +110,11 @@ namespace Reminders
 		/// From ItemDate: SortDate is the next occurrence on or after today (yearly kinds) or the due date (tasks),
 		/// Occurrence the year count at SortDate (age, n-th anniversary), Sequence the days left until SortDate.
 		/// </summary>
-		private void tr()
+		private void ComputeNextDate()
 		{
 			DateTime today = DateTime.Today;
 			this.Occurrence = 0;
-			if (EventRepository.lk(this.ItemDate))
+			if (EventRepository.IsNoDate(this.ItemDate))
 			{
 				this.SortDate = this.ItemDate;
 				this.Sequence = 0;
@@ -138,7 +138,7 @@ namespace Reminders
 		}
 
 		/// <summary>The item's date changed: read it again, compute the next date and tell the listeners.</summary>
-		internal void kk(object sender, EventArgs e)
+		internal void OnDateChanged(object sender, EventArgs e)
 		{
 			switch (this.Kind)
 			{
@@ -152,13 +152,13 @@ namespace Reminders
 					this.ItemDate = this.Special.Date;
 					break;
 				case CalendarItemKind.Unlinked:
-					this.ItemDate = this.Unlinked2.Date;
+					this.ItemDate = this.Unlinked.Date;
 					break;
 				case CalendarItemKind.Task:
 					this.ItemDate = this.LinkedTask.DueDate;
 					break;
 			}
-			this.tr();
+			this.ComputeNextDate();
 			if (this.dateChanged != null)
 			{
 				this.dateChanged(this, EventArgs.Empty);
@@ -175,7 +175,7 @@ namespace Reminders
 			switch (this.Kind)
 			{
 				case CalendarItemKind.Unlinked:
-					return this.Unlinked2.Title;
+					return this.Unlinked.Title;
 				case CalendarItemKind.Task:
 					return this.LinkedTask.Subject;
 				default:
@@ -195,7 +195,7 @@ namespace Reminders
 				case CalendarItemKind.SpecialLinked:
 					return this.Special.Title;
 				case CalendarItemKind.Unlinked:
-					return this.Unlinked2.Detail;
+					return this.Unlinked.Detail;
 				default:
 					return context.GetString("Item.Task");
 			}
@@ -205,13 +205,13 @@ namespace Reminders
 		public string GetDateText()
 		{
 			RenderContext context = SharedRenderState.Context;
-			if (EventRepository.lk(this.SortDate))
+			if (EventRepository.IsNoDate(this.SortDate))
 			{
 				return context.GetString("Item.NoDate");
 			}
 			bool counter = this.Kind == CalendarItemKind.Birthday || this.Kind == CalendarItemKind.Anniversary
 				|| (this.Kind == CalendarItemKind.SpecialLinked && this.Special.ShowCounter)
-				|| (this.Kind == CalendarItemKind.Unlinked && this.Unlinked2.ShowCounter);
+				|| (this.Kind == CalendarItemKind.Unlinked && this.Unlinked.ShowCounter);
 			if (counter)
 			{
 				return context.GetString("Item.DateCounter", this.SortDate, this.Occurrence);
@@ -227,11 +227,11 @@ namespace Reminders
 				case CalendarItemKind.Task:
 					return null;
 				case CalendarItemKind.Unlinked:
-					if (string.IsNullOrEmpty(this.Unlinked2.Source))
+					if (string.IsNullOrEmpty(this.Unlinked.Source))
 					{
 						return null;
 					}
-					return UniversalSkinContainer.MainContainer.GetTexture(this.Unlinked2.Source);
+					return UniversalSkinContainer.MainContainer.GetTexture(this.Unlinked.Source);
 				default:
 					return this.Owner.GetPicture();
 			}

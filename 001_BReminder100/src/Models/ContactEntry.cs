@@ -18,7 +18,7 @@ namespace Reminders
 		}
 
 		/// <summary>Adds a special event's item to the contact's events.</summary>
-		public void jy(CalendarItem item)
+		public void AddEvent(CalendarItem item)
 		{
 			this.Events.Add(item);
 		}

@@ -26,11 +26,11 @@ namespace Reminders
 
 		public SpecialEvent(XmlReader reader)
 		{
-			this.kt(reader);
+			this.ReadXml(reader);
 		}
 
 		/// <summary>Reads the fields from the attributes of an "event" element (the contact it belongs to is read by the repository).</summary>
-		private void kt(XmlReader reader)
+		private void ReadXml(XmlReader reader)
 		{
 			this.Date = EventRepository.ReadDate(reader.GetAttribute("date"));
 			this.Title = reader.GetAttribute("title") ?? string.Empty;

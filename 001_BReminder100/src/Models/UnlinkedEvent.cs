@@ -32,11 +32,11 @@ namespace Reminders
 
 		public UnlinkedEvent(XmlReader reader)
 		{
-			this.ld(reader);
+			this.ReadXml(reader);
 		}
 
 		/// <summary>Reads the fields from the attributes of an "unlevent" element.</summary>
-		private void ld(XmlReader reader)
+		private void ReadXml(XmlReader reader)
 		{
 			this.Date = EventRepository.ReadDate(reader.GetAttribute("date"));
 			this.Title = reader.GetAttribute("title") ?? string.Empty;
