@@ -21,13 +21,13 @@ namespace Reminders
 			this.eventData.Show(this.nameValue, this.descriptionValue, this.dateValue, this.imageValue, this.iconValue, this.showCounterCheckBox, this.showZodiacCheckBox);
 			this.selectedDate = this.eventData.Date;
 			this.IsModified = false;
-			this.Result = global::Renderer.Controls.Classes.DialogResult.Cancel;
+			this.Result = DialogResult.Cancel;
 		}
 
 		// Cancel.
 		private void anuluj_Click(object sender, EventArgs e)
 		{
-			this.Result = global::Renderer.Controls.Classes.DialogResult.Cancel;
+			this.Result = DialogResult.Cancel;
 			EventData.Close(this);
 		}
 
@@ -47,7 +47,7 @@ namespace Reminders
 			this.selectedDate = this.eventData.Date;
 
 			this.IsModified = true;
-			this.Result = global::Renderer.Controls.Classes.DialogResult.OK;
+			this.Result = DialogResult.OK;
 			EventData.Close(this);
 		}
 

@@ -19,11 +19,11 @@ namespace Reminders
 		private MainMenuToolbar menuToolbar;
 		private TouchLabelValue captionLabel;
 		private ScrollInputDialog inputDialog;
-		private global::Renderer.Controls.ImageValue imageValue;
+		private ImageValue imageValue;
 		private TouchLabelValue nameValue;
 		private TouchLabelValue descriptionValue;
 		private TouchLabelValue dateValue;
-		private global::Renderer.Controls.ImageValue iconValue;
+		private ImageValue iconValue;
 		private TouchCheckBox showCounterCheckBox;
 		private TouchCheckBox showZodiacCheckBox;
 		private EventData eventData;
@@ -74,7 +74,7 @@ namespace Reminders
 				};
 				if (listItemSkin.GetBorder() != null)
 				{
-					global::Renderer.Controls.TextureDecorator textureDecorator = new global::Renderer.Controls.TextureDecorator(listItemSkin.GetBorder());
+					TextureDecorator textureDecorator = new TextureDecorator(listItemSkin.GetBorder());
 					textureDecorator.Bounds = new Rectangle(0, this.captionLabel.Height, base.Screen.Width, base.Screen.Height - this.menuToolbar.Height - this.captionLabel.Height);
 					textureDecorator.Color = listItemSkin.BackgroundColor;
 
@@ -97,7 +97,7 @@ namespace Reminders
 				this.nameValue = new TouchLabelValue();
 				this.nameValue.Text = SharedRenderState.Context.GetString("Editor.Name");
 				this.nameValue.HorizontalMargin = 15;
-				this.nameValue.TextWidth = 140;
+				this.nameValue.TextWidth = TextColumnWidth;
 				this.nameValue.Skin = touchLabelValueSkin2;
 				global::Renderer.Controls.Button touchButton = new global::Renderer.Controls.Button
 				{
@@ -116,7 +116,7 @@ namespace Reminders
 				this.descriptionValue = new TouchLabelValue();
 				this.descriptionValue.Text = SharedRenderState.Context.GetString("Editor.Description");
 				this.descriptionValue.HorizontalMargin = 15;
-				this.descriptionValue.TextWidth = 140;
+				this.descriptionValue.TextWidth = TextColumnWidth;
 				this.descriptionValue.Skin = touchLabelValueSkin2;
 				global::Renderer.Controls.Button touchButton2 = new global::Renderer.Controls.Button
 				{
@@ -135,7 +135,7 @@ namespace Reminders
 				this.dateValue = new TouchLabelValue();
 				this.dateValue.Text = SharedRenderState.Context.GetString("Editor.Date");
 				this.dateValue.HorizontalMargin = 15;
-				this.dateValue.TextWidth = 140;
+				this.dateValue.TextWidth = TextColumnWidth;
 				this.dateValue.Skin = touchLabelValueSkin2;
 				global::Renderer.Controls.Button touchButton3 = new global::Renderer.Controls.Button
 				{
@@ -151,11 +151,11 @@ namespace Reminders
 					Height = num,
 					HighlightedColor = Color.Transparent
 				});
-				this.imageValue = new global::Renderer.Controls.ImageValue();
+				this.imageValue = new ImageValue();
 				this.imageValue.Text = SharedRenderState.Context.GetString("Editor.Image");
 				this.imageValue.TextAligment = Alignment.MiddleLeft;
 				this.imageValue.HorizontalMargin = 15;
-				this.imageValue.TextWidth = 140;
+				this.imageValue.TextWidth = TextColumnWidth;
 				ImageValueSkin imageValueSkin = new ImageValueSkin();
 				touchLabelValueSkin2.CopyTo(imageValueSkin);
 				imageValueSkin.IconHeight = Convert.ToInt32((double)num * 0.9);
@@ -176,10 +176,10 @@ namespace Reminders
 					Height = num,
 					HighlightedColor = Color.Transparent
 				});
-				this.iconValue = new global::Renderer.Controls.ImageValue();
+				this.iconValue = new ImageValue();
 				this.iconValue.Text = SharedRenderState.Context.GetString("Editor.Icon");
 				this.iconValue.HorizontalMargin = 15;
-				this.iconValue.TextWidth = 140;
+				this.iconValue.TextWidth = TextColumnWidth;
 				ImageValueSkin imageValueSkin2 = new ImageValueSkin();
 				touchLabelValueSkin2.CopyTo(imageValueSkin2);
 				imageValueSkin2.IconHeight = 32;

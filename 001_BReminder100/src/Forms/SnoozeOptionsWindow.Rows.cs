@@ -40,7 +40,7 @@ namespace Reminders
 			touchLabelValue.HorizontalMargin = 15;
 			touchLabelValue.TextWidth = 140;
 			touchLabelValue.Skin = skin;
-			global::Renderer.Controls.Button touchButton = new global::Renderer.Controls.Button
+			Button touchButton = new Button
 			{
 				Vibrator = AppState.Vibrator,
 				IconAligment = Alignment.Center,
