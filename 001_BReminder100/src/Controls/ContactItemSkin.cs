@@ -14,18 +14,18 @@ namespace Reminders
         public UniversalSkin EventSkin;
         public UniversalSkin BirthdaySkin;
         public UniversalSkin AnniversarySkin;
-        public Renderer.Controls.Base.ButtonBaseSkin EditSpecialSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin RemoveSpecialSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin AddSpecialSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin EditDateSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin EditUnlinkedSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin RemoveUnlinkedSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin EditUserSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin EditTaskSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin RemoveTaskSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin CompleteTaskSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin CallSkin;
-        public Renderer.Controls.Base.ButtonBaseSkin SendSmsSkin;
+        public ButtonBaseSkin EditSpecialSkin;
+        public ButtonBaseSkin RemoveSpecialSkin;
+        public ButtonBaseSkin AddSpecialSkin;
+        public ButtonBaseSkin EditDateSkin;
+        public ButtonBaseSkin EditUnlinkedSkin;
+        public ButtonBaseSkin RemoveUnlinkedSkin;
+        public ButtonBaseSkin EditUserSkin;
+        public ButtonBaseSkin EditTaskSkin;
+        public ButtonBaseSkin RemoveTaskSkin;
+        public ButtonBaseSkin CompleteTaskSkin;
+        public ButtonBaseSkin CallSkin;
+        public ButtonBaseSkin SendSmsSkin;
         public ZodiacSkin Zodiac;
         public ImageSchema NoPictureSkin;
         public ImageSchema TaskPictureSkin;
@@ -44,18 +44,18 @@ namespace Reminders
             this.EventSkin = new UniversalSkin();
             this.BirthdaySkin = new UniversalSkin();
             this.AnniversarySkin = new UniversalSkin();
-            this.EditSpecialSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.RemoveSpecialSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.AddSpecialSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.EditDateSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.EditUnlinkedSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.RemoveUnlinkedSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.EditUserSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.EditTaskSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.RemoveTaskSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.CompleteTaskSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.CallSkin = new Renderer.Controls.Base.ButtonBaseSkin();
-            this.SendSmsSkin = new Renderer.Controls.Base.ButtonBaseSkin();
+            this.EditSpecialSkin = new ButtonBaseSkin();
+            this.RemoveSpecialSkin = new ButtonBaseSkin();
+            this.AddSpecialSkin = new ButtonBaseSkin();
+            this.EditDateSkin = new ButtonBaseSkin();
+            this.EditUnlinkedSkin = new ButtonBaseSkin();
+            this.RemoveUnlinkedSkin = new ButtonBaseSkin();
+            this.EditUserSkin = new ButtonBaseSkin();
+            this.EditTaskSkin = new ButtonBaseSkin();
+            this.RemoveTaskSkin = new ButtonBaseSkin();
+            this.CompleteTaskSkin = new ButtonBaseSkin();
+            this.CallSkin = new ButtonBaseSkin();
+            this.SendSmsSkin = new ButtonBaseSkin();
             this.Zodiac = new ZodiacSkin();
             this.NoPictureSkin = new ImageSchema();
             this.TaskPictureSkin = new ImageSchema();
@@ -148,128 +148,128 @@ namespace Reminders
                     }
                     if (reader.Name.ToLower() == "editspecial")
                     {
-                        this.CopyTo((UniversalSkin)this.EditSpecialSkin);
-                        ((UniversalSkin)this.EditSpecialSkin).Container = base.Container;
-                        ((UniversalSkin)this.EditSpecialSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.EditSpecialSkin);
+                        this.EditSpecialSkin.Container = base.Container;
+                        this.EditSpecialSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "removespecial")
                     {
-                        this.CopyTo((UniversalSkin)this.RemoveSpecialSkin);
-                        ((UniversalSkin)this.RemoveSpecialSkin).Container = base.Container;
-                        ((UniversalSkin)this.RemoveSpecialSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.RemoveSpecialSkin);
+                        this.RemoveSpecialSkin.Container = base.Container;
+                        this.RemoveSpecialSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "addspecial")
                     {
-                        this.CopyTo((UniversalSkin)this.AddSpecialSkin);
-                        ((UniversalSkin)this.AddSpecialSkin).Container = base.Container;
-                        ((UniversalSkin)this.AddSpecialSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.AddSpecialSkin);
+                        this.AddSpecialSkin.Container = base.Container;
+                        this.AddSpecialSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "editunlinked")
                     {
-                        this.CopyTo((UniversalSkin)this.EditUnlinkedSkin);
-                        ((UniversalSkin)this.EditUnlinkedSkin).Container = base.Container;
-                        ((UniversalSkin)this.EditUnlinkedSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.EditUnlinkedSkin);
+                        this.EditUnlinkedSkin.Container = base.Container;
+                        this.EditUnlinkedSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "removeunlinked")
                     {
-                        this.CopyTo((UniversalSkin)this.RemoveUnlinkedSkin);
-                        ((UniversalSkin)this.RemoveUnlinkedSkin).Container = base.Container;
-                        ((UniversalSkin)this.RemoveUnlinkedSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.RemoveUnlinkedSkin);
+                        this.RemoveUnlinkedSkin.Container = base.Container;
+                        this.RemoveUnlinkedSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "editdate")
                     {
-                        this.CopyTo((UniversalSkin)this.EditDateSkin);
-                        ((UniversalSkin)this.EditDateSkin).Container = base.Container;
-                        ((UniversalSkin)this.EditDateSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.EditDateSkin);
+                        this.EditDateSkin.Container = base.Container;
+                        this.EditDateSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "edituser")
                     {
-                        this.CopyTo((UniversalSkin)this.EditUserSkin);
-                        ((UniversalSkin)this.EditUserSkin).Container = base.Container;
-                        ((UniversalSkin)this.EditUserSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.EditUserSkin);
+                        this.EditUserSkin.Container = base.Container;
+                        this.EditUserSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "removetask")
                     {
-                        this.CopyTo((UniversalSkin)this.RemoveTaskSkin);
-                        ((UniversalSkin)this.RemoveTaskSkin).Container = base.Container;
-                        ((UniversalSkin)this.RemoveTaskSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.RemoveTaskSkin);
+                        this.RemoveTaskSkin.Container = base.Container;
+                        this.RemoveTaskSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "edittask")
                     {
-                        this.CopyTo((UniversalSkin)this.EditTaskSkin);
-                        ((UniversalSkin)this.EditTaskSkin).Container = base.Container;
-                        ((UniversalSkin)this.EditTaskSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.EditTaskSkin);
+                        this.EditTaskSkin.Container = base.Container;
+                        this.EditTaskSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "completetask")
                     {
-                        this.CopyTo((UniversalSkin)this.CompleteTaskSkin);
-                        ((UniversalSkin)this.CompleteTaskSkin).Container = base.Container;
-                        ((UniversalSkin)this.CompleteTaskSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.CompleteTaskSkin);
+                        this.CompleteTaskSkin.Container = base.Container;
+                        this.CompleteTaskSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "call")
                     {
-                        this.CopyTo((UniversalSkin)this.CallSkin);
-                        ((UniversalSkin)this.CallSkin).Container = base.Container;
-                        ((UniversalSkin)this.CallSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.CallSkin);
+                        this.CallSkin.Container = base.Container;
+                        this.CallSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "sendsms")
                     {
-                        this.CopyTo((UniversalSkin)this.SendSmsSkin);
-                        ((UniversalSkin)this.SendSmsSkin).Container = base.Container;
-                        ((UniversalSkin)this.SendSmsSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.SendSmsSkin);
+                        this.SendSmsSkin.Container = base.Container;
+                        this.SendSmsSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "zodiac")
                     {
-                        this.CopyTo((UniversalSkin)this.Zodiac);
+                        this.CopyTo(this.Zodiac);
                         this.Zodiac.Container = base.Container;
                         this.Zodiac.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "nopicture")
                     {
-                        this.CopyTo((UniversalSkin)this.NoPictureSkin);
-                        ((UniversalSkin)this.NoPictureSkin).Container = base.Container;
-                        ((UniversalSkin)this.NoPictureSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.NoPictureSkin);
+                        this.NoPictureSkin.Container = base.Container;
+                        this.NoPictureSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "taskpicture")
                     {
-                        this.CopyTo((UniversalSkin)this.TaskPictureSkin);
-                        ((UniversalSkin)this.TaskPictureSkin).Container = base.Container;
-                        ((UniversalSkin)this.TaskPictureSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.TaskPictureSkin);
+                        this.TaskPictureSkin.Container = base.Container;
+                        this.TaskPictureSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "importancehigh")
                     {
-                        this.CopyTo((UniversalSkin)this.ImportanceHighSkin);
-                        ((UniversalSkin)this.ImportanceHighSkin).Container = base.Container;
-                        ((UniversalSkin)this.ImportanceHighSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.ImportanceHighSkin);
+                        this.ImportanceHighSkin.Container = base.Container;
+                        this.ImportanceHighSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "importancelow")
                     {
-                        this.CopyTo((UniversalSkin)this.ImportanceLowSkin);
-                        ((UniversalSkin)this.ImportanceLowSkin).Container = base.Container;
-                        ((UniversalSkin)this.ImportanceLowSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.ImportanceLowSkin);
+                        this.ImportanceLowSkin.Container = base.Container;
+                        this.ImportanceLowSkin.LoadFromXML(reader, path);
                         continue;
                     }
                     if (reader.Name.ToLower() == "reminder")
                     {
-                        this.CopyTo((UniversalSkin)this.ReminderSkin);
-                        ((UniversalSkin)this.ReminderSkin).Container = base.Container;
-                        ((UniversalSkin)this.ReminderSkin).LoadFromXML(reader, path);
+                        this.CopyTo(this.ReminderSkin);
+                        this.ReminderSkin.Container = base.Container;
+                        this.ReminderSkin.LoadFromXML(reader, path);
                         continue;
                     }
                 }

@@ -20,16 +20,16 @@ namespace Reminders
             toolbar.ShowKeyboardButton = false;
             toolbar.RightButton.Click += new EventHandler(OnOk);
             ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
-            Color = ((UniversalSkin)skin.MainMenuToolbarSkin).BackgroundColor;
+            Color = skin.MainMenuToolbarSkin.BackgroundColor;
 
             listView1 = new Renderer.Controls.ListView();
-            listView1.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+            listView1.Color = listItemSkin.BackgroundColor;
 
             if (listItemSkin.GetBorder() != null)
             {
                 TextureDecorator textureDecorator2 = new TextureDecorator(listItemSkin.GetBorder());
                 textureDecorator2.Bounds = new Rectangle(0, Caption.Height, Screen.Width, Screen.Height - toolbar.Height - Caption.Height);
-                textureDecorator2.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+                textureDecorator2.Color = listItemSkin.BackgroundColor;
                 listView1.Margin = new Renderer.Controls.Margin(listItemSkin.ListMargin);
                 textureDecorator2.Control = listView1;
                 Controls.Add(textureDecorator2);

@@ -222,7 +222,7 @@ namespace Reminders
 					Height = num,
 					HighlightedColor = Color.Transparent
 				});
-				base.Color = ((UniversalSkin)this.menuToolbar.Skin).BackgroundColor;
+				base.Color = this.menuToolbar.Skin.BackgroundColor;
 				base.Shown += new EventHandler(this.ShowValues);
 			}
 			finally

@@ -83,13 +83,13 @@ namespace Reminders
                 ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
 
                 listView1 = new ListView();
-                listView1.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+                listView1.Color = listItemSkin.BackgroundColor;
 
                 if (listItemSkin.GetBorder() != null)
                 {
                     TextureDecorator textureDecorator2 = new TextureDecorator(listItemSkin.GetBorder());
                     textureDecorator2.Bounds = new Rectangle(0, tlvCaption.Height, Screen.Width, Screen.Height - mainmenutoolbar.Height - tlvCaption.Height);
-                    textureDecorator2.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+                    textureDecorator2.Color = listItemSkin.BackgroundColor;
                     listView1.Margin = new Renderer.Controls.Margin(listItemSkin.ListMargin);
                     textureDecorator2.Control = listView1;
                     Controls.Add(textureDecorator2);
@@ -200,7 +200,7 @@ namespace Reminders
                 }
 
 
-                Color = ((UniversalSkin)mainmenutoolbar.Skin).BackgroundColor;
+                Color = mainmenutoolbar.Skin.BackgroundColor;
 
 
                 Shown += new EventHandler(ShowValues);
