@@ -68,7 +68,7 @@ namespace Reminders
         {
             base.LoadFromXML(reader, path);
             reader.MoveToElement();
-            bool flag = !reader.IsEmptyElement;
+            bool hasChildren = !reader.IsEmptyElement;
             while (reader.MoveToNextAttribute())
             {
                 if ((reader.Name.ToLower().CompareTo("listborder") == 0) && !string.IsNullOrEmpty(reader.Value))
@@ -96,7 +96,7 @@ namespace Reminders
                     }
                 }
             }
-            if (!flag)
+            if (!hasChildren)
             {
                 return true;
             }
@@ -306,7 +306,7 @@ namespace Reminders
         {
             base.LoadFromXML(reader, path);
             reader.MoveToElement();
-            bool flag = !reader.IsEmptyElement;
+            bool hasChildren = !reader.IsEmptyElement;
             while (reader.MoveToNextAttribute())
             {
                 if ((reader.Name.ToLower().CompareTo("archer") == 0) && !string.IsNullOrEmpty(reader.Value))
@@ -358,7 +358,7 @@ namespace Reminders
                     this.Watercarrier = path + reader.Value.ToString();
                 }
             }
-            if (!flag)
+            if (!hasChildren)
             {
                 return true;
             }

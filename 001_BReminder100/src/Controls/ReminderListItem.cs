@@ -143,79 +143,79 @@ namespace Reminders
 
                 if (this.HasButtons())
                 {
-                    int num = this.DetailVisual.Bounds.Bottom + 10;
+                    int top = this.DetailVisual.Bounds.Bottom + 10;
                     int left = base.Width;
 
                     if (this.EditUnlinkedButton != null)
                     {
                         left -= this.EditUnlinkedButton.Width + GetItemSkin().RemoveUnlinkedSkin.InBorderMargin;
-                        this.EditUnlinkedButton.Location = new Point(left, num);
+                        this.EditUnlinkedButton.Location = new Point(left, top);
                     }
 
                     if (this.EditDateButton != null)
                     {
                         left -= this.EditDateButton.Width + GetItemSkin().RemoveUnlinkedSkin.InBorderMargin;
-                        this.EditDateButton.Location = new Point(left, num);
+                        this.EditDateButton.Location = new Point(left, top);
                     }
 
                     if (this.RemoveSpecialButton != null)
                     {
                         left -= this.RemoveSpecialButton.Width + GetItemSkin().RemoveUnlinkedSkin.InBorderMargin;
-                        this.RemoveSpecialButton.Location = new Point(left, num);
+                        this.RemoveSpecialButton.Location = new Point(left, top);
                     }
 
                     if (this.EditSpecialButton != null)
                     {
                         left -= this.EditSpecialButton.Width + GetItemSkin().RemoveUnlinkedSkin.InBorderMargin;
-                        this.EditSpecialButton.Location = new Point(left, num);
+                        this.EditSpecialButton.Location = new Point(left, top);
                     }
 
                     if (this.EditUserButton != null)
                     {
                         left -= this.EditUserButton.Width + GetItemSkin().RemoveUnlinkedSkin.InBorderMargin;
-                        this.EditUserButton.Location = new Point(left, num);
+                        this.EditUserButton.Location = new Point(left, top);
                     }
 
                     if (this.AddSpecialButton != null)
                     {
                         left -= this.AddSpecialButton.Width + GetItemSkin().RemoveUnlinkedSkin.InBorderMargin;
-                        this.AddSpecialButton.Location = new Point(left, num);
+                        this.AddSpecialButton.Location = new Point(left, top);
                     }
 
                     if (this.RemoveUnlinkedButton != null)
                     {
                         left -= this.RemoveUnlinkedButton.Width + GetItemSkin().RemoveUnlinkedSkin.InBorderMargin;
-                        this.RemoveUnlinkedButton.Location = new Point(left, num);
+                        this.RemoveUnlinkedButton.Location = new Point(left, top);
                     }
 
                     if (this.SendSmsButton != null)
                     {
                         left -= this.SendSmsButton.Width + GetItemSkin().SendSmsSkin.InBorderMargin;
-                        this.SendSmsButton.Location = new Point(left, num);
+                        this.SendSmsButton.Location = new Point(left, top);
                     }
 
                     if (this.RemoveTaskButton != null)
                     {
                         left -= this.RemoveTaskButton.Width + GetItemSkin().RemoveTaskSkin.InBorderMargin;
-                        this.RemoveTaskButton.Location = new Point(left, num);
+                        this.RemoveTaskButton.Location = new Point(left, top);
                     }
 
                     if (this.CallButton != null)
                     {
                         left -= this.CallButton.Width + GetItemSkin().CallSkin.InBorderMargin;
-                        this.CallButton.Location = new Point(left, num);
+                        this.CallButton.Location = new Point(left, top);
                     }
 
                     if (this.CompleteTaskButton != null)
                     {
                         left -= this.CompleteTaskButton.Width + GetItemSkin().CompleteTaskSkin.InBorderMargin;
-                        this.CompleteTaskButton.Location = new Point(left, num);
+                        this.CompleteTaskButton.Location = new Point(left, top);
                     }
 
                     if (this.EditTaskButton != null)
                     {
                         left -= this.EditTaskButton.Width + GetItemSkin().EditTaskSkin.InBorderMargin;
-                        this.EditTaskButton.Location = new Point(left, num);
+                        this.EditTaskButton.Location = new Point(left, top);
                     }
                 }
             }

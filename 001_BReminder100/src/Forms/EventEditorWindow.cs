@@ -88,17 +88,17 @@ namespace Reminders
 					base.Controls.Add(this.listView);
 				}
 				UniversalSkin universalSkin = (UniversalSkin)AppState.Skins.Skin("containeritem");
-				TouchLabelValueSkin touchLabelValueSkin2 = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
-				int num = 100;
-				if (touchLabelValueSkin2.Height > 0)
+				TouchLabelValueSkin valueItemSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
+				int rowHeight = 100;
+				if (valueItemSkin.Height > 0)
 				{
-					num = touchLabelValueSkin2.Height;
+					rowHeight = valueItemSkin.Height;
 				}
 				this.nameValue = new TouchLabelValue();
 				this.nameValue.Text = SharedRenderState.Context.GetString("Editor.Name");
 				this.nameValue.HorizontalMargin = 15;
 				this.nameValue.TextWidth = TextColumnWidth;
-				this.nameValue.Skin = touchLabelValueSkin2;
+				this.nameValue.Skin = valueItemSkin;
 				global::Renderer.Controls.Button touchButton = new global::Renderer.Controls.Button
 				{
 					Vibrator = AppState.Vibrator,
@@ -110,14 +110,14 @@ namespace Reminders
 				this.nameValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditName);
 				this.listView.Items.Add(new ListViewContainerItem(this.nameValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.descriptionValue = new TouchLabelValue();
 				this.descriptionValue.Text = SharedRenderState.Context.GetString("Editor.Description");
 				this.descriptionValue.HorizontalMargin = 15;
 				this.descriptionValue.TextWidth = TextColumnWidth;
-				this.descriptionValue.Skin = touchLabelValueSkin2;
+				this.descriptionValue.Skin = valueItemSkin;
 				global::Renderer.Controls.Button touchButton2 = new global::Renderer.Controls.Button
 				{
 					Vibrator = AppState.Vibrator,
@@ -129,14 +129,14 @@ namespace Reminders
 				this.descriptionValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditDescription);
 				this.listView.Items.Add(new ListViewContainerItem(this.descriptionValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.dateValue = new TouchLabelValue();
 				this.dateValue.Text = SharedRenderState.Context.GetString("Editor.Date");
 				this.dateValue.HorizontalMargin = 15;
 				this.dateValue.TextWidth = TextColumnWidth;
-				this.dateValue.Skin = touchLabelValueSkin2;
+				this.dateValue.Skin = valueItemSkin;
 				global::Renderer.Controls.Button touchButton3 = new global::Renderer.Controls.Button
 				{
 					Vibrator = AppState.Vibrator,
@@ -148,7 +148,7 @@ namespace Reminders
 				this.dateValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditDate);
 				this.listView.Items.Add(new ListViewContainerItem(this.dateValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.imageValue = new ImageValue();
@@ -157,9 +157,9 @@ namespace Reminders
 				this.imageValue.HorizontalMargin = 15;
 				this.imageValue.TextWidth = TextColumnWidth;
 				ImageValueSkin imageValueSkin = new ImageValueSkin();
-				touchLabelValueSkin2.CopyTo(imageValueSkin);
-				imageValueSkin.IconHeight = Convert.ToInt32((double)num * 0.9);
-				imageValueSkin.IconWidth = Convert.ToInt32((double)num * 0.9);
+				valueItemSkin.CopyTo(imageValueSkin);
+				imageValueSkin.IconHeight = Convert.ToInt32(rowHeight * 0.9);
+				imageValueSkin.IconWidth = Convert.ToInt32(rowHeight * 0.9);
 				this.imageValue.Skin = imageValueSkin;
 				global::Renderer.Controls.Button touchButton4 = new global::Renderer.Controls.Button
 				{
@@ -173,7 +173,7 @@ namespace Reminders
 				this.imageValue.ValueChanged += new EventHandler(this.ImageChanged);
 				this.listView.Items.Add(new ListViewContainerItem(this.imageValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.iconValue = new ImageValue();
@@ -181,7 +181,7 @@ namespace Reminders
 				this.iconValue.HorizontalMargin = 15;
 				this.iconValue.TextWidth = TextColumnWidth;
 				ImageValueSkin imageValueSkin2 = new ImageValueSkin();
-				touchLabelValueSkin2.CopyTo(imageValueSkin2);
+				valueItemSkin.CopyTo(imageValueSkin2);
 				imageValueSkin2.IconHeight = 32;
 				imageValueSkin2.IconWidth = 32;
 				this.iconValue.Skin = imageValueSkin2;
@@ -197,7 +197,7 @@ namespace Reminders
 				this.iconValue.ValueChanged += new EventHandler(this.IconChanged);
 				this.listView.Items.Add(new ListViewContainerItem(this.iconValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.showCounterCheckBox = new TouchCheckBox();
@@ -208,7 +208,7 @@ namespace Reminders
 				this.showCounterCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
 				this.listView.Items.Add(new ListViewContainerItem(this.showCounterCheckBox)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.showZodiacCheckBox = new TouchCheckBox();
@@ -219,7 +219,7 @@ namespace Reminders
 				this.showZodiacCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
 				this.listView.Items.Add(new ListViewContainerItem(this.showZodiacCheckBox)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				base.Color = this.menuToolbar.Skin.BackgroundColor;

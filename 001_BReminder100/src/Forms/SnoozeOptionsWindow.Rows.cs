@@ -20,10 +20,10 @@ namespace Reminders
 		private void FillList()
 		{
 			TouchLabelValueSkin touchLabelValueSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
-			int num = (touchLabelValueSkin.Height > 0) ? touchLabelValueSkin.Height : 100;
-			this.snoozeValue = this.AddRow(touchLabelValueSkin, num, "Snooze.Minutes");
+			int rowHeight = (touchLabelValueSkin.Height > 0) ? touchLabelValueSkin.Height : 100;
+			this.snoozeValue = this.AddRow(touchLabelValueSkin, rowHeight, "Snooze.Minutes");
 			this.snoozeValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditSnooze);
-			this.repeatValue = this.AddRow(touchLabelValueSkin, num, "Snooze.Repeat");
+			this.repeatValue = this.AddRow(touchLabelValueSkin, rowHeight, "Snooze.Repeat");
 			this.repeatValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditRepeat);
 			this.ShowValues(AppState.Config.SnoozeMinutes, AppState.Config.SnoozeRepeat);
 
