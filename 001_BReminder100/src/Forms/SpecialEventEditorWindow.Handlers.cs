@@ -31,9 +31,9 @@ namespace Reminders
 
         private void EditDate(object sender, string key)
         {
-            if (this.sidName == null)
-                this.sidName = ScrollInputDialog.CreateDialog((Renderer.Controls.Base.FormBaseSkin)AppState.Skins["dialog"]);
-            this.eventData.EditDate(this.sidName, this.tlvDate);
+            if (this.sidDate == null)
+                this.sidDate = ScrollInputDialog.CreateDialog((Renderer.Controls.Base.FormBaseSkin)AppState.Skins["dialog"]);
+            this.eventData.EditDate(this.sidDate, this.tlvDate);
         }
 
         // The icon row's file changed (ivPicture.ValueChanged).

@@ -28,7 +28,7 @@ namespace Reminders
         private MainMenuToolbar mainmenutoolbar;
 
         private TouchLabelValue tlvCaption;
-        private ScrollInputDialog sidName;
+        private ScrollInputDialog sidDate;
         private TouchIconicLabel tilIcon;
         private TouchLabelValue tlvName;
         private TouchLabelValue tlvDate;
