@@ -14,22 +14,22 @@ namespace Reminders
 	{
         private Renderer.Controls.ListView listView1;
 
-		public AboutWindow(FormBaseSkin skin) : base(skin, SharedRenderState.Context.GetString("About.Caption", new object[0]))
+		public AboutWindow(FormBaseSkin skin) : base(skin, SharedRenderState.Context.GetString("About.Caption"))
 		{
-            toolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Ok", new object[0]);
+            toolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Ok");
             toolbar.ShowKeyboardButton = false;
-            toolbar.RightButton.Click += new EventHandler(ChangeTime);
+            toolbar.RightButton.Click += new EventHandler(OnOk);
             ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
-            Color = ((UniversalSkin)skin.MainMenuToolbarSkin).BackgroundColor;
+            Color = skin.MainMenuToolbarSkin.BackgroundColor;
 
             listView1 = new Renderer.Controls.ListView();
-            listView1.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+            listView1.Color = listItemSkin.BackgroundColor;
 
             if (listItemSkin.GetBorder() != null)
             {
                 TextureDecorator textureDecorator2 = new TextureDecorator(listItemSkin.GetBorder());
                 textureDecorator2.Bounds = new Rectangle(0, Caption.Height, Screen.Width, Screen.Height - toolbar.Height - Caption.Height);
-                textureDecorator2.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+                textureDecorator2.Color = listItemSkin.BackgroundColor;
                 listView1.Margin = new Renderer.Controls.Margin(listItemSkin.ListMargin);
                 textureDecorator2.Control = listView1;
                 Controls.Add(textureDecorator2);
@@ -40,7 +40,7 @@ namespace Reminders
                 Controls.Add(listView1);
             }
 
-            ChangeTime();
+            FillList();
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Reminders
 		public UnlinkedEvent()
 		{
 			this.Date = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-			this.Title = SharedRenderState.Context.gu("Common.UnlinkedEvent", new object[0]);
+			this.Title = SharedRenderState.Context.GetString("Common.UnlinkedEvent");
 			this.Detail = string.Empty;
 			this.Remarks = string.Empty;
 			this.Source = string.Empty;
@@ -32,11 +32,11 @@ namespace Reminders
 
 		public UnlinkedEvent(XmlReader reader)
 		{
-			this.ld(reader);
+			this.ReadXml(reader);
 		}
 
 		/// <summary>Reads the fields from the attributes of an "unlevent" element.</summary>
-		private void ld(XmlReader reader)
+		private void ReadXml(XmlReader reader)
 		{
 			this.Date = EventRepository.ReadDate(reader.GetAttribute("date"));
 			this.Title = reader.GetAttribute("title") ?? string.Empty;

@@ -19,11 +19,11 @@ namespace Reminders
 		private MainMenuToolbar menuToolbar;
 		private TouchLabelValue captionLabel;
 		private ScrollInputDialog inputDialog;
-		private global::Renderer.Controls.ImageValue imageValue;
+		private ImageValue imageValue;
 		private TouchLabelValue nameValue;
 		private TouchLabelValue descriptionValue;
 		private TouchLabelValue dateValue;
-		private global::Renderer.Controls.ImageValue iconValue;
+		private ImageValue iconValue;
 		private TouchCheckBox showCounterCheckBox;
 		private TouchCheckBox showZodiacCheckBox;
 		private EventData eventData;
@@ -40,7 +40,7 @@ namespace Reminders
 				this.captionLabel = new TouchLabelValue();
 				this.captionLabel.SetSkinInfo(AppState.Skins, "windowcaption");
 				this.captionLabel.ValueAligment = Alignment.MiddleCenter;
-				this.captionLabel.Value = SharedRenderState.Context.gu("Editor.SpecialUnlinkedEditor", new object[0]);
+				this.captionLabel.Value = SharedRenderState.Context.GetString("Editor.SpecialUnlinkedEditor");
 				if (touchLabelValueSkin.Border != null)
 				{
 					TextureDecorator textureDecorator = new TextureDecorator(touchLabelValueSkin.Border);
@@ -63,18 +63,18 @@ namespace Reminders
 				this.menuToolbar.Vibrator = AppState.Vibrator;
 				base.Toolbar = this.menuToolbar;
 				this.menuToolbar.SetSkinInfo(AppState.Skins, "mainmenutoolbar");
-				this.menuToolbar.LeftButton.Text = SharedRenderState.Context.gu("Common.Ok", new object[0]);
-				this.menuToolbar.RightButton.Text = SharedRenderState.Context.gu("Common.Cancel", new object[0]);
-				this.menuToolbar.RightButton.Click += new EventHandler(this.jq);
-				this.menuToolbar.LeftButton.Click += new EventHandler(this.jp);
+				this.menuToolbar.LeftButton.Text = SharedRenderState.Context.GetString("Common.Ok");
+				this.menuToolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Cancel");
+				this.menuToolbar.RightButton.Click += new EventHandler(this.anuluj_Click);
+				this.menuToolbar.LeftButton.Click += new EventHandler(this.zapisz_Click);
 				ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
 				this.listView = new global::Renderer.Controls.ListView
 				{
 					Color = listItemSkin.BackgroundColor
 				};
-				if (listItemSkin.rl() != null)
+				if (listItemSkin.GetBorder() != null)
 				{
-					global::Renderer.Controls.TextureDecorator textureDecorator = new global::Renderer.Controls.TextureDecorator(listItemSkin.rl());
+					TextureDecorator textureDecorator = new TextureDecorator(listItemSkin.GetBorder());
 					textureDecorator.Bounds = new Rectangle(0, this.captionLabel.Height, base.Screen.Width, base.Screen.Height - this.menuToolbar.Height - this.captionLabel.Height);
 					textureDecorator.Color = listItemSkin.BackgroundColor;
 
@@ -88,17 +88,17 @@ namespace Reminders
 					base.Controls.Add(this.listView);
 				}
 				UniversalSkin universalSkin = (UniversalSkin)AppState.Skins.Skin("containeritem");
-				TouchLabelValueSkin touchLabelValueSkin2 = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
-				int num = 100;
-				if (touchLabelValueSkin2.Height > 0)
+				TouchLabelValueSkin valueItemSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
+				int rowHeight = 100;
+				if (valueItemSkin.Height > 0)
 				{
-					num = touchLabelValueSkin2.Height;
+					rowHeight = valueItemSkin.Height;
 				}
 				this.nameValue = new TouchLabelValue();
-				this.nameValue.Text = SharedRenderState.Context.gu("Editor.Name", new object[0]);
+				this.nameValue.Text = SharedRenderState.Context.GetString("Editor.Name");
 				this.nameValue.HorizontalMargin = 15;
-				this.nameValue.TextWidth = 140;
-				this.nameValue.Skin = touchLabelValueSkin2;
+				this.nameValue.TextWidth = TextColumnWidth;
+				this.nameValue.Skin = valueItemSkin;
 				global::Renderer.Controls.Button touchButton = new global::Renderer.Controls.Button
 				{
 					Vibrator = AppState.Vibrator,
@@ -107,17 +107,17 @@ namespace Reminders
 				};
 				touchButton.Skin = (ButtonBaseSkin)AppState.Skins.Skin("KeyboardBtn");
 				this.nameValue.AddButton("keyboard", touchButton);
-				this.nameValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jo);
+				this.nameValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditName);
 				this.listView.Items.Add(new ListViewContainerItem(this.nameValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.descriptionValue = new TouchLabelValue();
-				this.descriptionValue.Text = SharedRenderState.Context.gu("Editor.Description", new object[0]);
+				this.descriptionValue.Text = SharedRenderState.Context.GetString("Editor.Description");
 				this.descriptionValue.HorizontalMargin = 15;
-				this.descriptionValue.TextWidth = 140;
-				this.descriptionValue.Skin = touchLabelValueSkin2;
+				this.descriptionValue.TextWidth = TextColumnWidth;
+				this.descriptionValue.Skin = valueItemSkin;
 				global::Renderer.Controls.Button touchButton2 = new global::Renderer.Controls.Button
 				{
 					Vibrator = AppState.Vibrator,
@@ -126,17 +126,17 @@ namespace Reminders
 				};
 				touchButton2.Skin = (ButtonBaseSkin)AppState.Skins.Skin("KeyboardBtn");
 				this.descriptionValue.AddButton("keyboard", touchButton2);
-				this.descriptionValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jp);
+				this.descriptionValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditDescription);
 				this.listView.Items.Add(new ListViewContainerItem(this.descriptionValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.dateValue = new TouchLabelValue();
-				this.dateValue.Text = SharedRenderState.Context.gu("Editor.Date", new object[0]);
+				this.dateValue.Text = SharedRenderState.Context.GetString("Editor.Date");
 				this.dateValue.HorizontalMargin = 15;
-				this.dateValue.TextWidth = 140;
-				this.dateValue.Skin = touchLabelValueSkin2;
+				this.dateValue.TextWidth = TextColumnWidth;
+				this.dateValue.Skin = valueItemSkin;
 				global::Renderer.Controls.Button touchButton3 = new global::Renderer.Controls.Button
 				{
 					Vibrator = AppState.Vibrator,
@@ -145,21 +145,21 @@ namespace Reminders
 				};
 				touchButton3.Skin = (ButtonBaseSkin)AppState.Skins.Skin("DateEditBtn");
 				this.dateValue.AddButton("keyboard", touchButton3);
-				this.dateValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jn);
+				this.dateValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditDate);
 				this.listView.Items.Add(new ListViewContainerItem(this.dateValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
-				this.imageValue = new global::Renderer.Controls.ImageValue();
-				this.imageValue.Text = SharedRenderState.Context.gu("Editor.Image", new object[0]);
+				this.imageValue = new ImageValue();
+				this.imageValue.Text = SharedRenderState.Context.GetString("Editor.Image");
 				this.imageValue.TextAligment = Alignment.MiddleLeft;
 				this.imageValue.HorizontalMargin = 15;
-				this.imageValue.TextWidth = 140;
+				this.imageValue.TextWidth = TextColumnWidth;
 				ImageValueSkin imageValueSkin = new ImageValueSkin();
-				touchLabelValueSkin2.CopyTo(imageValueSkin);
-				imageValueSkin.IconHeight = Convert.ToInt32((double)num * 0.9);
-				imageValueSkin.IconWidth = Convert.ToInt32((double)num * 0.9);
+				valueItemSkin.CopyTo(imageValueSkin);
+				imageValueSkin.IconHeight = Convert.ToInt32(rowHeight * 0.9);
+				imageValueSkin.IconWidth = Convert.ToInt32(rowHeight * 0.9);
 				this.imageValue.Skin = imageValueSkin;
 				global::Renderer.Controls.Button touchButton4 = new global::Renderer.Controls.Button
 				{
@@ -169,19 +169,19 @@ namespace Reminders
 				};
 				touchButton4.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
 				this.imageValue.AddButton("keyboard", touchButton4);
-				this.imageValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jl);
-				this.imageValue.ValueChanged += new EventHandler(this.jn);
+				this.imageValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.SelectImage);
+				this.imageValue.ValueChanged += new EventHandler(this.ImageChanged);
 				this.listView.Items.Add(new ListViewContainerItem(this.imageValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
-				this.iconValue = new global::Renderer.Controls.ImageValue();
-				this.iconValue.Text = SharedRenderState.Context.gu("Editor.Icon", new object[0]);
+				this.iconValue = new ImageValue();
+				this.iconValue.Text = SharedRenderState.Context.GetString("Editor.Icon");
 				this.iconValue.HorizontalMargin = 15;
-				this.iconValue.TextWidth = 140;
+				this.iconValue.TextWidth = TextColumnWidth;
 				ImageValueSkin imageValueSkin2 = new ImageValueSkin();
-				touchLabelValueSkin2.CopyTo(imageValueSkin2);
+				valueItemSkin.CopyTo(imageValueSkin2);
 				imageValueSkin2.IconHeight = 32;
 				imageValueSkin2.IconWidth = 32;
 				this.iconValue.Skin = imageValueSkin2;
@@ -193,37 +193,37 @@ namespace Reminders
 				};
 				touchButton5.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
 				this.iconValue.AddButton("keyboard", touchButton5);
-				this.iconValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.jm);
-				this.iconValue.ValueChanged += new EventHandler(this.jm);
+				this.iconValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.SelectIcon);
+				this.iconValue.ValueChanged += new EventHandler(this.IconChanged);
 				this.listView.Items.Add(new ListViewContainerItem(this.iconValue)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.showCounterCheckBox = new TouchCheckBox();
 				this.showCounterCheckBox.Vibrator = AppState.Vibrator;
-				this.showCounterCheckBox.Text = SharedRenderState.Context.gu("Editor.ShowCounter", new object[0]);
+				this.showCounterCheckBox.Text = SharedRenderState.Context.GetString("Editor.ShowCounter");
 				this.showCounterCheckBox.HorizontalMargin = 15;
 				this.showCounterCheckBox.Spacing = 10;
 				this.showCounterCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
 				this.listView.Items.Add(new ListViewContainerItem(this.showCounterCheckBox)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
 				this.showZodiacCheckBox = new TouchCheckBox();
 				this.showZodiacCheckBox.Vibrator = AppState.Vibrator;
-				this.showZodiacCheckBox.Text = SharedRenderState.Context.gu("Editor.ShowZodiac", new object[0]);
+				this.showZodiacCheckBox.Text = SharedRenderState.Context.GetString("Editor.ShowZodiac");
 				this.showZodiacCheckBox.HorizontalMargin = 15;
 				this.showZodiacCheckBox.Spacing = 10;
 				this.showZodiacCheckBox.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
 				this.listView.Items.Add(new ListViewContainerItem(this.showZodiacCheckBox)
 				{
-					Height = num,
+					Height = rowHeight,
 					HighlightedColor = Color.Transparent
 				});
-				base.Color = ((UniversalSkin)this.menuToolbar.Skin).BackgroundColor;
-				base.Shown += new EventHandler(this.jl);
+				base.Color = this.menuToolbar.Skin.BackgroundColor;
+				base.Shown += new EventHandler(this.ShowValues);
 			}
 			finally
 			{

@@ -28,7 +28,7 @@ namespace Reminders
         private MainMenuToolbar mainmenutoolbar;
 
         private TouchLabelValue tlvCaption;
-        private ScrollInputDialog sidName;
+        private ScrollInputDialog sidDate;
         private TouchIconicLabel tilIcon;
         private TouchLabelValue tlvName;
         private TouchLabelValue tlvDate;
@@ -50,7 +50,7 @@ namespace Reminders
                 tlvCaption = new TouchLabelValue();
                 tlvCaption.SetSkinInfo(AppState.Skins, "windowcaption");
                 tlvCaption.ValueAligment = Alignment.Center;
-                tlvCaption.Value= SharedRenderState.Context.GetString("Editor.SpecialEventEditor", new object[0]);
+                tlvCaption.Value= SharedRenderState.Context.GetString("Editor.SpecialEventEditor");
 
                 if (touchlabelvalueskin.Border != null)
                 {
@@ -74,8 +74,8 @@ namespace Reminders
                 mainmenutoolbar.Vibrator = AppState.Vibrator;
                 Toolbar = mainmenutoolbar;
                 mainmenutoolbar.SetSkinInfo(AppState.Skins, "mainmenutoolbar");
-                mainmenutoolbar.LeftButton.Text = SharedRenderState.Context.GetString("Common.Ok", new object[0]);
-                mainmenutoolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Cancel", new object[0]);
+                mainmenutoolbar.LeftButton.Text = SharedRenderState.Context.GetString("Common.Ok");
+                mainmenutoolbar.RightButton.Text = SharedRenderState.Context.GetString("Common.Cancel");
                 mainmenutoolbar.RightButton.Click += new EventHandler(anuluj_Click);
                 mainmenutoolbar.LeftButton.Click += new EventHandler(zapisz_Click);
 
@@ -83,13 +83,13 @@ namespace Reminders
                 ContactItemSkin listItemSkin = (ContactItemSkin)AppState.Skins.Skin("listitem");
 
                 listView1 = new ListView();
-                listView1.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+                listView1.Color = listItemSkin.BackgroundColor;
 
                 if (listItemSkin.GetBorder() != null)
                 {
                     TextureDecorator textureDecorator2 = new TextureDecorator(listItemSkin.GetBorder());
                     textureDecorator2.Bounds = new Rectangle(0, tlvCaption.Height, Screen.Width, Screen.Height - mainmenutoolbar.Height - tlvCaption.Height);
-                    textureDecorator2.Color = ((UniversalSkin)listItemSkin).BackgroundColor;
+                    textureDecorator2.Color = listItemSkin.BackgroundColor;
                     listView1.Margin = new Renderer.Controls.Margin(listItemSkin.ListMargin);
                     textureDecorator2.Control = listView1;
                     Controls.Add(textureDecorator2);
@@ -123,7 +123,7 @@ namespace Reminders
 
 
                     tlvName = new TouchLabelValue();
-                    tlvName.Text = SharedRenderState.Context.GetString("Editor.Name", new object[0]);
+                    tlvName.Text = SharedRenderState.Context.GetString("Editor.Name");
                     tlvName.HorizontalMargin = 15;
                     tlvName.TextWidth = SpecialEventEditorWindow.dLabelWidth;
                     tlvName.Skin = valueItemSkin;
@@ -140,7 +140,7 @@ namespace Reminders
                     listView1.Items.Add(new ListViewContainerItem(tlvName) { Height = iconHeight, HighlightedColor = Color.Transparent });
 
                     tlvDate = new TouchLabelValue();
-                    tlvDate.Text = SharedRenderState.Context.GetString("Editor.Date", new object[0]);
+                    tlvDate.Text = SharedRenderState.Context.GetString("Editor.Date");
                     tlvDate.HorizontalMargin = 15;
                     tlvDate.TextWidth = SpecialEventEditorWindow.dLabelWidth;
                     tlvDate.Skin = valueItemSkin;
@@ -157,7 +157,7 @@ namespace Reminders
                     listView1.Items.Add(new ListViewContainerItem(tlvDate) { Height = iconHeight, HighlightedColor = Color.Transparent });
 
                     ivPicture = new ImageValue();
-                    ivPicture.Text = SharedRenderState.Context.GetString("Editor.Icon", new object[0]);
+                    ivPicture.Text = SharedRenderState.Context.GetString("Editor.Icon");
                     ivPicture.HorizontalMargin = 15;
                     ivPicture.TextWidth = SpecialEventEditorWindow.dLabelWidth;
 
@@ -176,13 +176,13 @@ namespace Reminders
                     IconChangeButton.Skin = (ButtonBaseSkin)AppState.Skins.Skin("ImageBtn");
                     ivPicture.AddButton("keyboard", IconChangeButton);
                     ivPicture.ButtonClick += new TouchLabelValue.ButtonClickHandler(SelectIcon);
-                    ivPicture.ValueChanged += new EventHandler(EditDate);
+                    ivPicture.ValueChanged += new EventHandler(IconChanged);
 
                     listView1.Items.Add(new ListViewContainerItem(ivPicture) { Height = iconHeight, HighlightedColor = Color.Transparent });
 
                     tcbShowCounter = new TouchCheckBox();
                     tcbShowCounter.Vibrator = AppState.Vibrator;
-                    tcbShowCounter.Text = SharedRenderState.Context.GetString("Editor.ShowCounter", new object[0]);
+                    tcbShowCounter.Text = SharedRenderState.Context.GetString("Editor.ShowCounter");
                     tcbShowCounter.HorizontalMargin = 15;
                     tcbShowCounter.Spacing = 10;
                     tcbShowCounter.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
@@ -190,7 +190,7 @@ namespace Reminders
 
                     tcbShowZodiac = new TouchCheckBox();
                     tcbShowZodiac.Vibrator = AppState.Vibrator;
-                    tcbShowZodiac.Text = SharedRenderState.Context.GetString("Editor.ShowZodiac", new object[0]);
+                    tcbShowZodiac.Text = SharedRenderState.Context.GetString("Editor.ShowZodiac");
                     tcbShowZodiac.HorizontalMargin = 15;
                     tcbShowZodiac.Spacing = 10;
                     tcbShowZodiac.Skin = (TouchCheckBoxSkin)AppState.Skins["checkbox"];
@@ -200,10 +200,10 @@ namespace Reminders
                 }
 
 
-                Color = ((UniversalSkin)mainmenutoolbar.Skin).BackgroundColor;
+                Color = mainmenutoolbar.Skin.BackgroundColor;
 
 
-                Shown += new EventHandler(SelectIcon);
+                Shown += new EventHandler(ShowValues);
 
             }
             finally

@@ -12,16 +12,16 @@ namespace Reminders
 	partial class AboutWindow
 	{
         // Fills the list: the program's name, its version and its registration state.
-        private void ChangeTime()
+        private void FillList()
         {
             AssemblyName name = Assembly.GetExecutingAssembly().GetName();
             TouchLabelValueSkin valueItemSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
 
             listView1.Items.Clear();
-            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Program", new object[0]), name.Name);
-            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Version", new object[0]), name.Version.ToString());
-            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Registration", new object[0]),
-                SharedRenderState.Context.GetString(AppState.IsRegistered ? "About.Registered" : "About.Unregistered", new object[0]));
+            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Program"), name.Name);
+            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Version"), name.Version.ToString());
+            AddLine(valueItemSkin, SharedRenderState.Context.GetString("About.Registration"),
+                SharedRenderState.Context.GetString(AppState.IsRegistered ? "About.Registered" : "About.Unregistered"));
         }
 
         private void AddLine(TouchLabelValueSkin skin, string text, string value)
@@ -36,7 +36,7 @@ namespace Reminders
         }
 
         // OK: closes the window.
-        private void ChangeTime(object sender, EventArgs e)
+        private void OnOk(object sender, EventArgs e)
         {
             Hide(TransitionMode.Hide | TransitionMode.Fade | TransitionMode.StretchHorizontal | TransitionMode.StretchVertical);
         }

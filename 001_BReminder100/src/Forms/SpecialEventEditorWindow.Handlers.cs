@@ -7,8 +7,8 @@ namespace Reminders
 {
     partial class SpecialEventEditorWindow
     {
-        // Shown: the rows show the event's values (the Shown handler, named after the icon row by the obfuscator).
-        private void SelectIcon(object sender, EventArgs e)
+        // Shown: the rows show the event's values.
+        private void ShowValues(object sender, EventArgs e)
         {
             this.eventData = new EventData();
             this.eventData.Name = this.Options.Title;
@@ -31,13 +31,13 @@ namespace Reminders
 
         private void EditDate(object sender, string key)
         {
-            if (this.sidName == null)
-                this.sidName = ScrollInputDialog.CreateDialog((Renderer.Controls.Base.FormBaseSkin)AppState.Skins["dialog"]);
-            this.eventData.EditDate(this.sidName, this.tlvDate);
+            if (this.sidDate == null)
+                this.sidDate = ScrollInputDialog.CreateDialog((Renderer.Controls.Base.FormBaseSkin)AppState.Skins["dialog"]);
+            this.eventData.EditDate(this.sidDate, this.tlvDate);
         }
 
         // The icon row's file changed (ivPicture.ValueChanged).
-        private void EditDate(object sender, EventArgs e)
+        private void IconChanged(object sender, EventArgs e)
         {
             EventData.ImageChanged(sender);
         }

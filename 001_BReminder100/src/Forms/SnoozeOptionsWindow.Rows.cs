@@ -17,30 +17,30 @@ namespace Reminders
 		private int snoozeRepeat;
 
 		// Fills the list with the snooze settings the reminders use; the right soft key opens the menu.
-		private void nr()
+		private void FillList()
 		{
 			TouchLabelValueSkin touchLabelValueSkin = (TouchLabelValueSkin)AppState.Skins.Skin("valueitem");
-			int num = (touchLabelValueSkin.Height > 0) ? touchLabelValueSkin.Height : 100;
-			this.snoozeValue = this.AddRow(touchLabelValueSkin, num, "Snooze.Minutes");
+			int rowHeight = (touchLabelValueSkin.Height > 0) ? touchLabelValueSkin.Height : 100;
+			this.snoozeValue = this.AddRow(touchLabelValueSkin, rowHeight, "Snooze.Minutes");
 			this.snoozeValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditSnooze);
-			this.repeatValue = this.AddRow(touchLabelValueSkin, num, "Snooze.Repeat");
+			this.repeatValue = this.AddRow(touchLabelValueSkin, rowHeight, "Snooze.Repeat");
 			this.repeatValue.ButtonClick += new TouchLabelValue.ButtonClickHandler(this.EditRepeat);
 			this.ShowValues(AppState.Config.SnoozeMinutes, AppState.Config.SnoozeRepeat);
 
 			this.menu = new Menu();
-			this.menu.AddItem(SharedRenderState.Context.gu("Snooze.Defaults", new object[0])).Click += new EventHandler(this.OnDefaults);
-			this.menu.AddItem(SharedRenderState.Context.gu("Common.Cancel", new object[0])).Click += new EventHandler(this.OnCancel);
+			this.menu.AddItem(SharedRenderState.Context.GetString("Snooze.Defaults")).Click += new EventHandler(this.OnDefaults);
+			this.menu.AddItem(SharedRenderState.Context.GetString("Common.Cancel")).Click += new EventHandler(this.OnCancel);
 			this.toolbar.RightMenu = this.menu;
 		}
 
 		private TouchLabelValue AddRow(TouchLabelValueSkin skin, int height, string key)
 		{
 			TouchLabelValue touchLabelValue = new TouchLabelValue();
-			touchLabelValue.Text = SharedRenderState.Context.gu(key, new object[0]);
+			touchLabelValue.Text = SharedRenderState.Context.GetString(key);
 			touchLabelValue.HorizontalMargin = 15;
 			touchLabelValue.TextWidth = 140;
 			touchLabelValue.Skin = skin;
-			global::Renderer.Controls.Button touchButton = new global::Renderer.Controls.Button
+			Button touchButton = new Button
 			{
 				Vibrator = AppState.Vibrator,
 				IconAligment = Alignment.Center,
@@ -116,7 +116,7 @@ namespace Reminders
 		}
 
 		// Save: the settings are stored and the reminders scheduled with them.
-		private void nt(object sender, EventArgs e)
+		private void OnSave(object sender, EventArgs e)
 		{
 			AppState.Config.SnoozeMinutes = this.snoozeMinutes;
 			AppState.Config.SnoozeRepeat = this.snoozeRepeat;

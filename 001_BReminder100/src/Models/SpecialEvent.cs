@@ -19,18 +19,18 @@ namespace Reminders
 		public SpecialEvent()
 		{
 			this.Date = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
-			this.Title = SharedRenderState.Context.gu("Common.SpecialEvent", new object[0]);
+			this.Title = SharedRenderState.Context.GetString("Common.SpecialEvent");
 			this.Notes = string.Empty;
 			this.IsRecurring = false;
 		}
 
 		public SpecialEvent(XmlReader reader)
 		{
-			this.kt(reader);
+			this.ReadXml(reader);
 		}
 
 		/// <summary>Reads the fields from the attributes of an "event" element (the contact it belongs to is read by the repository).</summary>
-		private void kt(XmlReader reader)
+		private void ReadXml(XmlReader reader)
 		{
 			this.Date = EventRepository.ReadDate(reader.GetAttribute("date"));
 			this.Title = reader.GetAttribute("title") ?? string.Empty;
