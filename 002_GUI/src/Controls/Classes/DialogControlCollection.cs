@@ -47,9 +47,7 @@ namespace Renderer.Controls.Classes
 		/// <param name="item">The object to insert into the <see cref="T:System.Collections.Generic.IList`1" />.</param>
 		public void Insert(int index, Control item)
 		{
-			Interfaces.IDialogControl control = item as Interfaces.IDialogControl;
-			if (control != null)
-				control.Dialog = this.owner;
+			this.SetDialog(item);
 			this.collection.Insert(index, item);
 		}
 
@@ -79,9 +77,7 @@ namespace Renderer.Controls.Classes
 			}
 			set
 			{
-				Interfaces.IDialogControl control = value as Interfaces.IDialogControl;
-				if (control != null)
-					control.Dialog = this.owner;
+				this.SetDialog(value);
 				this.collection[index] = value;
 			}
 		}
@@ -97,10 +93,18 @@ namespace Renderer.Controls.Classes
 		/// <exception cref="T:System.NotSupportedException">The <see cref="T:System.Collections.Generic.ICollection`1" /> is read-only. </exception>
 		public void Add(Control item)
 		{
+			this.SetDialog(item);
+			this.collection.Add(item);
+		}
+
+		/// <summary>
+		/// Gives a control that belongs to a dialog the owner of this collection as its dialog.
+		/// </summary>
+		private void SetDialog(Control item)
+		{
 			Interfaces.IDialogControl control = item as Interfaces.IDialogControl;
 			if (control != null)
 				control.Dialog = this.owner;
-			this.collection.Add(item);
 		}
 
 		/// <summary>

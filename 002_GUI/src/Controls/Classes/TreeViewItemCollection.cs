@@ -20,36 +20,20 @@ namespace Renderer.Controls.Classes
 
 		protected override void InsertItem(int index, ItemBase item)
 		{
-			TreeViewItem child = item as TreeViewItem;
-			if (child != null)
-			{
-				child.ParentItem = owner;
-			}
+			SetParent(item, owner);
 			base.InsertItem(index, item);
 		}
 
 		protected override void RemoveItem(int index)
 		{
-			TreeViewItem child = this[index] as TreeViewItem;
-			if (child != null)
-			{
-				child.ParentItem = null;
-			}
+			SetParent(this[index], null);
 			base.RemoveItem(index);
 		}
 
 		protected override void SetItem(int index, ItemBase item)
 		{
-			TreeViewItem old = this[index] as TreeViewItem;
-			if (old != null)
-			{
-				old.ParentItem = null;
-			}
-			TreeViewItem child = item as TreeViewItem;
-			if (child != null)
-			{
-				child.ParentItem = owner;
-			}
+			SetParent(this[index], null);
+			SetParent(item, owner);
 			base.SetItem(index, item);
 		}
 
@@ -57,13 +41,21 @@ namespace Renderer.Controls.Classes
 		{
 			foreach (ItemBase item in this)
 			{
-				TreeViewItem child = item as TreeViewItem;
-				if (child != null)
-				{
-					child.ParentItem = null;
-				}
+				SetParent(item, null);
 			}
 			base.ClearItems();
+		}
+
+		/// <summary>
+		/// Sets the parent of an item that is a tree view item.
+		/// </summary>
+		private static void SetParent(ItemBase item, TreeViewItem parent)
+		{
+			TreeViewItem child = item as TreeViewItem;
+			if (child != null)
+			{
+				child.ParentItem = parent;
+			}
 		}
 	}
 }
